@@ -1,0 +1,10 @@
+using dorveno;
+using wbogame.actors.items;
+
+/// <summary>
+/// Carries no data; the event type alone is the message.
+/// </summary>
+public class E_FirstWaveStart : IEvent
+{
+   
+}

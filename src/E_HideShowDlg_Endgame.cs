@@ -1,0 +1,16 @@
+using dorveno;
+using wbogame;
+using wbogame.actors.items;
+
+/// <summary>
+/// Single-flag event; isshow is fixed when the constructor runs.
+/// </summary>
+public class E_HideShowDlg_Endgame : IEvent
+{
+    public bool isshow;
+
+    public E_HideShowDlg_Endgame(bool show)
+    {
+        isshow = show;
+    }
+}

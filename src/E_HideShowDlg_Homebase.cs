@@ -1,0 +1,15 @@
+using dorveno;
+using wbogame.actors.items;
+
+/// <summary>
+/// Single-flag event; isshow is fixed when the constructor runs.
+/// </summary>
+public class E_HideShowDlg_Homebase : IEvent
+{
+    public bool isshow;
+
+    public E_HideShowDlg_Homebase(bool show)
+    {
+        isshow = show;
+    }
+}

@@ -1,0 +1,13 @@
+using dorveno;
+using wbogame;
+using wbogame.actors.items;
+
+/// <summary>
+/// Carries no data; the event type alone is the message.
+/// </summary>
+public class E_SaleStart : IEvent
+{
+    public E_SaleStart()
+    {
+    }
+}

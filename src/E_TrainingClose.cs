@@ -1,0 +1,9 @@
+using dorveno;
+using wbogame.actors.items;
+
+/// <summary>
+/// Carries no data; the event type alone is the message.
+/// </summary>
+public class E_TrainingClose : IEvent
+{    
+}
