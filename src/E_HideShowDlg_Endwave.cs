@@ -1,5 +1,4 @@
 using dorveno;
-using wbogame.actors.items;
 
 /// <summary>
 /// Single-flag event; isshow is fixed when the constructor runs.

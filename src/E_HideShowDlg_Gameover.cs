@@ -1,6 +1,4 @@
 using dorveno;
-using dorveno.Enums;
-using wbogame.actors.items;
 
 /// <summary>
 /// Single-flag event; isshow is fixed when the constructor runs.

@@ -1,5 +1,4 @@
 using dorveno;
-using wbogame.actors.items;
 
 /// <summary>
 /// Carries no data; the event type alone is the message.

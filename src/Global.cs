@@ -1,10 +1,7 @@
 using UnityEngine;
 using System;
 using Table = System.Collections.Generic;
-using MuiscEx;
 using System.Xml.Serialization;
-using Game;
-using WSA.GL;
 using Utils;
 
 internal class Global

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using dorveno;
-using dorveno.wboglobal;
+using static dorveno.wboglobal;
 using UnityEngine;
 using UnityEngine.UI;
 using wbotanklist;

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using dorveno;
-using wbogame;
-using dorveno.Enums;
 using DG.Tweening;
 
 /// <summary>

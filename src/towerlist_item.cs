@@ -1,6 +1,6 @@
 using UnityEngine;
 using dorveno;
-using dorveno.wboglobal;
+using static dorveno.wboglobal;
 
 /// <summary>
 /// One carousel entry; it moves its tower view onto the shared podium while selected and back into

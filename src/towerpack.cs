@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Linq;
 using UnityEngine.UI;
 using dorveno;
-using dorveno.wboglobal;
+using static dorveno.wboglobal;
 
 /// <summary>
 /// Deck panel: one card per slot in the active tower pack, with negative slot values shown as empty

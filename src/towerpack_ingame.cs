@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using dorveno;
 using dorveno.ui;
-using dorveno.wboglobal;
+using static dorveno.wboglobal;
 using DG.Tweening;
 
 

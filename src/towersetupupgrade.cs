@@ -13,7 +13,7 @@ public class towersetupupgrade : MonoBehaviour {
     public GameObject pnlUpgradePrice;
     public GameObject pnlRevivePrice;
 
-    tower m_dbtowerData;
+    StaticData.tower m_dbtowerData;
 
     ButtonContentAnimator m_upgradeBtn;
 

@@ -69,8 +69,8 @@ namespace LevelObjects
             poolContainer = new GameObject("$pool");
             DontDestroyOnLoad(poolContainer);
 
-            m_effectsPool = new ObjectsPool();
-            m_bulletsPool = new ObjectsPool();
+            m_effectsPool = new ObjectsPool(poolContainer.transform);
+            m_bulletsPool = new ObjectsPool(poolContainer.transform);
 
             if (m_towers == null) {
 				m_towers = new List<TowerItem> ();
@@ -98,8 +98,8 @@ namespace LevelObjects
             if (m_bulletsPool != null)
                 m_bulletsPool.Cleanup();
 
-            m_effectsPool = new ObjectsPool();
-            m_bulletsPool = new ObjectsPool();
+            m_effectsPool = new ObjectsPool(poolContainer.transform);
+            m_bulletsPool = new ObjectsPool(poolContainer.transform);
         }
 
         public void Cleanup2()

@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using dorveno;
-using wbogame;
-using game;
 
 
 namespace UI

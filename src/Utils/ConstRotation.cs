@@ -1,8 +1,5 @@
 using System.Security.Cryptography;
-using RSG;
 using UnityEngine;
-using wbogame;
-using utils.xml.extensions;
 
 namespace Utils
 {

@@ -1,11 +1,9 @@
-using Stores;
 using System;
 using System.Linq;
 using UI.Battle;
 using UnityEngine;
 using UnityEngine.UI;
 using dorveno;
-using wboglobal;
 
 public class enemyscount_update : MonoBehaviour
 {

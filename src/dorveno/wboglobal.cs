@@ -7,7 +7,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using UnityEngine.Analytics;
-using SA.Common.Models;
 
 namespace dorveno {
     public class wboglobal : MonoBehaviour {

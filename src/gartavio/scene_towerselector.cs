@@ -116,7 +116,7 @@ namespace gartavio
 
 					// The icon and amount shown on Buy follow the price currency: cubes or coins.
 					wboglobal.Price pp = wboglobal.GData.GetTowerPrice();
-					if (pp.type == wboglobal.ECurrencyType.CUBE)
+					if (pp.type == wboglobal.ptype.GOLDCUBE)
 					{
 						iconCoin.gameObject.SetActive(false);
 						iconCube.gameObject.SetActive(true);

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Analytics;
 using dorveno;
-using dorveno.wboglobal;
+using static dorveno.wboglobal;
 
 namespace gartavio
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using StaticData;
 using MMO;
-using BehaviorMachine;
 
 namespace dorveno.Interactors
 {

@@ -1,5 +1,4 @@
 using System;
-using BehaviorMachine;
 using UnityEngine;
 
 namespace dorveno.Interactors

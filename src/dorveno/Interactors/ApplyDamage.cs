@@ -1,5 +1,4 @@
 using StaticData;
-using BehaviorMachine;
 using UnityEngine;
 
 namespace dorveno.Interactors

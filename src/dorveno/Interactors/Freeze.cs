@@ -1,4 +1,3 @@
-using BehaviorMachine;
 
 namespace dorveno.Interactors
 {

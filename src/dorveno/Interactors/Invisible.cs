@@ -1,5 +1,4 @@
 using dorveno;
-using BehaviorMachine;
 using UnityEngine;
 
 namespace dorveno.Interactors

@@ -1,4 +1,3 @@
-using BehaviorMachine;
 using UnityEngine;
 
 namespace dorveno.Interactors

@@ -1,5 +1,5 @@
 using dorveno;
-using dorveno.wboglobal;
+using static dorveno.wboglobal;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
