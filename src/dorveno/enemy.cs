@@ -206,6 +206,8 @@ namespace dorveno
 
             this.die = false;
 
+            isdeath = false;
+
             findbonus = false;
 
             this.gameObject.SetActive(true); 

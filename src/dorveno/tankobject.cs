@@ -42,6 +42,8 @@ namespace dorveno
         public weapon.BaseWeapon CurrWeapon { get { return m_currWeapon; } }
         public weapon.BaseWeapon AltWeapon { get { return m_altWeapon; } }
         public weapon.BaseWeapon SpecWeapon { get { return m_specWeapon; } }
+        // ATTACK_COOLDOWN, per mille; 1000 until the param is added (the main weapon is built in Awake).
+        public int AttackSpeed { get { try { return RoleParams.GetVal(EParamType.ATTACK_COOLDOWN); } catch { return 1000; } } }
         public void AnimateShoot()
         {
 

@@ -49,6 +49,7 @@ namespace WBOffline.dialogs
             this.m_button.onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnClick));
             this.m_rewardCobe.text = this.m_addCubeForWatch.ToString();
             this.m_rewardSilver.text = this.m_addSilverForWatch.ToString();
+            this.Init();
         }
 
         public void Init()

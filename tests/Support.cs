@@ -1,0 +1,42 @@
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// The engine stand-in is one global state, as Unity's is: tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Starts the game the way play does, with its PlayerPrefs in a folder of its own.</summary>
+public static class Support
+{
+    static Support()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "tanktd-tests-" + System.Environment.ProcessId);
+        if (Directory.Exists(dir))
+            Directory.Delete(dir, true);
+        Play.Host.Setup(dir);
+    }
+
+    /// <summary>A first start: no stored prefs, and the next wboglobal.GData read builds a new save.</summary>
+    public static void FreshSave()
+    {
+        PlayerPrefs.DeleteAll();
+        typeof(dorveno.wboglobal).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        Time.timeScale = 1f;
+        Engine.Errors.Clear();
+    }
+
+    /// <summary>Loads a scene as the game does; it takes effect on the next frame.</summary>
+    public static void Load(string scene)
+    {
+        SceneManager.LoadScene(scene);
+        Engine.Step();
+    }
+
+    /// <summary>Runs one typed command, as a player would type it into play.</summary>
+    public static void Type(string command)
+    {
+        Play.Commands.Execute(command);
+    }
+}
