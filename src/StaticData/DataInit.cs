@@ -131,10 +131,6 @@ namespace StaticData
             add_weapon(12, "spec_airstrike",      10f,     3,  3,    10,    3,   0f,     2);
             add_weapon(13, "tower_flame",         1f,      1,  0,    14,    1,   0f,     0);
             add_weapon(14, "tower_mortar",        2f,      1,  0,    15,    1,   0f,     0);
-
-            add_weapon_type(1, "shot");
-            add_weapon_type(2, "turret");
-            add_weapon_type(3, "airstrike");
         }
 
         void add_bullet(int id, string name, int bullet_type_id, float speed, float explosion_radius, int power, float life_time, int interactor_id)
@@ -337,14 +333,6 @@ namespace StaticData
                 weapon_type_id = new Variant<int>(weapon_type_id),
                 scatter = new Variant<float>(scatter),
                 is_alt = new Variant<int>(is_alt)
-            });
-        }
-
-        void add_weapon_type(int id, string name)
-        {
-            weapon_type.Add(id, new weapon_type() {
-                id = new Variant<int>(id),
-                name = new Variant<string>(name)
             });
         }
     }
