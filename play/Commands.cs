@@ -32,7 +32,8 @@ namespace Play
   drag POINT POINT           press, move and release
   where NAME                 the screen point of a named object
   scene                      the loaded scene
-POINT is X Y (screen pixels), world X Z (a ground point), or NAME.";
+POINT is X Y (screen pixels), world X Z (a ground point), or NAME.
+NAME#N picks the Nth of several objects sharing a name (cards copied from one template).";
 
         static readonly Dictionary<string, Touch> s_touches = new Dictionary<string, Touch>();
 
@@ -113,15 +114,21 @@ POINT is X Y (screen pixels), world X Z (a ground point), or NAME.";
             return true;
         }
 
-        /// <summary>The first object with that name (or path a/b), an active one if there is one.</summary>
+        /// <summary>
+        /// The first object with that name (or path a/b), an active one if there is one; NAME#N is the
+        /// Nth of the objects sharing a name, as copies from one template do.
+        /// </summary>
         static GameObject Find(string name, bool activeOnly)
         {
+            int nth = 1, hash = name.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out nth))
+                name = name.Substring(0, hash);
             GameObject hidden = null;
             foreach (GameObject go in Engine.LiveObjects())
             {
                 if (!Matches(go.transform, name.Split('/')))
                     continue;
-                if (go.activeInHierarchy)
+                if (go.activeInHierarchy && --nth == 0)
                     return go;
                 if (!activeOnly && hidden == null)
                     hidden = go;

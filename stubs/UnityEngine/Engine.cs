@@ -398,7 +398,7 @@ namespace UnityEngine
                     Deactivate(go.transform);
                 DestroyTree(go.transform);
                 if (go.transform.m_parent != null)
-                    go.transform.m_parent.m_children.Remove(go.transform);
+                    RemoveRef(go.transform.m_parent.m_children, go.transform);
             }
             else if (obj is Component && !(obj is Transform))
             {
@@ -412,38 +412,53 @@ namespace UnityEngine
                         Send(b, "OnDestroy", null);
                 }
                 c.m_destroyed = true;
-                c.m_gameObject.m_components.Remove(c);
+                RemoveRef(c.m_gameObject.m_components, c);
                 Forget(c);
             }
             else
                 obj.m_destroyed = true;
         }
 
+        /// <summary>Every OnDestroy of the tree runs while its objects can still find each other; then they are gone.</summary>
         static void DestroyTree(Transform t)
         {
-            foreach (Transform child in t.m_children.ToArray())
-                DestroyTree(child);
-            foreach (Component c in t.m_gameObject.m_components.ToArray())
+            List<GameObject> tree = t.m_gameObject.GetComponentsInChildren<Transform>(true).Select(x => x.m_gameObject).Reverse().ToList();
+            foreach (GameObject go in tree)
+                foreach (Component c in go.m_components.ToArray())
+                {
+                    MonoBehaviour b = c as MonoBehaviour;
+                    if (b != null && b.m_awoken && !b.m_destroyed)
+                        Send(b, "OnDestroy", null);
+                }
+            foreach (GameObject go in tree)
             {
-                MonoBehaviour b = c as MonoBehaviour;
-                if (b != null && b.m_awoken && !b.m_destroyed)
-                    Send(b, "OnDestroy", null);
-                c.m_destroyed = true;
-                Forget(c);
+                foreach (Component c in go.m_components)
+                {
+                    c.m_destroyed = true;
+                    Forget(c);
+                }
+                go.m_destroyed = true;
+                RemoveRef(s_objects, go);
             }
-            t.m_gameObject.m_destroyed = true;
-            s_objects.Remove(t.m_gameObject);
+        }
+
+        /// <summary>A destroyed object equals null, so the engine's own lists drop objects by reference.</summary>
+        internal static void RemoveRef<T>(List<T> list, T item) where T : class
+        {
+            int i = list.FindIndex(x => ReferenceEquals(x, item));
+            if (i >= 0)
+                list.RemoveAt(i);
         }
 
         static void Forget(Component c)
         {
-            s_components.Remove(c);
+            RemoveRef(s_components, c);
             MonoBehaviour b = c as MonoBehaviour;
             if (b == null)
                 return;
-            s_behaviours.Remove(b);
-            s_invokes.RemoveAll(i => i.owner == b);
-            s_coroutines.RemoveAll(r => r.m_owner == b);
+            RemoveRef(s_behaviours, b);
+            s_invokes.RemoveAll(i => ReferenceEquals(i.owner, b));
+            s_coroutines.RemoveAll(r => ReferenceEquals(r.m_owner, b));
         }
 
         // ---------------------------------------------------------------- scenes

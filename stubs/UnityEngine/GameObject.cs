@@ -375,7 +375,7 @@ namespace UnityEngine
             Quaternion rot = rotation;
             Vector3 scale = lossyScale;
             if (m_parent != null)
-                m_parent.m_children.Remove(this);
+                Engine.RemoveRef(m_parent.m_children, this);
             m_parent = p;
             if (p != null)
                 p.m_children.Add(this);
@@ -417,7 +417,7 @@ namespace UnityEngine
         {
             if (m_parent == null)
                 return;
-            m_parent.m_children.Remove(this);
+            Engine.RemoveRef(m_parent.m_children, this);
             m_parent.m_children.Add(this);
         }
 

@@ -1,0 +1,252 @@
+using System.Collections.Generic;
+using System.Linq;
+using dorveno;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The menu jobs (issue 6), driven through play's scenes the way a player types them.
+/// </summary>
+public class MenuTests
+{
+    /// <summary>The live object of that name, an active one if there is one.</summary>
+    static GameObject Obj(string name)
+    {
+        var all = Engine.LiveObjects().Where(o => o.name == name).ToList();
+        return all.FirstOrDefault(o => o.activeInHierarchy) ?? all.First();
+    }
+
+    static bool Shown(string name)
+    {
+        return Obj(name).activeInHierarchy;
+    }
+
+    [Fact]
+    public void BuyingATowerWithEnoughCoinsFlipsBuyToStartAndOwnsIt()
+    {
+        Support.FreshSave();
+        Support.Load("selecttowerset");
+        Support.Type("press CloseStarterKit");
+        Support.Type("scroll TowerCarousel -300");
+        Support.Type("wait 0.1");
+        Assert.Equal(2, wboglobal.GData.selectedTowerDBID);
+        Assert.True(Shown("Buy"));
+        Assert.Equal("150", Obj("Buy").transform.FindChild("Text").GetComponent<Text>().text);
+
+        Support.Type("press Buy");
+
+        Assert.Contains(2, wboglobal.GData.avaliableTowersDBID);
+        Assert.Equal(50, wboglobal.GData.silvercoin);
+        Assert.False(Shown("Buy"));
+        Assert.True(Shown("Start"));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void NotEnoughCubesRefusesTheBuy()
+    {
+        Support.FreshSave();
+        Support.Load("selecttowerset");
+        Support.Type("scroll TowerCarousel -600");
+        Support.Type("wait 0.1");
+        Assert.Equal(3, wboglobal.GData.selectedTowerDBID);
+
+        Support.Type("press Buy");
+
+        Assert.DoesNotContain(3, wboglobal.GData.avaliableTowersDBID);
+        Assert.Equal(10, wboglobal.GData.goldcube);
+        Assert.True(Shown("Buy"));
+        Assert.False(Obj("AddRemove").GetComponent<Button>().interactable);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void AddRemoveChangesThePackAndItsCards()
+    {
+        Support.FreshSave();
+        wboglobal.GData.avaliableTowersDBID.Add(2);
+        Support.Load("selecttowerset");
+        Support.Type("scroll TowerCarousel -300");
+        Support.Type("wait 0.1");
+        var cards = Obj("TowerPack").GetComponentsInChildren<towercard>();
+        Assert.False(cards[1].towerImage.gameObject.activeSelf);
+
+        Support.Type("press AddRemove");
+        Assert.Equal(new List<int> { 1, 2, -1, -1, -1, -1 }, wboglobal.GData.activeTowerPack);
+        Assert.True(cards[1].towerImage.gameObject.activeSelf);
+        Assert.True(Shown("RemoveText"));
+
+        Support.Type("press AddRemove");
+        Assert.Equal(new List<int> { 1, -1, -1, -1, -1, -1 }, wboglobal.GData.activeTowerPack);
+        Assert.False(cards[1].towerImage.gameObject.activeSelf);
+        Assert.True(Shown("AddText"));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void PressingACardTakesItsTowerOutOfThePack()
+    {
+        Support.FreshSave();
+        Support.Load("selecttowerset");
+        Support.Type("wait 0.1");
+        Assert.True(Shown("RemoveText"));
+
+        Support.Type("press Card(Clone)");
+
+        Assert.Equal(new List<int> { -1, -1, -1, -1, -1, -1 }, wboglobal.GData.activeTowerPack);
+        Assert.False(Obj("TowerPack").GetComponentsInChildren<towercard>()[0].towerImage.gameObject.activeSelf);
+        Assert.True(Shown("AddText"));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void ALockedDungeonsStartIsNotInteractable()
+    {
+        Support.FreshSave();
+        wboglobal.GData.selectedDungeonDBID = 3;
+        Support.Load("selectdungeon");
+        Support.Type("wait 0.1");
+
+        Support.Type("press Start");
+
+        Assert.False(Obj("Start").GetComponent<Button>().interactable);
+        Assert.Equal("Stone Pass", Obj("DungeonName").GetComponent<Text>().text);
+        Assert.Equal("selectdungeon", SceneManager.GetActiveScene().name);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void ClaimingAnExperienceRewardPaysItOnce()
+    {
+        Support.FreshSave();
+        wboglobal.GData.expirience = 20;
+        Support.Load("selectcharacter");
+        Support.Type("press ExpRating");
+        Assert.False(Obj("ClaimReward3").GetComponent<Button>().interactable);
+
+        Support.Type("press ClaimReward1");
+        Support.Type("press ClaimReward1");
+
+        Assert.Equal(250, wboglobal.GData.silvercoin);
+        Assert.Equal(new List<int> { 1 }, wboglobal.GData.givedExpReward);
+        Assert.False(Shown("ClaimReward1"));
+        Assert.Equal("50", Obj("ExpReward1").GetComponent<expratingitem>().silverReward.text);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void AWatchedRewardedVideoPaysAndLocksTheStepForEightHours()
+    {
+        Support.FreshSave();
+        Support.Load("selecttowerset");
+        Support.Type("press FreeMoney");
+        Assert.False(Obj("WatchVideo2").GetComponent<Button>().interactable);
+
+        Support.Type("press WatchVideo1");
+        Support.Type("wait 0.1");
+
+        Assert.Equal(11, wboglobal.GData.goldcube);
+        Assert.Equal(250, wboglobal.GData.silvercoin);
+        Assert.False(Obj("WatchVideo1").GetComponent<Button>().interactable);
+        Assert.Equal("8:00:00", Obj("WatchVideo1").transform.FindChild("Timer").GetComponent<Text>().text);
+        Assert.True(Obj("WatchVideo2").GetComponent<Button>().interactable);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void OptionsApplyStoresAndAppliesTheChoices()
+    {
+        Support.FreshSave();
+        Support.Load("selectseason");
+        Support.Type("press Options");
+        Assert.False(Shown("SeasonMenu"));
+        Support.Type("pick SoundList 1");
+        Support.Type("toggle ShowFps on");
+
+        Support.Type("press OptionsApply");
+        Support.Type("wait 0.1");
+
+        Assert.Equal(1, wboglobal.GData.m_sound);
+        Assert.Equal(0f, AudioListener.volume);
+        Assert.Equal(1, PlayerPrefs.GetInt("show_fps"));
+        Assert.False(Shown("OptionsDlg"));
+        Assert.True(Shown("SeasonMenu"));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TrainingPausesTheGameAndWalksItsLessons()
+    {
+        Support.FreshSave();
+        Support.Load("selectdungeon");
+        Support.Type("press Training");
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(Shown("Lesson1"));
+
+        Support.Type("press TrainingNext");
+        Support.Type("press TrainingNext");
+        Assert.True(Shown("Lesson3"));
+        Assert.False(Shown("TrainingNext"));
+        Support.Type("press TrainingLast");
+
+        Assert.False(Shown("TrainingDlg"));
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TheBuyCoinsDialogOpensInPlaceOfTheMenuAndCloses()
+    {
+        Support.FreshSave();
+        Support.Load("selecttowerset");
+        Support.Type("press CloseStarterKit");
+
+        Support.Type("press BuyCoins");
+        Assert.True(Shown("GoldPage"));
+        Assert.False(Shown("Header"));
+        Support.Type("press CloseBuyCoins");
+
+        Assert.False(Shown("BuyCoinsDlg"));
+        Assert.True(Shown("Header"));
+        Assert.True(Shown("TowerMenu"));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TheStarterKitOpensOnTheFirstEntryOnly()
+    {
+        Support.FreshSave();
+        Support.Load("selecttowerset");
+        Assert.True(Shown("StarterKitDlg"));
+        Support.Type("press CloseStarterKit");
+
+        Support.Load("selecttowerset");
+
+        Assert.False(Shown("StarterKitDlg"));
+        Assert.False(wboglobal.GData.isafirstenter);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void BackAndStartLeadThroughTheMenus()
+    {
+        Support.FreshSave();
+        wboglobal.GData.selectedDungeonDBID = 2;
+        Support.Load("selectseason");
+        var visited = new List<string>();
+        foreach (string button in new[] { "Start", "Start", "Back", "Seasons", "Back" })
+        {
+            Support.Type("wait 0.1");
+            Support.Type("press " + button);
+            visited.Add(SceneManager.GetActiveScene().name);
+        }
+        Support.Load("selecttowerset");
+        Support.Type("press MainMenu");
+        visited.Add(SceneManager.GetActiveScene().name);
+
+        Assert.Equal(new[] { "selectdungeon", "selecttowerset", "selectdungeon", "selectseason", "selectcharacter", "selectcharacter" }, visited);
+        Assert.Empty(Engine.Errors);
+    }
+}
