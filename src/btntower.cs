@@ -28,7 +28,7 @@ public class btntower : MonoBehaviour
     }
     void MoneyChange()
     {
-        GetComponentInChildren<ButtonContentAnimator>().interactable = dorveno.wboglobal.GData.isEnoughEnergyCoins(setupPrice);
+        GetComponentInChildren<ButtonContentAnimator>(true).interactable = dorveno.wboglobal.GData.isEnoughEnergyCoins(setupPrice);
     }
     public void TowerClick()
     {

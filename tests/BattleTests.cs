@@ -1,0 +1,241 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using dorveno;
+using dorveno.bullets;
+using dorveno.ui;
+using LevelObjects;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The battle (issues 4 and 7): dorveno.game with the scripts it joins, in play's "dungeon02" scene,
+/// played through typed commands. Dungeon 2: wave 1 is three light enemies (60 hp, spawnlimit 2),
+/// wave 2 two light ones and a boss; the start energy is 100 and the cannon tower costs 30.
+/// </summary>
+public class BattleTests
+{
+    static void StartDungeon2()
+    {
+        Support.FreshSave();
+        Support.Type("choose tank 44");
+        Support.Type("choose dungeon 2");
+        Support.Load("dungeon02");
+        s_spawns.Clear();
+        s_seen.Clear();
+    }
+
+    static bool RunUntil(Func<bool> done, float seconds)
+    {
+        for (float t = 0; t < seconds; t += Engine.FrameTime)
+        {
+            if (done())
+                return true;
+            Engine.Step();
+        }
+        return done();
+    }
+
+    static enemy[] Alive()
+    {
+        return game.Instance.allenemys.Where(e => e.gameObject.activeSelf).ToArray();
+    }
+
+    static Vector3 At(string name)
+    {
+        return GameObject.Find(name).transform.position;
+    }
+
+    static readonly List<Vector3> s_spawns = new List<Vector3>();
+    static readonly HashSet<enemy> s_seen = new HashSet<enemy>();
+
+    /// <summary>Runs the battle noting where each enemy comes in and, with kill, killing it there (as damage does).</summary>
+    static bool Fight(float seconds, bool kill, Func<bool> done)
+    {
+        return RunUntil(() =>
+        {
+            s_seen.RemoveWhere(e => !e.gameObject.activeSelf);
+            foreach (enemy e in Alive())
+            {
+                if (s_seen.Add(e))
+                    s_spawns.Add(e.transform.position);
+                if (kill)
+                {
+                    e.RoleParams.SetVal(EParamType.HP, 0);
+                    s_seen.Remove(e);
+                }
+            }
+            return done();
+        }, seconds);
+    }
+
+    static void AllCameAt(params string[] points)
+    {
+        Assert.All(s_spawns, p => Assert.Contains(points, n => Vector3.Distance(p, At(n)) < 1));
+        s_spawns.Clear();
+    }
+
+    [Fact]
+    public void WavesSpawnAtTheirPointsEndWithRewardsAndTheLastOneWinsTheDungeon()
+    {
+        StartDungeon2();
+        Assert.True(beginwavedlg.isActive);
+        Assert.Equal(100, wboglobal.GData.energycoin);
+
+        Engine.Run(4.5f);
+        Assert.Empty(game.Instance.allenemys);
+        Assert.True(Fight(1, false, () => game.Instance.allenemys.Count > 0));
+        Assert.False(beginwavedlg.isActive);
+        Assert.Equal(3, game.enemyCount);
+        Assert.Equal("<color=red>3</color>", GameObject.Find("enemyCount").GetComponent<Text>().text);
+        Fight(8, false, () => false);
+        Assert.Equal(2, Alive().Length);
+
+        Assert.True(Fight(10, true, () => game.currentWave == 2));
+        Assert.Equal(3, s_spawns.Count);
+        AllCameAt("botSpawnA", "botSpawnB");
+        Assert.Equal(2, game.Instance.allenemys.Count);
+        Assert.True(endwavedlg.isActive);
+        Assert.Equal(200 + 30 + 3 * 5, wboglobal.GData.silvercoin);
+        Assert.Equal(100 + 3 * 5 + 20, wboglobal.GData.energycoin);
+
+        Assert.True(RunUntil(() => game.enemyCount == 3, 11));
+        Assert.False(endwavedlg.isActive);
+        Assert.Equal(0, game.Instance.reward_insilvercoin);
+        Engine.Step();
+        Assert.NotNull(GameObject.Find("bossHpBar(Clone)"));
+        Assert.True(Fight(15, true, () => game.currentWave == 3));
+        AllCameAt("botSpawnA", "botSpawnC");
+        Engine.Step();
+
+        Assert.True(endwavedlg.isActive);
+        Assert.NotNull(GameObject.Find("dungeonSuccess"));
+        Assert.Equal(1, wboglobal.GData.getDungeonWins(2));
+        Assert.Contains(3, wboglobal.GData.avaliableDungeonsDBID);
+        Assert.Equal(10 + 1 + 1 + 5, wboglobal.GData.goldcube);
+        Assert.Equal(245 + 40 + 30 + 100, wboglobal.GData.silvercoin);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void ADeadPlayerMayPayToContinueAndALostBaseEndsTheBattle()
+    {
+        StartDungeon2();
+        Engine.Run(1);
+        Support.Type("stick move 1 0");
+        Engine.Run(1);
+        Support.Type("stick move off");
+        Engine.Run(0.1f);
+
+        game.mplayer.RoleParams.SetVal(EParamType.HP, 0);
+        Engine.Step();
+        Assert.True(game.playerdie);
+        Assert.False(game.mplayer.gameObject.activeSelf);
+        Assert.True(endgamedlg.isActive);
+        Assert.True(RunUntil(() => Time.timeScale == 0, 3));
+        Assert.Equal("5", GameObject.Find("continueGoldPrice").transform.Find("Text").GetComponent<Text>().text);
+
+        Support.Type("press btnContinue");
+        Assert.False(endgamedlg.isActive);
+        Assert.False(game.playerdie);
+        Assert.True(game.mplayer.gameObject.activeSelf);
+        Assert.Equal(At("playerSpawn"), game.mplayer.transform.position);
+        Assert.Equal(100, game.mplayer.RoleParams.GetVal(EParamType.HP));
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(10 - 5, wboglobal.GData.goldcube);
+
+        game.pbase.RoleParams.SetVal(EParamType.HP, 0);
+        Assert.True(gameoverdlg.isActive);
+        Assert.Equal(0f, GameObject.Find("baseHpFill").GetComponent<Image>().fillAmount);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void ThePlayersShotsKillAnEnemyForItsRewardAndAPlacedTowerShootsToo()
+    {
+        StartDungeon2();
+        Support.Type("wait 6");
+        Assert.Equal(3, game.enemyCount);
+
+        Support.Type("stick attack 0 1");
+        enemy first = game.Instance.allenemys[0];
+        Assert.True(RunUntil(() => first.RoleParams.GetVal(EParamType.HP) < 60, 10));
+        // The hit's ApplyDamage interactor hangs its view under the target until it expires (0.5 s).
+        Assert.Single(first.GetComponentsInChildren<InteractorView>());
+        Engine.Run(0.6f);
+        Assert.Empty(first.GetComponentsInChildren<InteractorView>());
+        first.RoleParams.SetVal(EParamType.HP, 20);
+        Assert.True(RunUntil(() => !first.gameObject.activeSelf, 3));
+        Assert.Equal(5, game.Instance.reward_insilvercoin);
+        Assert.Equal(105, wboglobal.GData.energycoin);
+        Support.Type("stick attack off");
+
+        Support.Type("press card(Clone)");
+        Assert.Equal(game.GameMode.TowerSetup, game.Instance.gameMode);
+        Assert.Equal(0f, Time.timeScale);
+        Support.Type("drag tower_container(Clone) world 480 512");
+        Support.Type("press btnTowerOk");
+        Assert.Equal(game.GameMode.Normal, game.Instance.gameMode);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(105 - 30, wboglobal.GData.energycoin);
+        tower t = Assert.Single(game.Instance.plTowers);
+        Assert.True(Vector3.Distance(new Vector3(480, 0, 512), t.transform.position) < 0.01f);
+
+        // The player holds fire now: a drop in an enemy's hp is the tower's doing.
+        Dictionary<enemy, int> hp = game.Instance.allenemys.ToDictionary(e => e, e => e.gameObject.activeSelf ? e.RoleParams.GetVal(EParamType.HP) : 60);
+        Assert.True(RunUntil(() => Engine.FindAll<simple_bullet>().Any(b => b.ownerCaster == t), 5));
+        Assert.True(RunUntil(() => Alive().Any(e => e.RoleParams.GetVal(EParamType.HP) < (hp.ContainsKey(e) ? hp[e] : 60)), 5));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TowersGoOnlyWhereNothingStandsAndATappedTowerUpgrades()
+    {
+        StartDungeon2();
+        Support.Type("press card(Clone)");
+        Assert.Equal(game.GameMode.Normal, game.Instance.gameMode);
+
+        Support.Type("wait 6");
+        Support.Type("press card(Clone)");
+        Support.Type("drag tower_container(Clone) world 500 500");
+        Assert.False(GameObject.Find("btnTowerOk").GetComponent<Button>().interactable);
+        Support.Type("press btnTowerCancel");
+        Assert.Empty(game.Instance.plTowers);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(100, wboglobal.GData.energycoin);
+
+        Support.Type("press card(Clone)");
+        Support.Type("drag tower_container(Clone) world 480 512");
+        Support.Type("press btnTowerOk");
+        Support.Type("tap tower_1(Clone)");
+        Assert.Equal(game.GameMode.TowerUpgrade, game.Instance.gameMode);
+        Assert.Equal("50", GameObject.Find("upgradePrice").GetComponent<Text>().text);
+        Support.Type("press btnTowerUpgrade");
+        Assert.Equal(1, game.Instance.plTowers[0].upgradeLevel);
+        Assert.Equal(200 - 50, wboglobal.GData.silvercoin);
+        Assert.Equal(game.GameMode.Normal, game.Instance.gameMode);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void DrivingOverABonusGivesItsWeaponForTheAltFireButton()
+    {
+        StartDungeon2();
+        game.mplayer.RoleParams.SetVal(EParamType.HP, 40);
+        // bonusHp, 12 units south and 10 west of the spawn, always grows the "hp" pickup.
+        Support.Type("stick move -1 0");
+        Engine.Run(1.2f);
+        Support.Type("stick move 0 1");
+        Engine.Run(1);
+        Support.Type("stick move off");
+        Assert.Equal("alt_add_hp", StaticDb.Instance.weapon[game.mplayer.AltWeapon.Id].name.Value);
+        Assert.False(game.Instance.currbonuses[0].haveBonus);
+
+        Support.Type("press btnAltFire");
+        Engine.Run(0.1f);
+        Assert.Equal(40 + 50, game.mplayer.RoleParams.GetVal(EParamType.HP));
+        Assert.Null(game.mplayer.AltWeapon);
+        Assert.Empty(Engine.Errors);
+    }
+}
