@@ -50,7 +50,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) { m_calls.Add(call); }
         public void RemoveListener(UnityAction call) { m_calls.Remove(call); }
-        public void RemoveAllListeners() { m_calls.Clear(); }
 
         /// <summary>Wires a call the way a scene file holds it (the start program builds scenes with it).</summary>
         public void AddPersistentListener(UnityAction call)
@@ -103,9 +102,8 @@ namespace UnityEngine.EventSystems
     {
         public static EventSystem current { get; set; }
 
-        public GameObject currentSelectedGameObject { get; private set; }
-
-        public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
+        /// <summary>Nothing is selected here: the typed commands click buttons without selecting them.</summary>
+        public GameObject currentSelectedGameObject { get { return null; } }
 
         protected override void OnEnable() { current = this; }
 
@@ -116,14 +114,9 @@ namespace UnityEngine.EventSystems
         }
     }
 
-    public class BaseEventData
+    public class PointerEventData
     {
-        public BaseEventData(EventSystem eventSystem) { }
-    }
-
-    public class PointerEventData : BaseEventData
-    {
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+        public PointerEventData(EventSystem eventSystem) { }
 
         public Vector2 position { get; set; }
         public int pointerId { get; set; }

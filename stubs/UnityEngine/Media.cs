@@ -32,12 +32,6 @@ namespace UnityEngine
 
         public void SetTextureOffset(string name, Vector2 offset) { m_offsets[name] = offset; }
         public void SetColor(string name, Color value) { m_colors[name] = value; }
-
-        public Color GetColor(string name)
-        {
-            Color c;
-            return m_colors.TryGetValue(name, out c) ? c : Color.white;
-        }
     }
 
     public class Renderer : Component
@@ -48,12 +42,6 @@ namespace UnityEngine
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
         public bool isVisible { get { return m_Enabled && gameObject.activeInHierarchy; } }
-
-        public Material sharedMaterial
-        {
-            get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
-            set { m_Materials = new[] { value }; m_instanced = false; }
-        }
 
         /// <summary>Like Unity, the first read gives this renderer its own copies of its materials.</summary>
         public Material[] materials
@@ -129,8 +117,6 @@ namespace UnityEngine
     public class CanvasGroup : Component
     {
         public float alpha = 1f;
-        public bool interactable = true;
-        public bool blocksRaycasts = true;
     }
 
     public class Texture : Object
@@ -184,14 +170,12 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public bool loop;
-        public float volume = 1f;
         [NonSerialized] bool m_playing;
         [NonSerialized] double m_startTime;
 
         public bool isPlaying
         {
-            get { return m_playing && clip != null && (loop || Engine.s_unscaledTime - m_startTime < clip.length); }
+            get { return m_playing && clip != null && Engine.s_unscaledTime - m_startTime < clip.length; }
         }
 
         public void Play()

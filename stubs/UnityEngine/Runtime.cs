@@ -16,8 +16,6 @@ namespace UnityEngine
         public static float time { get { return (float)(Engine.s_inFixed ? Engine.s_fixedTime : Engine.s_time); } }
         public static float deltaTime { get { return Engine.s_inFixed ? fixedDeltaTime : Engine.s_deltaTime; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float unscaledTime { get { return (float)Engine.s_unscaledTime; } }
-        public static int frameCount { get { return Engine.s_frame; } }
 
         public static float timeScale
         {
@@ -62,11 +60,6 @@ namespace UnityEngine
         public static Vector3 mousePosition { get { return Engine.s_mouse; } }
         public static int touchCount { get { return Engine.s_touches.Length; } }
         public static Touch[] touches { get { return (Touch[])Engine.s_touches.Clone(); } }
-
-        public static Touch GetTouch(int index)
-        {
-            return Engine.s_touches[index];
-        }
 
         public static bool GetMouseButton(int button)
         {
@@ -138,7 +131,6 @@ namespace UnityEngine
         public static void SetString(string key, string value) { s_values[key] = value; }
         public static void SetInt(string key, int value) { s_values[key] = value.ToString(); }
         public static bool HasKey(string key) { return s_values.ContainsKey(key); }
-        public static void DeleteKey(string key) { s_values.Remove(key); }
         public static void DeleteAll() { s_values.Clear(); }
 
         public static string GetString(string key) { return GetString(key, string.Empty); }
@@ -216,41 +208,25 @@ namespace UnityEngine
 
     public struct LayerMask
     {
-        public int value;
-
         public static int NameToLayer(string layerName)
         {
             return Array.IndexOf(Engine.s_layers, layerName);
         }
-
-        public static string LayerToName(int layer)
-        {
-            return Engine.s_layers[layer] ?? string.Empty;
-        }
-
-        public static implicit operator int(LayerMask mask) { return mask.value; }
-        public static implicit operator LayerMask(int value) { return new LayerMask { value = value }; }
     }
 
+    /// <summary>There is no renderer here: the level is accepted and changes nothing.</summary>
     public static class QualitySettings
     {
-        static int s_level = 2;
-
-        public static int GetQualityLevel() { return s_level; }
-
-        public static void SetQualityLevel(int index) { s_level = index; }
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { s_level = index; }
+        public static void SetQualityLevel(int index) { }
     }
 
-    public class YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal float m_Seconds;
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
+    public sealed class WaitForEndOfFrame { }
 }
 
 namespace UnityEngine.SceneManagement
@@ -270,7 +246,6 @@ namespace UnityEngine.SceneManagement
 
         public string name { get { return m_name; } }
         public int buildIndex { get { return m_buildIndex; } }
-        public bool IsValid() { return m_buildIndex >= 0; }
     }
 
     public static class SceneManager
