@@ -18,28 +18,9 @@ public class BattleTests
 {
     static void StartDungeon2()
     {
-        Support.FreshSave();
-        Support.Type("choose tank 44");
-        Support.Type("choose dungeon 2");
-        Support.Load("dungeon02");
+        Support.StartDungeon2();
         s_spawns.Clear();
         s_seen.Clear();
-    }
-
-    static bool RunUntil(Func<bool> done, float seconds)
-    {
-        for (float t = 0; t < seconds; t += Engine.FrameTime)
-        {
-            if (done())
-                return true;
-            Engine.Step();
-        }
-        return done();
-    }
-
-    static enemy[] Alive()
-    {
-        return game.Instance.allenemys.Where(e => e.gameObject.activeSelf).ToArray();
     }
 
     static Vector3 At(string name)
@@ -53,10 +34,10 @@ public class BattleTests
     /// <summary>Runs the battle noting where each enemy comes in and, with kill, killing it there (as damage does).</summary>
     static bool Fight(float seconds, bool kill, Func<bool> done)
     {
-        return RunUntil(() =>
+        return Support.RunUntil(() =>
         {
             s_seen.RemoveWhere(e => !e.gameObject.activeSelf);
-            foreach (enemy e in Alive())
+            foreach (enemy e in Support.Alive())
             {
                 if (s_seen.Add(e))
                     s_spawns.Add(e.transform.position);
@@ -90,7 +71,7 @@ public class BattleTests
         Assert.Equal(3, game.enemyCount);
         Assert.Equal("<color=red>3</color>", GameObject.Find("enemyCount").GetComponent<Text>().text);
         Fight(8, false, () => false);
-        Assert.Equal(2, Alive().Length);
+        Assert.Equal(2, Support.Alive().Length);
 
         Assert.True(Fight(10, true, () => game.currentWave == 2));
         Assert.Equal(3, s_spawns.Count);
@@ -100,7 +81,7 @@ public class BattleTests
         Assert.Equal(200 + 30 + 3 * 5, wboglobal.GData.silvercoin);
         Assert.Equal(100 + 3 * 5 + 20, wboglobal.GData.energycoin);
 
-        Assert.True(RunUntil(() => game.enemyCount == 3, 11));
+        Assert.True(Support.RunUntil(() => game.enemyCount == 3, 11));
         Assert.False(endwavedlg.isActive);
         Assert.Equal(0, game.Instance.reward_insilvercoin);
         Engine.Step();
@@ -133,7 +114,7 @@ public class BattleTests
         Assert.True(game.playerdie);
         Assert.False(game.mplayer.gameObject.activeSelf);
         Assert.True(endgamedlg.isActive);
-        Assert.True(RunUntil(() => Time.timeScale == 0, 3));
+        Assert.True(Support.RunUntil(() => Time.timeScale == 0, 3));
         Assert.Equal("5", GameObject.Find("continueGoldPrice").transform.Find("Text").GetComponent<Text>().text);
 
         Support.Type("press btnContinue");
@@ -160,13 +141,13 @@ public class BattleTests
 
         Support.Type("stick attack 0 1");
         enemy first = game.Instance.allenemys[0];
-        Assert.True(RunUntil(() => first.RoleParams.GetVal(EParamType.HP) < 60, 10));
+        Assert.True(Support.RunUntil(() => first.RoleParams.GetVal(EParamType.HP) < 60, 10));
         // The hit's ApplyDamage interactor hangs its view under the target until it expires (0.5 s).
         Assert.Single(first.GetComponentsInChildren<InteractorView>());
         Engine.Run(0.6f);
         Assert.Empty(first.GetComponentsInChildren<InteractorView>());
         first.RoleParams.SetVal(EParamType.HP, 20);
-        Assert.True(RunUntil(() => !first.gameObject.activeSelf, 3));
+        Assert.True(Support.RunUntil(() => !first.gameObject.activeSelf, 3));
         Assert.Equal(5, game.Instance.reward_insilvercoin);
         Assert.Equal(105, wboglobal.GData.energycoin);
         Support.Type("stick attack off");
@@ -184,8 +165,8 @@ public class BattleTests
 
         // The player holds fire now: a drop in an enemy's hp is the tower's doing.
         Dictionary<enemy, int> hp = game.Instance.allenemys.ToDictionary(e => e, e => e.gameObject.activeSelf ? e.RoleParams.GetVal(EParamType.HP) : 60);
-        Assert.True(RunUntil(() => Engine.FindAll<simple_bullet>().Any(b => b.ownerCaster == t), 5));
-        Assert.True(RunUntil(() => Alive().Any(e => e.RoleParams.GetVal(EParamType.HP) < (hp.ContainsKey(e) ? hp[e] : 60)), 5));
+        Assert.True(Support.RunUntil(() => Engine.FindAll<simple_bullet>().Any(b => b.ownerCaster == t), 5));
+        Assert.True(Support.RunUntil(() => Support.Alive().Any(e => e.RoleParams.GetVal(EParamType.HP) < (hp.ContainsKey(e) ? hp[e] : 60)), 5));
         Assert.Empty(Engine.Errors);
     }
 

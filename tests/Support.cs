@@ -1,4 +1,6 @@
+using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -38,5 +40,32 @@ public static class Support
     public static void Type(string command)
     {
         Play.Commands.Execute(command);
+    }
+
+    /// <summary>Dungeon 2 with tank 44, chosen and loaded as the menus do.</summary>
+    public static void StartDungeon2()
+    {
+        FreshSave();
+        Type("choose tank 44");
+        Type("choose dungeon 2");
+        Load("dungeon02");
+    }
+
+    /// <summary>Runs frames until done holds or that much time passed; says whether it holds.</summary>
+    public static bool RunUntil(Func<bool> done, float seconds)
+    {
+        for (float t = 0; t < seconds; t += Engine.FrameTime)
+        {
+            if (done())
+                return true;
+            Engine.Step();
+        }
+        return done();
+    }
+
+    /// <summary>The battle's enemies that are in play now.</summary>
+    public static dorveno.enemy[] Alive()
+    {
+        return dorveno.game.Instance.allenemys.Where(e => e.gameObject.activeSelf).ToArray();
     }
 }

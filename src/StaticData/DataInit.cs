@@ -20,7 +20,7 @@ namespace StaticData
             add_bullet(7,  "alt_mine",            2,   0f,   5f,    50,   60f,  1);
             add_bullet(8,  "alt_revive_objects",  1,   0f,   -1f,   0,    0f,   5);
             add_bullet(9,  "alt_add_damage_mult", 1,   0f,   -1f,   100,  0f,   6);
-            add_bullet(10, "airstrike",           1,   20f,  6f,    30,   0.5f, 1);
+            add_bullet(10, "airstrike",           1,   20f,  6f,    8,    0.5f, 1);
             add_bullet(11, "freeze",              1,   30f,  0f,    0,    1.2f, 7);
             add_bullet(12, "invisible",           1,   0f,   -1f,   0,    0f,   8);
             add_bullet(13, "slow",                1,   30f,  0f,    50,   1.2f, 9);
@@ -110,9 +110,9 @@ namespace StaticData
             add_vehicle(106, "tank_106",    "vehicle_106", "",   0,    1,   0,     120, 55,   55,    25, 300, 0,     12,  0,  0);
 
             //        id dungeon number vehicle hard speed dmg aspeed behavior count gold silver one_gold one_silver weapon timer limit energy_bot energy boss drop_chance drop_count
-            add_waves(1, 2,      1,     20,     60,  40,   3,  20,    2,       3,    0,   30,    0,       5,         1,     3f,   2,    5,         20,    0,   50,         1);
-            add_waves(2, 2,      2,     20,     60,  40,   3,  20,    2,       2,    0,   40,    0,       5,         1,     3f,   0,    5,         20,    0,   50,         1);
-            add_waves(3, 2,      2,     21,     120, 30,   5,  20,    2,       1,    1,   0,     1,       20,        1,     4f,   0,    10,        0,     1,   100,        3);
+            add_waves(1, 2,      1,     20,     60,  40,   6,  20,    0,       3,    0,   30,    0,       5,         1,     3f,   2,    5,         20,    0,   50,         1);
+            add_waves(2, 2,      2,     20,     60,  40,   6,  20,    1,       2,    0,   40,    0,       5,         1,     3f,   0,    5,         20,    0,   50,         1);
+            add_waves(3, 2,      2,     21,     120, 30,   10, 20,    2,       1,    1,   0,     1,       20,        1,     4f,   0,    10,        0,     1,   100,        3);
             add_waves(4, 3,      1,     22,     40,  50,   3,  40,    2,       3,    0,   50,    0,       5,         1,     3f,   0,    5,         20,    0,   50,         1);
             add_waves(5, 4,      1,     21,     150, 30,   8,  30,    1,       2,    1,   60,    1,       20,        1,     4f,   0,    10,        20,    1,   100,        3);
 
