@@ -279,7 +279,10 @@ NAME#N picks the Nth of several objects sharing a name (cards copied from one te
             }
             GameObject go = Find(a[i], true);
             if (go == null)
+            {
+                Console.WriteLine("no object named " + a[i]);
                 return false;
+            }
             p = ScreenOf(go.transform);
             i += 1;
             return true;
