@@ -118,7 +118,7 @@ NAME#N picks the Nth of several objects sharing a name (cards copied from one te
         /// The first object with that name (or path a/b), an active one if there is one; NAME#N is the
         /// Nth of the objects sharing a name, as copies from one template do.
         /// </summary>
-        static GameObject Find(string name, bool activeOnly)
+        public static GameObject Find(string name, bool activeOnly)
         {
             int nth = 1, hash = name.LastIndexOf('#');
             if (hash > 0 && int.TryParse(name.Substring(hash + 1), out nth))

@@ -11,11 +11,10 @@ using Xunit;
 /// </summary>
 public class MenuTests
 {
-    /// <summary>The live object of that name, an active one if there is one.</summary>
+    /// <summary>The live object of that name, an active one if there is one, as the typed commands find it.</summary>
     static GameObject Obj(string name)
     {
-        var all = Engine.LiveObjects().Where(o => o.name == name).ToList();
-        return all.FirstOrDefault(o => o.activeInHierarchy) ?? all.First();
+        return Play.Commands.Find(name, false);
     }
 
     static bool Shown(string name)
