@@ -6,6 +6,7 @@ using dorveno.bullets;
 using dorveno.ui;
 using LevelObjects;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -126,9 +127,84 @@ public class BattleTests
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal(10 - 5, wboglobal.GData.goldcube);
 
+        Assert.True(Support.RunUntil(() => Support.Alive().Length > 0, 10));
         game.pbase.RoleParams.SetVal(EParamType.HP, 0);
         Assert.True(gameoverdlg.isActive);
         Assert.Equal(0f, GameObject.Find("baseHpFill").GetComponent<Image>().fillAmount);
+        // The battle stops behind the dialog: nothing moves until Exit leaves with time running.
+        Assert.Equal(0f, Time.timeScale);
+        Vector3 at = Support.Alive()[0].transform.position;
+        Engine.Run(1);
+        Assert.Equal(at, Support.Alive()[0].transform.position);
+        Support.Type("press gameOverExit");
+        Engine.Step();
+        Assert.Equal("selectcharacter", SceneManager.GetActiveScene().name);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void ThePlayersTurretShootsEnemyAfterEnemy()
+    {
+        Support.FreshSave();
+        wboglobal.GData.avaliableTanksDBID.Add(50);
+        Support.Type("choose tank 50");
+        Support.Type("choose dungeon 2");
+        Support.Load("dungeon02");
+        // Tank 50's special weapon places a turret where the tank stands, here 10 units east of its spawn.
+        Support.Type("stick move 1 0");
+        Engine.Run(1);
+        Support.Type("stick move off");
+        Support.Type("press btnSpecFire");
+        Assert.True(Support.RunUntil(() => GameObject.Find("turret(Clone)") != null, 1));
+        Vector3 t = GameObject.Find("turret(Clone)").transform.position;
+
+        // Wave 1 drives at the base, into the turret's range. Of its last two, once the turret kills
+        // one, the other stands across the turret from the wreck: the turret turns to it and kills it.
+        Assert.True(Support.RunUntil(() => game.enemyCount == 2 && Support.Alive().Length == 2, 60));
+        enemy[] lastTwo = Support.Alive();
+        Assert.True(Support.RunUntil(() => game.enemyCount == 1, 30));
+        enemy wreck = lastTwo.Single(e => !e.gameObject.activeSelf);
+        lastTwo.Single(e => e.gameObject.activeSelf).transform.position = t - (wreck.transform.position - t);
+        Assert.True(Support.RunUntil(() => game.enemyCount == 0, 20));
+    }
+
+    [Fact]
+    public void ATowersFreezeStopsAnEnemyAndItsSlowHalvesItAndTheSpecialWeaponHidesThePlayer()
+    {
+        Support.FreshSave();
+        foreach (int id in new[] { 5, 6 })
+        {
+            wboglobal.GData.avaliableTowersDBID.Add(id);
+            wboglobal.GData.AddTowerToPack(id);
+        }
+        Support.Type("choose tank 44");
+        Support.Type("choose dungeon 2");
+        Support.Load("dungeon02");
+
+        // Tank 44's special weapon makes the player invisible for the interactor's time.
+        Support.Type("press btnSpecFire");
+        Assert.True(Support.RunUntil(() => game.mplayer.invisible, 1));
+        Assert.True(Support.RunUntil(() => !game.mplayer.invisible, StaticDb.Instance.interactor[8].max_time.Value + 1));
+
+        // The freezer (second card) and the slower (third) on wave 1's way.
+        Support.Type("press card(Clone)#2");
+        Support.Type("drag tower_container(Clone) world 480 512");
+        Support.Type("press btnTowerOk");
+        Support.Type("press card(Clone)#3");
+        Support.Type("drag tower_container(Clone) world 480 488");
+        Support.Type("press btnTowerOk");
+        Assert.Equal(2, game.Instance.plTowers.Count);
+
+        enemy frozen = null;
+        Assert.True(Support.RunUntil(() => (frozen = Support.Alive().FirstOrDefault(e => e.tankspeed == 0)) != null, 20));
+        // Frozen, it neither drives nor fires until the freeze ends.
+        Vector3 at = frozen.transform.position;
+        Engine.Run(1.5f);
+        Assert.Equal(at, frozen.transform.position);
+        Assert.True(frozen.CurrWeapon.IsInCooldown());
+        float full = frozen.RoleParams.GetParam(EParamType.MOVE_SPEED).m_iReviveValue;
+        Assert.True(Support.RunUntil(() => Support.Alive().Any(e => e.tankspeed == (int)(full / 2)), 20));
         Assert.Empty(Engine.Errors);
     }
 
@@ -218,5 +294,23 @@ public class BattleTests
         Assert.Equal(40 + 50, game.mplayer.RoleParams.GetVal(EParamType.HP));
         Assert.Null(game.mplayer.AltWeapon);
         Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void ARegrowingBonusRollsEveryType()
+    {
+        StartDungeon2();
+        bonus b = game.Instance.currbonuses.First(x => x.fixedBonusId == -1);
+        b.cooldown = 0;
+        HashSet<string> rolled = new HashSet<string>();
+        // Taken as soon as it grows: the next frame grows a new one.
+        Support.RunUntil(() =>
+        {
+            if (b.haveBonus)
+                rolled.Add(b.m_types.Single(t => t.gameObject.activeSelf).name);
+            b.haveBonus = false;
+            return rolled.Count == b.m_types.Length;
+        }, 30);
+        Assert.Equal(b.m_types.Length, rolled.Count);
     }
 }

@@ -79,7 +79,10 @@ public class SceneClassesTests
         Fire(11, game.mplayer, e);
         Engine.Run(0.3f);
         Assert.Equal(0f, e.tankspeed);
-        Engine.Run(StaticDb.Instance.interactor[7].max_time.Value);
+        // Nor does it fire: its weapon stays in cooldown while frozen.
+        Engine.Run(1.5f);
+        Assert.True(e.CurrWeapon.IsInCooldown());
+        Engine.Run(StaticDb.Instance.interactor[7].max_time.Value - 1.5f);
         Assert.Equal(speed, e.tankspeed);
     }
 
@@ -109,6 +112,18 @@ public class SceneClassesTests
 
         Assert.Equal(2, barrel.hp);
         Assert.Equal(new[] { false, false, true }, barrel.m_hpFrames.Select(f => f.gameObject.activeSelf).ToArray());
+
+        // Frames 1 and 0, then the last hit puts the ruins in its place and shots pass where it stood.
+        for (int i = 0; i < 3; i++)
+        {
+            Fire(1, game.mplayer, barrel);
+            Engine.Run(0.3f);
+        }
+        Assert.False(barrel.gameObject.activeSelf);
+        Assert.NotNull(GameObject.Find("barrelRuins(Clone)"));
+        Fire(1, game.mplayer, barrel);
+        Engine.Run(0.3f);
+        Assert.Equal(-1, barrel.hp);
     }
 
     // ---------------------------------------------------------------- the base

@@ -78,6 +78,8 @@ namespace StaticData
             add_text(5, "DUNGEON.NAME_2", "Зелёная долина",   "Green Valley", "Zielona dolina");
             add_text(6, "DUNGEON.NAME_3", "Каменный перевал", "Stone Pass",   "Kamienna przełęcz");
             add_text(7, "DUNGEON.NAME_4", "Ледяной форт",     "Frozen Fort",  "Lodowy fort");
+            add_text(8, "TOWER.NAME_5",   "Морозилка",        "Freezer",      "Zamrażarka");
+            add_text(9, "TOWER.NAME_6",   "Замедлитель",      "Slower",       "Spowalniacz");
 
             botNames.Add("Ivan");
             botNames.Add("Marek");
@@ -90,6 +92,8 @@ namespace StaticData
             add_tower(2, "flamer", "tower_2", 1,   0,     40,  15,    40,    10, 0,   150,   40,   13,    0,  30);
             add_tower(3, "mortar", "tower_3", 1,   0,     60,  30,    30,    30, 30,  0,     60,   14,    0,  40);
             add_tower(4, "flak",   "tower_4", 1,   0,     50,  25,    60,    15, 0,   300,   50,   1,     1,  30);
+            add_tower(5, "freezer", "tower_5", 1,  0,     40,  20,    50,    0,  0,   200,   40,   16,    0,  30);
+            add_tower(6, "slower", "tower_6", 1,   0,     40,  20,    50,    0,  0,   100,   30,   17,    0,  20);
 
             //                 id tower level hard dmg price
             add_tower_upgrades(1, 1,    1,    10,  5,  50);
@@ -100,12 +104,16 @@ namespace StaticData
             add_tower_upgrades(6, 3,    2,    20,  20, 160);
             add_tower_upgrades(7, 4,    1,    10,  5,  60);
             add_tower_upgrades(8, 4,    2,    20,  10, 120);
+            add_tower_upgrades(9, 5,    1,    10,  0,  60);
+            add_tower_upgrades(10, 5,   2,    20,  0,  120);
+            add_tower_upgrades(11, 6,   1,    10,  0,  50);
+            add_tower_upgrades(12, 6,   2,    20,  0,  100);
 
             //          id   name           prefab         store price show random hard speed aspeed dmg gold silver spec fly unlock
             add_vehicle(20,  "enemy_light", "vehicle_20",  "",   0,    0,   0,     60,  40,   20,    3,  0,   0,     -1,  0,  0);
             add_vehicle(21,  "enemy_heavy", "vehicle_21",  "",   0,    0,   0,     150, 30,   30,    8,  0,   0,     -1,  0,  0);
             add_vehicle(22,  "enemy_drone", "vehicle_22",  "",   0,    0,   0,     40,  50,   40,    3,  0,   0,     -1,  1,  0);
-            add_vehicle(44,  "tank_44",     "vehicle_44",  "",   0,    1,   0,     100, 50,   50,    20, 0,   0,     -1,  0,  0);
+            add_vehicle(44,  "tank_44",     "vehicle_44",  "",   0,    1,   0,     100, 50,   50,    20, 0,   0,     15,  0,  0);
             add_vehicle(50,  "tank_50",     "vehicle_50",  "",   0,    1,   0,     140, 60,   60,    30, 500, 0,     11,  0,  0);
             add_vehicle(106, "tank_106",    "vehicle_106", "",   0,    1,   0,     120, 55,   55,    25, 300, 0,     12,  0,  0);
 
@@ -131,6 +139,9 @@ namespace StaticData
             add_weapon(12, "spec_airstrike",      10f,     3,  3,    10,    3,   0f,     2);
             add_weapon(13, "tower_flame",         1f,      1,  0,    14,    1,   0f,     0);
             add_weapon(14, "tower_mortar",        2f,      1,  0,    15,    1,   0f,     0);
+            add_weapon(15, "spec_invisible",      10f,     1,  3,    12,    1,   0f,     2);
+            add_weapon(16, "tower_freeze",        3f,      1,  0,    11,    1,   0f,     0);
+            add_weapon(17, "tower_slow",          1.5f,    1,  0,    13,    1,   0f,     0);
         }
 
         void add_bullet(int id, string name, int bullet_type_id, float speed, float explosion_radius, int power, float life_time, int interactor_id)

@@ -129,7 +129,7 @@ namespace dorveno
             if (fixedBonusId != -1)
                 bonusId = fixedBonusId;
             else
-             bonusId = UnityEngine.Random.Range(0, (m_types.Length - 1));
+             bonusId = UnityEngine.Random.Range(0, m_types.Length);
             // Every type entry must be non-null, or hiding them throws.
             foreach (var pr in m_types)
                 pr.gameObject.SetActive(false);

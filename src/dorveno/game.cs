@@ -169,6 +169,7 @@ namespace dorveno
             if (progress <= 0 && !m_baseLost)
             {
                 m_baseLost = true;
+                Time.timeScale = 0;
                 Singleton<EventManager>.Instance.TriggerEvent(new E_HideShowDlg_Gameover(true));
             }
         }

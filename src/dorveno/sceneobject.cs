@@ -24,7 +24,7 @@ namespace dorveno
         public bool IsDestroyed { get; set; }
 
         /// <summary>
-        /// Setting a different value calls OnEnabledChanged.
+        /// Setting a different value shows or hides the object and calls OnEnabledChanged.
         /// </summary>
         public bool Enabled
         {
@@ -34,6 +34,7 @@ namespace dorveno
                 if (m_bEnabled == value)
                     return;
                 m_bEnabled = value;
+                gameObject.SetActive(value);
                 OnEnabledChanged();
             }
         }

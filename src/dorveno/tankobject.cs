@@ -43,7 +43,8 @@ namespace dorveno
         public weapon.BaseWeapon AltWeapon { get { return m_altWeapon; } }
         public weapon.BaseWeapon SpecWeapon { get { return m_specWeapon; } }
         // ATTACK_COOLDOWN, per mille; 1000 until the param is added (the main weapon is built in Awake).
-        public int AttackSpeed { get { try { return RoleParams.GetVal(EParamType.ATTACK_COOLDOWN); } catch { return 1000; } } }
+        // Freeze sets it to -1: no attack while frozen, so the cooldown never ends.
+        public int AttackSpeed { get { try { int v = RoleParams.GetVal(EParamType.ATTACK_COOLDOWN); return v < 0 ? int.MaxValue : v; } catch { return 1000; } } }
         public void AnimateShoot()
         {
 

@@ -92,7 +92,7 @@ namespace dorveno
                 if (target != null)
                 {
                     tmpvector = target.position - transform.position;
-                    if (tmpvector.magnitude > viewField)
+                    if (tmpvector.magnitude > viewField || !target.gameObject.activeSelf)
                         target = null;
                 }
                 // Searching is throttled to every 0.5 s and takes the first active enemy in range,
