@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -58,6 +59,14 @@ namespace Play
             Text t = Ui(name, parent, x, y).AddComponent<Text>();
             t.text = text;
             return t;
+        }
+
+        /// <summary>A dropdown holding its entries, as the scene file lists them.</summary>
+        public static Dropdown Choice(string name, Transform parent, float x, float y, params string[] entries)
+        {
+            Dropdown d = Ui(name, parent, x, y, 300, 40).AddComponent<Dropdown>();
+            d.AddOptions(new List<string>(entries));
+            return d;
         }
 
         public static Image Picture(string name, Transform parent, float x = 0, float y = 0)

@@ -84,7 +84,7 @@ NAME#N picks the Nth of several objects sharing a name (cards copied from one te
                 case "scroll":
                     return a.Length == 3 && Set<RectTransform>(a[1], r => r.localPosition = new Vector3(Num(a[2]), r.localPosition.y, r.localPosition.z));
                 case "pick":
-                    return a.Length == 3 && Set<Dropdown>(a[1], d => d.value = (int)Num(a[2]));
+                    return a.Length == 3 && Set<Dropdown>(a[1], d => Pick(d, (int)Num(a[2])));
                 case "toggle":
                     return a.Length == 3 && Set<Toggle>(a[1], t => t.isOn = a[2] == "on");
                 case "stick":
@@ -169,9 +169,27 @@ NAME#N picks the Nth of several objects sharing a name (cards copied from one te
             }
             if (!b.IsInteractable())
                 Console.WriteLine(name + " is not interactable");
-            b.OnPointerClick(new PointerEventData(EventSystem.current) { position = b.transform.position, pointerId = -1 });
+            PointerEventData ev = new PointerEventData(EventSystem.current) { position = b.transform.position, pointerId = -1 };
+            Deselect();
+            b.OnPointerDown(ev);
+            b.OnPointerClick(ev);
             Engine.Step();
             return true;
+        }
+
+        static void Pick(Dropdown d, int index)
+        {
+            if (index < 0 || index >= d.options.Count)
+                Console.WriteLine(d.name + " has no entry " + index + " (it has " + d.options.Count + ")");
+            else
+                d.value = index;
+        }
+
+        /// <summary>What Unity's input module does first on a press: the selected UI object is let go.</summary>
+        static void Deselect()
+        {
+            if (EventSystem.current != null)
+                EventSystem.current.SetSelectedGameObject(null);
         }
 
         static void Show(Transform t, int depth)
@@ -299,6 +317,7 @@ NAME#N picks the Nth of several objects sharing a name (cards copied from one te
                 return false;
             if (i != a.Length)
                 return false;
+            Deselect();
             Engine.MouseDown(from);
             Engine.Step();
             for (int s = 1; s <= 10 && a[0] == "drag"; s++)
@@ -340,6 +359,7 @@ NAME#N picks the Nth of several objects sharing a name (cards copied from one te
                 ev.position = js.transform.position + new Vector3(Num(a[2]), Num(a[3]), 0) * size;
                 s_touches[a[1]] = new Touch { fingerId = finger, position = ev.position };
                 Engine.SetTouches(s_touches.Values.ToArray());
+                Deselect();
                 js.OnPointerDown(ev);
             }
             Engine.Step();

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using dorveno;
 
 namespace Play
 {
@@ -19,6 +20,13 @@ namespace Play
             if (!Engine.HasScene(scene))
             {
                 Console.WriteLine("unknown scene: " + scene);
+                return 1;
+            }
+            // The battle reads the tank and the dungeon from the save; the screens that choose them are not here.
+            wboglobal.GameData data = wboglobal.GData;
+            if (scene.StartsWith("dungeon") && !(data.IsPlayerHaveTank() && StaticDb.Instance.dungeon.ContainsKey(data.selectedDungeonDBID)))
+            {
+                Console.WriteLine("the save has no tank and dungeon chosen for a battle: start at selecttowerset, type choose tank 44 and choose dungeon 2, then press Start");
                 return 1;
             }
             SceneManager.sceneLoaded += (s, mode) => Console.WriteLine("[scene " + s.name + "]");

@@ -1,7 +1,8 @@
 using System.Linq;
+using UnityEngine;
 
 /// <summary>
-/// Texts of the static table "text", in English.
+/// Texts of the static table "text" in the system's language: Russian, Polish, else English.
 /// </summary>
 public static class LocalizedText
 {
@@ -13,6 +14,13 @@ public static class LocalizedText
         StaticData.text row = StaticDb.Instance.text.Values.FirstOrDefault(t => t.key.Value == key);
         if (row == null)
             return key;
+        switch (Application.systemLanguage)
+        {
+            case SystemLanguage.Russian:
+                return row.ru.Value;
+            case SystemLanguage.Polish:
+                return row.pl.Value;
+        }
         return row.en.Value;
     }
 }

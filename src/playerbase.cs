@@ -4,8 +4,8 @@ using dorveno;
 
 /// <summary>
 /// The player's base that the enemies attack. Its HP comes from hp; onChangeHP gets the HP share
-/// 0..1 on every hp change. The player's tank coming into or leaving its trigger raises
-/// E_PlayerNearBase.
+/// on every hp change (below 0 once damage passes the HP). The player's tank coming into or leaving
+/// its trigger raises E_PlayerNearBase.
 /// </summary>
 public class playerbase : sceneobject
 {
@@ -24,12 +24,8 @@ public class playerbase : sceneobject
         if (strName.Equals("hp"))
         {
             Param param = RoleParams.GetParam(EParamType.HP);
-            // Damage has no lower bound, so the share is held at 0.
-            float share = (float)param.m_iVal / param.m_iMaxVal;
-            if (share < 0)
-                share = 0;
             if (onChangeHP != null)
-                onChangeHP(share);
+                onChangeHP((float)param.m_iVal / param.m_iMaxVal);
         }
     }
 

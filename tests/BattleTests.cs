@@ -109,8 +109,10 @@ public class BattleTests
         Support.Type("stick move off");
         Engine.Run(0.1f);
 
-        game.mplayer.RoleParams.SetVal(EParamType.HP, 0);
+        // Damage past the HP leaves the share below 0; the bar shows it as empty.
+        game.mplayer.RoleParams.SetVal(EParamType.HP, -2);
         Engine.Step();
+        Assert.Equal(0f, GameObject.Find("playerHpFill").GetComponent<Image>().fillAmount);
         Assert.True(game.playerdie);
         Assert.False(game.mplayer.gameObject.activeSelf);
         Assert.True(endgamedlg.isActive);
@@ -144,6 +146,7 @@ public class BattleTests
         Assert.True(Support.RunUntil(() => first.RoleParams.GetVal(EParamType.HP) < 60, 10));
         // The hit's ApplyDamage interactor hangs its view under the target until it expires (0.5 s).
         Assert.Single(first.GetComponentsInChildren<InteractorView>());
+        Assert.NotNull(GameObject.Find("firedownexplosion(Clone)"));
         Engine.Run(0.6f);
         Assert.Empty(first.GetComponentsInChildren<InteractorView>());
         first.RoleParams.SetVal(EParamType.HP, 20);
@@ -217,6 +220,61 @@ public class BattleTests
         Engine.Run(0.1f);
         Assert.Equal(40 + 50, game.mplayer.RoleParams.GetVal(EParamType.HP));
         Assert.Null(game.mplayer.AltWeapon);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TheMinimapAndItsMarksComeBackInPlaceAfterTheBigMap()
+    {
+        StartDungeon2();
+        Engine.Run(1);
+        Transform marker = GameObject.Find("markerPlayer(Clone)").transform;
+        Vector3 small = marker.position;
+        Assert.InRange(small.y, 0, Screen.height);
+
+        Support.Type("press minimap");
+        Assert.Equal(0f, Time.timeScale);
+        Support.Type("press minimap");
+
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(small, marker.position);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void APressedButtonHoldsTheCardHintUntilTheFieldIsTapped()
+    {
+        StartDungeon2();
+        Transform finger = GameObject.Find("towerCards").transform.GetChild(0).Find("helpFinger");
+        Support.Type("press btnAltFire");
+        Engine.Run(11);
+        Assert.False(finger.gameObject.activeSelf);
+
+        Support.Type("tap 640 400");
+        Engine.Run(11);
+
+        Assert.True(finger.gameObject.activeSelf);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void ABattleStartedFromANewSaveIsRefusedWithTheWayToIt()
+    {
+        Support.FreshSave();
+        PlayerPrefs.Save();
+        System.IO.TextWriter stdout = Console.Out;
+        System.IO.StringWriter output = new System.IO.StringWriter();
+        Console.SetOut(output);
+        Console.SetIn(new System.IO.StringReader(""));
+        try
+        {
+            Assert.Equal(1, Play.Program.Main(new[] { "dungeon02", Application.persistentDataPath }));
+        }
+        finally
+        {
+            Console.SetOut(stdout);
+        }
+        Assert.Contains("selecttowerset", output.ToString());
         Assert.Empty(Engine.Errors);
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using dorveno;
 using UnityEngine;
@@ -105,13 +106,23 @@ public class MenuTests
     {
         Support.FreshSave();
         wboglobal.GData.selectedDungeonDBID = 3;
-        Support.Load("selectdungeon");
-        Support.Type("wait 0.1");
+        CultureInfo culture = CultureInfo.CurrentUICulture;
+        // Under a Polish locale the names come from the text table's pl column.
+        CultureInfo.CurrentUICulture = new CultureInfo("pl-PL");
+        try
+        {
+            Support.Load("selectdungeon");
+            Support.Type("wait 0.1");
+        }
+        finally
+        {
+            CultureInfo.CurrentUICulture = culture;
+        }
 
         Support.Type("press Start");
 
         Assert.False(Obj("Start").GetComponent<Button>().interactable);
-        Assert.Equal("Stone Pass", Obj("DungeonName").GetComponent<Text>().text);
+        Assert.Equal("Kamienna przełęcz", Obj("DungeonName").GetComponent<Text>().text);
         Assert.Equal("selectdungeon", SceneManager.GetActiveScene().name);
         Assert.Empty(Engine.Errors);
     }
@@ -162,12 +173,14 @@ public class MenuTests
         Support.Type("press Options");
         Assert.False(Shown("SeasonMenu"));
         Support.Type("pick SoundList 1");
+        Support.Type("pick QualityList 9");
         Support.Type("toggle ShowFps on");
 
         Support.Type("press OptionsApply");
         Support.Type("wait 0.1");
 
         Assert.Equal(1, wboglobal.GData.m_sound);
+        Assert.Equal(2, wboglobal.GData.m_qualityLevel);
         Assert.Equal(0f, AudioListener.volume);
         Assert.Equal(1, PlayerPrefs.GetInt("show_fps"));
         Assert.False(Shown("OptionsDlg"));
@@ -202,8 +215,8 @@ public class MenuTests
         Support.Load("selecttowerset");
         Support.Type("press CloseStarterKit");
 
-        Support.Type("press BuyCoins");
-        Assert.True(Shown("GoldPage"));
+        Support.Type("press BuyCubes");
+        Assert.True(Shown("BuySmallPack"));
         Assert.False(Shown("Header"));
         Support.Type("press CloseBuyCoins");
 
@@ -220,11 +233,25 @@ public class MenuTests
         Support.Load("selecttowerset");
         Assert.True(Shown("StarterKitDlg"));
         Support.Type("press CloseStarterKit");
+        Assert.Equal("tank_106(Clone)", Obj("StarterTank").transform.GetChild(0).name);
 
         Support.Load("selecttowerset");
 
         Assert.False(Shown("StarterKitDlg"));
         Assert.False(wboglobal.GData.isafirstenter);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TheMainMenusStarterKitShowsTheTankThePackGrants()
+    {
+        Support.FreshSave();
+        wboglobal.GData.saleEndDT = System.DateTime.Now.AddHours(1);
+        Support.Load("selectcharacter");
+
+        Support.Type("press StarterKit");
+
+        Assert.Equal("tank_106(Clone)", Obj("KitTank").transform.GetChild(0).name);
         Assert.Empty(Engine.Errors);
     }
 

@@ -30,11 +30,11 @@ namespace Play
             f.m_bullets = new Transform[StaticDb.Instance.bullet.Keys.Max() + 1];
             foreach (long id in StaticDb.Instance.bullet.Keys)
                 f.m_bullets[id] = Bullet("bullet_" + id);
+            f.firedownexplosion = Assets.Effect("firedownexplosion");
             f.m_interactors = new InteractorView[StaticDb.Instance.interactor.Keys.Max() + 1];
             foreach (StaticData.interactor row in StaticDb.Instance.interactor.Values)
-                f.m_interactors[row.id.Value] = Interactor(row.name.Value);
+                f.m_interactors[row.id.Value] = Interactor(row.name.Value, f.firedownexplosion);
             f.m_drops = new[] { Drop() };
-            f.firedownexplosion = Assets.Effect("firedownexplosion");
             f.treedeath = Assets.Effect("treedeath");
             f.sheepdeath = Assets.Effect("sheepdeath");
             f.m_arObjects = new[]
@@ -82,8 +82,8 @@ namespace Play
             return go.transform;
         }
 
-        /// <summary>The view hung under a target while an interactor lasts; the shield's stops bullets.</summary>
-        static InteractorView Interactor(string name)
+        /// <summary>The view hung under a target while an interactor lasts, spawning its effect; the shield's stops bullets.</summary>
+        static InteractorView Interactor(string name, Transform effect)
         {
             GameObject go = new GameObject("interactor_" + name);
             InteractorView view;
@@ -96,6 +96,7 @@ namespace Play
             }
             else
                 view = go.AddComponent<InteractorView>();
+            view.m_effect = effect;
             Build.Node("particles", go.transform, Vector3.zero).AddComponent<ParticleSystem>();
             return view;
         }

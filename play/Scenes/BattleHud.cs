@@ -21,9 +21,9 @@ namespace Play
             ui.hpBarBossPattern = s_bossHpBar;
             Build.Button("btnMenu", canvas, ui.OnShowBattleMenu, "Menu", 1220, 690);
 
-            playerHpBar php = Build.Ui("playerHp", canvas, 200, 690, 300, 20).AddComponent<playerHpBar>();
+            playerHpBar php = Build.Ui("playerHp", canvas, 400, 690, 300, 20).AddComponent<playerHpBar>();
             php.progress = Build.Picture("playerHpFill", php.transform);
-            basehp bhp = Build.Ui("baseHp", canvas, 200, 660, 300, 20).AddComponent<basehp>();
+            basehp bhp = Build.Ui("baseHp", canvas, 400, 660, 300, 20).AddComponent<basehp>();
             bhp.baseHPBar = Build.Picture("baseHpFill", bhp.transform);
             Build.Label("enemyCount", canvas, "", 640, 690).gameObject.AddComponent<enemyscount_update>();
             Build.Button("btnBase", canvas, ui.OnHomeBaseOpen, "Base", 1000, 150).gameObject.AddComponent<btnbase>();
@@ -55,14 +55,17 @@ namespace Play
             return js;
         }
 
+        /// <summary>The small map where and as View.ClickToBigMap puts it back: pinned top-left by its top-left pivot.</summary>
         static void Minimap(Transform canvas)
         {
-            Button b = Build.Button("minimap", canvas, null, "", 1170, 610);
-            ((RectTransform)b.transform).sizeDelta = new Vector2(200, 200);
+            Button b = Build.Button("minimap", canvas, null, "", 0, 720);
+            RectTransform rt = (RectTransform)b.transform;
+            rt.sizeDelta = new Vector2(200, 200);
+            rt.pivot = new Vector2(0, 1);
             View view = b.gameObject.AddComponent<View>();
             view.m_iCellSize = 2;
             view.m_arPrefabs = s_markers;
-            view.m_layers = new[] { (RectTransform)Build.Ui("minimapMarks", b.transform, -100, 100, 200, 200).transform };
+            view.m_layers = new[] { (RectTransform)Build.Ui("minimapMarks", b.transform, 0, 0, 200, 200).transform };
             b.onClick.AddPersistentListener(view.ClickToBigMap);
         }
 
@@ -146,11 +149,11 @@ namespace Play
             OptionsDlg o = go.AddComponent<OptionsDlg>();
             GameObject page = Build.Ui("optionsPage", go.transform, 0, 0, 500, 400);
             o.m_optionsDlg = page.transform;
-            o.m_renderQualityList = Build.Ui("qualityList", page.transform, 0, 150).AddComponent<Dropdown>();
-            o.m_regionList = Build.Ui("regionList", page.transform, 0, 100).AddComponent<Dropdown>();
+            o.m_renderQualityList = Build.Choice("qualityList", page.transform, 0, 150, "High", "Medium", "Low");
+            o.m_regionList = Build.Choice("regionList", page.transform, 0, 100, "Auto");
             o.m_regionList.interactable = false;
-            o.m_soundList = Build.Ui("soundList", page.transform, 0, 50).AddComponent<Dropdown>();
-            o.m_enviromentList = Build.Ui("environmentList", page.transform, 0, 0).AddComponent<Dropdown>();
+            o.m_soundList = Build.Choice("soundList", page.transform, 0, 50, "On", "Off");
+            o.m_enviromentList = Build.Choice("environmentList", page.transform, 0, 0, "On", "Off");
             o.m_showFps = Build.Ui("showFps", page.transform, 0, -50).AddComponent<Toggle>();
             Build.Button("optionsApply", page.transform, o.OnPressApply, "Apply", -170, -150);
             Build.Button("optionsCancel", page.transform, o.OnPressCancel, "Cancel", 0, -150);

@@ -79,21 +79,16 @@ namespace Play
             return b;
         }
 
-        static Dropdown Choice(string name, Transform parent, float y)
-        {
-            return Build.Ui(name, parent, 640, y, 300, 40).AddComponent<Dropdown>();
-        }
-
         /// <summary>The options dialog with its controls page; hidden until a menu opens it.</summary>
         static OptionsDlg Options(Transform parent)
         {
             GameObject go = Panel("OptionsDlg", parent);
             OptionsDlg dlg = go.AddComponent<OptionsDlg>();
             dlg.m_optionsDlg = Panel("OptionsPage", go.transform).transform;
-            dlg.m_renderQualityList = Choice("QualityList", dlg.m_optionsDlg, 560);
-            dlg.m_regionList = Choice("RegionList", dlg.m_optionsDlg, 500);
-            dlg.m_soundList = Choice("SoundList", dlg.m_optionsDlg, 440);
-            dlg.m_enviromentList = Choice("SceneryList", dlg.m_optionsDlg, 380);
+            dlg.m_renderQualityList = Build.Choice("QualityList", dlg.m_optionsDlg, 640, 560, "High", "Medium", "Low");
+            dlg.m_regionList = Build.Choice("RegionList", dlg.m_optionsDlg, 640, 500, "Auto");
+            dlg.m_soundList = Build.Choice("SoundList", dlg.m_optionsDlg, 640, 440, "On", "Off");
+            dlg.m_enviromentList = Build.Choice("SceneryList", dlg.m_optionsDlg, 640, 380, "On", "Off");
             dlg.m_showFps = Build.Ui("ShowFps", dlg.m_optionsDlg, 640, 320).AddComponent<Toggle>();
             Build.Button("OptionsApply", dlg.m_optionsDlg, dlg.OnPressApply, null, 540, 100);
             Build.Button("OptionsCancel", dlg.m_optionsDlg, dlg.OnPressCancel, null, 740, 100);
@@ -105,16 +100,19 @@ namespace Play
             return dlg;
         }
 
-        /// <summary>The buy dialog: the gold page sells Utils.IAP's three cube packs.</summary>
+        /// <summary>
+        /// The buy dialog: the money page, which the menus' BuyCubes opens, sells Utils.IAP's three cube
+        /// packs; the gold page is BuyCoins'.
+        /// </summary>
         static BuyCoinsDlg BuyCoins(Transform parent)
         {
             GameObject go = Panel("BuyCoinsDlg", parent);
             BuyCoinsDlg dlg = go.AddComponent<BuyCoinsDlg>();
             dlg.goldPage = Panel("GoldPage", go.transform).transform;
-            Build.Button("BuySmallPack", dlg.goldPage, null, "500", 340, 360).onClick.AddPersistentListener(dlg.OnPressBuyPack, "cubs_pack_small");
-            Build.Button("BuyMediumPack", dlg.goldPage, null, "1200", 640, 360).onClick.AddPersistentListener(dlg.OnPressBuyPack, "cubs_pack_medium");
-            Build.Button("BuyBigPack", dlg.goldPage, null, "2500", 940, 360).onClick.AddPersistentListener(dlg.OnPressBuyPack, "cubs_pack_big");
             dlg.moneyPage = Panel("MoneyPage", go.transform).transform;
+            Build.Button("BuySmallPack", dlg.moneyPage, null, "500", 340, 360).onClick.AddPersistentListener(dlg.OnPressBuyPack, "cubs_pack_small");
+            Build.Button("BuyMediumPack", dlg.moneyPage, null, "1200", 640, 360).onClick.AddPersistentListener(dlg.OnPressBuyPack, "cubs_pack_medium");
+            Build.Button("BuyBigPack", dlg.moneyPage, null, "2500", 940, 360).onClick.AddPersistentListener(dlg.OnPressBuyPack, "cubs_pack_big");
             Build.Button("GoldTab", go.transform, dlg.OnPressBuyGold, null, 540, 600);
             Build.Button("MoneyTab", go.transform, dlg.OnPressBuyMoney, null, 740, 600);
             Build.Button("CloseBuyCoins", go.transform, dlg.OnPressClose, null, 1200, 680);

@@ -42,6 +42,8 @@ namespace Play
             tankkit kit = go.AddComponent<tankkit>();
             kit.salePack = "starter_pack_1";
             kit.salePackIOS = "starter_pack_1";
+            // The tank Utils.IAP's starter pack grants.
+            kit.tank_dbid = 106;
             kit.tankview = Build.Ui("KitTank", go.transform, 640, 400);
             kit.txtGold = Build.Label("KitGold", go.transform, "", 540, 250);
             kit.txtSilver = Build.Label("KitSilver", go.transform, "", 740, 250);

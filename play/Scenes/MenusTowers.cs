@@ -101,6 +101,8 @@ namespace Play
         {
             GameObject go = Panel("StarterKitDlg", parent);
             buystarterkit kit = go.AddComponent<buystarterkit>();
+            // The tank Utils.IAP's starter pack grants.
+            kit.premiumtank_dbid = 106;
             kit.tankview = Build.Ui("StarterTank", go.transform, 640, 400);
             kit.goldcubes = Build.Label("StarterCubes", go.transform, "", 540, 250);
             kit.price = Build.Label("StarterPrice", go.transform, "", 740, 250);

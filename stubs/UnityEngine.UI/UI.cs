@@ -102,8 +102,12 @@ namespace UnityEngine.EventSystems
     {
         public static EventSystem current { get; set; }
 
-        /// <summary>Nothing is selected here: the typed commands click buttons without selecting them.</summary>
-        public GameObject currentSelectedGameObject { get { return null; } }
+        GameObject m_CurrentSelected;
+
+        /// <summary>The UI object last pressed (Selectable.OnPointerDown selects it); a press elsewhere clears it.</summary>
+        public GameObject currentSelectedGameObject { get { return m_CurrentSelected; } }
+
+        public void SetSelectedGameObject(GameObject selected) { m_CurrentSelected = selected; }
 
         protected override void OnEnable() { current = this; }
 
@@ -145,7 +149,9 @@ namespace UnityEngine.UI
     public class Image : Graphic
     {
         public Sprite sprite;
-        public float fillAmount = 1f;
+        [SerializeField] float m_FillAmount = 1f;
+
+        public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
     }
 
     public class Text : Graphic
@@ -176,7 +182,12 @@ namespace UnityEngine.UI
 
         public virtual bool IsInteractable() { return m_Interactable; }
 
-        public virtual void OnPointerDown(PointerEventData eventData) { }
+        /// <summary>A press selects the widget, as Unity selects a clicked button.</summary>
+        public virtual void OnPointerDown(PointerEventData eventData)
+        {
+            if (IsInteractable() && EventSystem.current != null)
+                EventSystem.current.SetSelectedGameObject(gameObject);
+        }
         public virtual void OnPointerUp(PointerEventData eventData) { }
         public virtual void OnPointerEnter(PointerEventData eventData) { }
         public virtual void OnPointerExit(PointerEventData eventData) { }
@@ -206,7 +217,22 @@ namespace UnityEngine.UI
 
     public class Dropdown : Selectable
     {
+        [Serializable]
+        public class OptionData
+        {
+            public string text;
+        }
+
         public int value;
+        [SerializeField] List<OptionData> m_Options = new List<OptionData>();
+
+        public List<OptionData> options { get { return m_Options; } }
+
+        public void AddOptions(List<string> options)
+        {
+            foreach (string o in options)
+                m_Options.Add(new OptionData { text = o });
+        }
     }
 
     public class Slider : Selectable

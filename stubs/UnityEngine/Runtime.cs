@@ -3,6 +3,7 @@
 // UnityEngine.SceneManagement. Not Unity's code: written from what the scripts call.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using UnityEngine.Events;
@@ -26,6 +27,8 @@ namespace UnityEngine
 
     public enum RuntimePlatform { LinuxPlayer, OSXPlayer, WindowsPlayer, IPhonePlayer, Android }
 
+    public enum SystemLanguage { English, Polish, Russian, Unknown }
+
     public static class Application
     {
         internal static string s_persistentDataPath = string.Empty;
@@ -35,6 +38,21 @@ namespace UnityEngine
         public static int targetFrameRate { get; set; } = -1;
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static string bundleIdentifier { get; set; } = "com.example.tankdefence";
+
+        /// <summary>The machine's language: .NET's UI culture (from LC_ALL or LANG); others than these read Unknown.</summary>
+        public static SystemLanguage systemLanguage
+        {
+            get
+            {
+                switch (CultureInfo.CurrentUICulture.TwoLetterISOLanguageName)
+                {
+                    case "en": return SystemLanguage.English;
+                    case "pl": return SystemLanguage.Polish;
+                    case "ru": return SystemLanguage.Russian;
+                }
+                return SystemLanguage.Unknown;
+            }
+        }
 
         /// <summary>No browser here: the address is logged.</summary>
         public static void OpenURL(string url)
