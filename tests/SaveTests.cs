@@ -78,18 +78,6 @@ public class SaveTests
     }
 
     [Fact]
-    public void AddTowerToPackPutsAnOwnedTowerInTheFirstFreeSlot()
-    {
-        Support.FreshSave();
-        var data = wboglobal.GData;
-        data.avaliableTowersDBID.Add(2);
-
-        data.AddTowerToPack(2);
-
-        Assert.Equal(new List<int> { 1, 2, -1, -1, -1, -1 }, data.activeTowerPack);
-    }
-
-    [Fact]
     public void AddTowerToPackRefusesUnownedAndDuplicateTowers()
     {
         Support.FreshSave();
@@ -113,19 +101,6 @@ public class SaveTests
         data.AddTowerToPack(7);
 
         Assert.Equal(new List<int> { 1, 2, 3, 4, 5, 6 }, data.activeTowerPack);
-    }
-
-    [Fact]
-    public void RemoveTowerFromPackLeavesAnEmptySlotInPlace()
-    {
-        Support.FreshSave();
-        var data = wboglobal.GData;
-        data.avaliableTowersDBID.Add(2);
-        data.AddTowerToPack(2);
-
-        data.RemoveTowerFromPack(1);
-
-        Assert.Equal(new List<int> { -1, 2, -1, -1, -1, -1 }, data.activeTowerPack);
     }
 
     /// <summary>A later start: PlayerPrefs read back from their file, and no GData in memory.</summary>

@@ -337,8 +337,7 @@ public class SceneClassesTests
         // No scene of the game holds this view (it belongs to the network code): one is made in the battle.
         Support.StartDungeon2();
         GameObject go = new GameObject("bullet");
-        // Added before its ObjectInPool: in the stand-in a sibling already destroyed with the
-        // object is gone for OnDestroy, where Bullet.OnEnd reads it.
+        // Bullet reads the ObjectInPool beside it in Start and OnDestroy.
         LevelObjects.Bullet view = go.AddComponent<LevelObjects.Bullet>();
         go.AddComponent<Utils.ObjectInPool>();
         Engine.Step();

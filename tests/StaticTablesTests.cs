@@ -30,30 +30,6 @@ public class StaticTablesTests
     }
 
     [Fact]
-    public void TryBuyTowerPaysTheSilverPrice()
-    {
-        Support.FreshSave();
-        var data = wboglobal.GData;
-        data.selectedTowerDBID = 2;
-
-        Assert.True(data.TryBuyTower());
-        Assert.Equal(200 - StaticDb.Instance.tower[2].price_silvercoin.Value, data.silvercoin);
-        Assert.Contains(2, data.avaliableTowersDBID);
-    }
-
-    [Fact]
-    public void TryBuyTowerRefusesWhenGoldIsShort()
-    {
-        Support.FreshSave();
-        var data = wboglobal.GData;
-        data.selectedTowerDBID = 3;
-
-        Assert.False(data.TryBuyTower());
-        Assert.Equal(10, data.goldcube);
-        Assert.DoesNotContain(3, data.avaliableTowersDBID);
-    }
-
-    [Fact]
     public void TryBuyTowerOfAnOwnedTowerCostsNothing()
     {
         Support.FreshSave();

@@ -39,7 +39,7 @@ namespace StaticData
             add_daily_reward(4, 1,   4,  2,   0,     0);
             add_daily_reward(5, 1,   5,  0,   150,   0);
             add_daily_reward(6, 1,   6,  0,   200,   0);
-            add_daily_reward(7, 1,   7,  5,   0,     0);
+            add_daily_reward(7, 1,   7,  5,   0,     50);
 
             //          id name          prefab       store gold silver show progress energy prev wins season sort once_gold once_silver
             add_dungeon(2, "dungeon_02", "dungeon02", "",   0,   0,     1,   0,       100,   -1,  1,   1,     1,   5,        100);

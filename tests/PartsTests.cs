@@ -1,0 +1,237 @@
+using System;
+using System.IO;
+using System.Linq;
+using dorveno;
+using LevelObjects;
+using UI;
+using UI.Battle;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using UnityEngine.Purchasing.Security;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Utils;
+using Xunit;
+
+/// <summary>
+/// The parts that had no test (issue 12): the battle menu, the pools, the scenery's cell pool, the
+/// daily reward cell, the in-battle help, the small UI parts and the purchase of a cube pack.
+/// </summary>
+public class PartsTests
+{
+    static GameObject Obj(string name)
+    {
+        return Play.Commands.Find(name, false);
+    }
+
+    // ---------------------------------------------------------------- the battle
+
+    [Fact]
+    public void TheBattleMenuPausesContinueResumesAndExitLeavesForTheMainMenuWithTimeRunning()
+    {
+        Support.StartDungeon2();
+        Support.Type("press btnMenu");
+        float time = Time.time;
+        Engine.Run(1);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Equal(time, Time.time);
+        Assert.True(Obj("battleMenu").activeSelf);
+
+        Support.Type("press menuContinue");
+        Engine.Run(1);
+        Assert.False(Obj("battleMenu").activeSelf);
+        Assert.True(Time.time > time);
+
+        Support.Type("press btnMenu");
+        Support.Type("press menuExit");
+        Assert.Equal("selectcharacter", SceneManager.GetActiveScene().name);
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void EffectsAndEnemiesTakenAgainAreTheSameObjectsFromTheirPools()
+    {
+        Support.StartDungeon2();
+        Support.Type("wait 6");
+        enemy first = game.Instance.allenemys[0];
+        first.RoleParams.SetVal(EParamType.HP, 0);
+        ObjectInPool boom = Engine.FindAll<ObjectInPool>().Single(o => o.name.StartsWith("enemy_explosion") && o.Used);
+
+        // Wave 1's next enemy (3 s later) is the dead one again; the explosion goes back after 3 s.
+        Assert.True(Support.RunUntil(() => first.gameObject.activeSelf, 4));
+        Assert.Single(game.Instance.allenemys);
+        Assert.True(Support.RunUntil(() => !boom.Used, 5));
+
+        first.RoleParams.SetVal(EParamType.HP, 0);
+        Assert.True(boom.Used);
+    }
+
+    [Fact]
+    public void ScenePropsShowOnlyNearThePlayerAndATreeBreaksWhenDrivenInto()
+    {
+        Support.StartDungeon2();
+        GameObject tree = Obj("tree1");
+        Engine.Run(0.5f);
+        Assert.True(tree.activeSelf);
+
+        // Tree 1 (470, 515) is 2 cells from the spawn; 10 cells north it is hidden, back near it shows.
+        game.mplayer.transform.position = new Vector3(490, 0, 600);
+        Engine.Run(0.5f);
+        Assert.False(tree.activeSelf);
+        game.mplayer.transform.position = new Vector3(490, 0, 500);
+        Engine.Run(0.5f);
+        Assert.True(tree.activeSelf);
+
+        // North 15, then west into it.
+        Support.Type("stick move 1 0");
+        Engine.Run(1.5f);
+        Support.Type("stick move 0 1");
+        Assert.True(Support.RunUntil(() => tree == null, 3));
+        Support.Type("stick move off");
+    }
+
+    [Fact]
+    public void InBattleHelpPausesOnItsLessonAndCloseRestoresTheTime()
+    {
+        Support.StartDungeon2();
+        Engine.Run(0.5f);
+        training_ingame help = Engine.FindAll<BattleUi>().Single().ingameTraining;
+        Assert.False(help.gameObject.activeSelf);
+
+        help.ShowHelp(2);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(help.gameObject.activeSelf);
+        Assert.True(Obj("lessonTower").activeSelf);
+        Assert.False(Obj("lessonMove").activeSelf);
+
+        Support.Type("press trainingClose");
+        Assert.False(help.gameObject.activeSelf);
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    // ---------------------------------------------------------------- the daily reward cell
+
+    [Fact]
+    public void DailyRewardDayShowsItsAmountsItsNumberOrTheTank()
+    {
+        Support.FreshSave();
+        Transform root = Play.Build.Ui("day", null).transform;
+        dailyreward_dayitem day = root.gameObject.AddComponent<dailyreward_dayitem>();
+        day.daynumber = Play.Build.Label("number", root).gameObject;
+        day.rewardcontent = Play.Build.Ui("reward", root);
+        day.txtGoldCubes = Play.Build.Label("gold", Play.Build.Ui("goldBlock", day.rewardcontent.transform).transform);
+        day.txtSilverCoins = Play.Build.Label("silver", Play.Build.Ui("silverBlock", day.rewardcontent.transform).transform);
+        day.imgVehicle = Play.Build.Picture("tank", day.rewardcontent.transform);
+        var week = StaticDb.Instance.daily_reward.Values.Where(r => r.week.Value == 1).ToDictionary(r => r.day.Value);
+
+        // Day 4: 2 gold and no silver.
+        day.Init(week[4]);
+        Assert.Equal("2", day.txtGoldCubes.text);
+        Assert.True(day.txtGoldCubes.transform.parent.gameObject.activeSelf);
+        Assert.False(day.txtSilverCoins.transform.parent.gameObject.activeSelf);
+        Assert.False(day.imgVehicle.gameObject.activeSelf);
+        Assert.False(day.daynumber.activeSelf);
+
+        day.Init(week[2], false);
+        Assert.False(day.rewardcontent.activeSelf);
+        Assert.Equal("2", day.daynumber.GetComponent<Text>().text);
+
+        // The tank's day: its picture, or its coins when the tank is owned.
+        var tankDay = week.Values.Single(r => r.vehicle.Value > 0);
+        day.Init(tankDay);
+        Assert.True(day.imgVehicle.gameObject.activeSelf);
+        Assert.False(day.txtGoldCubes.transform.parent.gameObject.activeSelf);
+        wboglobal.GData.avaliableTanksDBID.Add(tankDay.vehicle.Value);
+        day.Init(tankDay);
+        Assert.False(day.imgVehicle.gameObject.activeSelf);
+        Assert.Equal(tankDay.ingoldcubes.Value.ToString(), day.txtGoldCubes.text);
+        Assert.True(day.txtGoldCubes.transform.parent.gameObject.activeSelf);
+    }
+
+    // ---------------------------------------------------------------- small UI parts
+
+    [Fact]
+    public void TheSocialLinksOpenTheirPagesAndTheShareButtonBlinks()
+    {
+        Support.FreshSave();
+        Support.Load("selectcharacter");
+        Image share = Obj("Share").GetComponent<Image>();
+        Sprite normal = share.sprite;
+        Engine.Run(0.6f);
+        Assert.Same(Obj("Share").GetComponent<AnimateBtn>().m_animSprite, share.sprite);
+        Engine.Run(0.5f);
+        Assert.Same(normal, share.sprite);
+
+        TextWriter console = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            Support.Type("press Social");
+            foreach (string page in new[] { "FacebookPage", "VkontaktePage", "InstagramPage", "YoutubePage" })
+                Support.Type("press " + page);
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        string[] opened = log.ToString().Split('\n').Where(l => l.StartsWith("OpenURL: ")).Select(l => l.Substring(9).Trim()).ToArray();
+        Assert.Equal(new[] { "https://www.facebook.com/examplegamepage/", "https://vk.com/examplegamepage",
+            "https://www.instagram.com/examplegamepage/", "https://www.youtube.com/channel/EXAMPLE_CHANNEL_ID" }, opened);
+    }
+
+    [Fact]
+    public void AThimbleClicksOnlyWhenItIsTapped()
+    {
+        // No scene holds one: it is put on the battle's ground, under the main camera.
+        Support.StartDungeon2();
+        GameObject go = new GameObject("thimble");
+        go.transform.position = new Vector3(490, 1, 520);
+        go.AddComponent<BoxCollider>().size = new Vector3(2, 2, 2);
+        Thimble thimble = go.AddComponent<Thimble>();
+        thimble.onClick = new UnityEngine.Events.UnityEvent();
+        int clicks = 0;
+        thimble.onClick.AddListener(() => clicks++);
+
+        Support.Type("tap world 490 540");
+        Assert.Equal(0, clicks);
+        Support.Type("tap thimble");
+        Assert.Equal(1, clicks);
+    }
+
+    [Fact]
+    public void UniqueIdsCountFromOneAfterAReset()
+    {
+        UniqueId a = new GameObject("a").AddComponent<UniqueId>();
+        UniqueId b = new GameObject("b").AddComponent<UniqueId>();
+        UniqueId.ResetIdOffset();
+        a.RebuildId();
+        b.RebuildId();
+        Assert.Equal(new[] { 1, 2 }, new[] { a.id, b.id });
+        UniqueId.ResetIdOffset();
+        b.RebuildId();
+        Assert.Equal(1, b.id);
+    }
+
+    // ---------------------------------------------------------------- purchases
+
+    [Fact]
+    public void AValidatedCubePackReceiptPaysItsCubesAndAnUnknownOnePaysNothing()
+    {
+        Support.FreshSave();
+        IAP iap = IAP.Instance;
+        CrossPlatformValidator.RegisterReceiptForTest("receipt-small", iap.GOLDS_PACK_SMALL);
+
+        Assert.Equal(PurchaseProcessingResult.Complete, iap.ProcessPurchase(Purchase(iap.GOLDS_PACK_SMALL, "receipt-small")));
+        Assert.Equal(10 + 500, wboglobal.GData.goldcube);
+
+        iap.ProcessPurchase(Purchase(iap.GOLDS_PACK_BIG, "receipt-forged"));
+        Assert.Equal(10 + 500, wboglobal.GData.goldcube);
+    }
+
+    /// <summary>What the store hands ProcessPurchase for a bought product.</summary>
+    static PurchaseEventArgs Purchase(string productId, string receipt)
+    {
+        return new PurchaseEventArgs(new Product(new ProductDefinition(productId, ProductType.Consumable), new ProductMetadata("", "", "", "", 0), receipt));
+    }
+}
