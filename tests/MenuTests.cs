@@ -218,6 +218,11 @@ public class MenuTests
         Support.Type("press BuyCubes");
         Assert.True(Shown("BuySmallPack"));
         Assert.False(Shown("Header"));
+        // The store stand-in answers unpaid: a pack buys nothing and the dialog stays.
+        int gold = wboglobal.GData.goldcube;
+        Support.Type("press BuySmallPack");
+        Assert.Equal(gold, wboglobal.GData.goldcube);
+        Assert.True(Shown("BuyCoinsDlg"));
         Support.Type("press CloseBuyCoins");
 
         Assert.False(Shown("BuyCoinsDlg"));

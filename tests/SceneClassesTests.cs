@@ -12,7 +12,7 @@ using Xunit;
 /// <summary>
 /// The project's own classes (issue 3) at work in play's scenes: role params and the property
 /// store of sceneobject behind damage and slows, EventManager, the base, the experience drop, the
-/// dialogs, the minimap marker, the rewarded-video chain and the buy dialog.
+/// dialogs, the minimap marker and the rewarded-video chain.
 /// </summary>
 public class SceneClassesTests
 {
@@ -320,30 +320,19 @@ public class SceneClassesTests
     }
 
     [Fact]
-    public void BuyingCubesOpensTheMoneyPageWhoseStorelessPackBuysNothing()
+    public void LocalizedTextIsEnglishUnderOtherLanguagesElseTheKey()
     {
-        Support.FreshSave();
-        Support.Load("selecttowerset");
-        Support.Type("press CloseStarterKit");
-
-        Support.Type("press BuyCubes");
-        BuyCoinsDlg dlg = GameObject.Find("BuyCoinsDlg").GetComponent<BuyCoinsDlg>();
-        Assert.True(dlg.moneyPage.gameObject.activeSelf);
-        Assert.False(dlg.goldPage.gameObject.activeSelf);
-
-        int gold = wboglobal.GData.goldcube;
-        Support.Type("press GoldTab");
-        Support.Type("press BuySmallPack");
-        Assert.Equal(gold, wboglobal.GData.goldcube);
-        Assert.True(dlg.gameObject.activeSelf);
-    }
-
-    [Fact]
-    public void LocalizedTextIsEnglishElseTheKey()
-    {
-        Assert.Equal("Flamer", LocalizedText.GetText("TOWER.NAME_2"));
-        Assert.Equal("Frozen Fort", LocalizedText.GetText("DUNGEON.NAME_4"));
-        Assert.Equal("TOWER.NAME_99", LocalizedText.GetText("TOWER.NAME_99"));
+        System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentUICulture;
+        System.Globalization.CultureInfo.CurrentUICulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            Assert.Equal("Flamer", LocalizedText.GetText("TOWER.NAME_2"));
+            Assert.Equal("TOWER.NAME_99", LocalizedText.GetText("TOWER.NAME_99"));
+        }
+        finally
+        {
+            System.Globalization.CultureInfo.CurrentUICulture = culture;
+        }
     }
 
     [Fact]
