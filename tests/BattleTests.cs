@@ -356,19 +356,10 @@ public class BattleTests
     {
         Support.FreshSave();
         PlayerPrefs.Save();
-        System.IO.TextWriter stdout = Console.Out;
-        System.IO.StringWriter output = new System.IO.StringWriter();
-        Console.SetOut(output);
         Console.SetIn(new System.IO.StringReader(""));
-        try
-        {
-            Assert.Equal(1, Play.Program.Main(new[] { "dungeon02", Application.persistentDataPath }));
-        }
-        finally
-        {
-            Console.SetOut(stdout);
-        }
-        Assert.Contains("selecttowerset", output.ToString());
+        string output = Support.Printed(() =>
+            Assert.Equal(1, Play.Program.Main(new[] { "dungeon02", Application.persistentDataPath })));
+        Assert.Contains("selecttowerset", output);
         Assert.Empty(Engine.Errors);
     }
 }

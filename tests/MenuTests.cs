@@ -13,14 +13,9 @@ using Xunit;
 public class MenuTests
 {
     /// <summary>The live object of that name, an active one if there is one, as the typed commands find it.</summary>
-    static GameObject Obj(string name)
-    {
-        return Play.Commands.Find(name, false);
-    }
-
     static bool Shown(string name)
     {
-        return Obj(name).activeInHierarchy;
+        return Support.Obj(name).activeInHierarchy;
     }
 
     [Fact]
@@ -33,7 +28,7 @@ public class MenuTests
         Support.Type("wait 0.1");
         Assert.Equal(2, wboglobal.GData.selectedTowerDBID);
         Assert.True(Shown("Buy"));
-        Assert.Equal("150", Obj("Buy").transform.FindChild("Text").GetComponent<Text>().text);
+        Assert.Equal("150", Support.Obj("Buy").transform.FindChild("Text").GetComponent<Text>().text);
 
         Support.Type("press Buy");
 
@@ -58,7 +53,7 @@ public class MenuTests
         Assert.DoesNotContain(3, wboglobal.GData.avaliableTowersDBID);
         Assert.Equal(10, wboglobal.GData.goldcube);
         Assert.True(Shown("Buy"));
-        Assert.False(Obj("AddRemove").GetComponent<Button>().interactable);
+        Assert.False(Support.Obj("AddRemove").GetComponent<Button>().interactable);
         Assert.Empty(Engine.Errors);
     }
 
@@ -70,7 +65,7 @@ public class MenuTests
         Support.Load("selecttowerset");
         Support.Type("scroll TowerCarousel -300");
         Support.Type("wait 0.1");
-        var cards = Obj("TowerPack").GetComponentsInChildren<towercard>();
+        var cards = Support.Obj("TowerPack").GetComponentsInChildren<towercard>();
         Assert.False(cards[1].towerImage.gameObject.activeSelf);
 
         Support.Type("press AddRemove");
@@ -96,7 +91,7 @@ public class MenuTests
         Support.Type("press Card(Clone)");
 
         Assert.Equal(new List<int> { -1, -1, -1, -1, -1, -1 }, wboglobal.GData.activeTowerPack);
-        Assert.False(Obj("TowerPack").GetComponentsInChildren<towercard>()[0].towerImage.gameObject.activeSelf);
+        Assert.False(Support.Obj("TowerPack").GetComponentsInChildren<towercard>()[0].towerImage.gameObject.activeSelf);
         Assert.True(Shown("AddText"));
         Assert.Empty(Engine.Errors);
     }
@@ -121,8 +116,8 @@ public class MenuTests
 
         Support.Type("press Start");
 
-        Assert.False(Obj("Start").GetComponent<Button>().interactable);
-        Assert.Equal("Kamienna przełęcz", Obj("DungeonName").GetComponent<Text>().text);
+        Assert.False(Support.Obj("Start").GetComponent<Button>().interactable);
+        Assert.Equal("Kamienna przełęcz", Support.Obj("DungeonName").GetComponent<Text>().text);
         Assert.Equal("selectdungeon", SceneManager.GetActiveScene().name);
         Assert.Empty(Engine.Errors);
     }
@@ -134,7 +129,7 @@ public class MenuTests
         wboglobal.GData.expirience = 20;
         Support.Load("selectcharacter");
         Support.Type("press ExpRating");
-        Assert.False(Obj("ClaimReward3").GetComponent<Button>().interactable);
+        Assert.False(Support.Obj("ClaimReward3").GetComponent<Button>().interactable);
 
         Support.Type("press ClaimReward1");
         Support.Type("press ClaimReward1");
@@ -142,7 +137,7 @@ public class MenuTests
         Assert.Equal(250, wboglobal.GData.silvercoin);
         Assert.Equal(new List<int> { 1 }, wboglobal.GData.givedExpReward);
         Assert.False(Shown("ClaimReward1"));
-        Assert.Equal("50", Obj("ExpReward1").GetComponent<expratingitem>().silverReward.text);
+        Assert.Equal("50", Support.Obj("ExpReward1").GetComponent<expratingitem>().silverReward.text);
         Assert.Empty(Engine.Errors);
     }
 
@@ -152,16 +147,16 @@ public class MenuTests
         Support.FreshSave();
         Support.Load("selecttowerset");
         Support.Type("press FreeMoney");
-        Assert.False(Obj("WatchVideo2").GetComponent<Button>().interactable);
+        Assert.False(Support.Obj("WatchVideo2").GetComponent<Button>().interactable);
 
         Support.Type("press WatchVideo1");
         Support.Type("wait 0.1");
 
         Assert.Equal(11, wboglobal.GData.goldcube);
         Assert.Equal(250, wboglobal.GData.silvercoin);
-        Assert.False(Obj("WatchVideo1").GetComponent<Button>().interactable);
-        Assert.Equal("8:00:00", Obj("WatchVideo1").transform.FindChild("Timer").GetComponent<Text>().text);
-        Assert.True(Obj("WatchVideo2").GetComponent<Button>().interactable);
+        Assert.False(Support.Obj("WatchVideo1").GetComponent<Button>().interactable);
+        Assert.Equal("8:00:00", Support.Obj("WatchVideo1").transform.FindChild("Timer").GetComponent<Text>().text);
+        Assert.True(Support.Obj("WatchVideo2").GetComponent<Button>().interactable);
         Assert.Empty(Engine.Errors);
     }
 
@@ -238,7 +233,7 @@ public class MenuTests
         Support.Load("selecttowerset");
         Assert.True(Shown("StarterKitDlg"));
         Support.Type("press CloseStarterKit");
-        Assert.Equal("tank_106(Clone)", Obj("StarterTank").transform.GetChild(0).name);
+        Assert.Equal("tank_106(Clone)", Support.Obj("StarterTank").transform.GetChild(0).name);
 
         Support.Load("selecttowerset");
 
@@ -256,7 +251,7 @@ public class MenuTests
 
         Support.Type("press StarterKit");
 
-        Assert.Equal("tank_106(Clone)", Obj("KitTank").transform.GetChild(0).name);
+        Assert.Equal("tank_106(Clone)", Support.Obj("KitTank").transform.GetChild(0).name);
         Assert.Empty(Engine.Errors);
     }
 

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using dorveno;
 using LevelObjects;
@@ -19,11 +17,6 @@ using Xunit;
 /// </summary>
 public class PartsTests
 {
-    static GameObject Obj(string name)
-    {
-        return Play.Commands.Find(name, false);
-    }
-
     // ---------------------------------------------------------------- the battle
 
     [Fact]
@@ -35,11 +28,11 @@ public class PartsTests
         Engine.Run(1);
         Assert.Equal(0f, Time.timeScale);
         Assert.Equal(time, Time.time);
-        Assert.True(Obj("battleMenu").activeSelf);
+        Assert.True(Support.Obj("battleMenu").activeSelf);
 
         Support.Type("press menuContinue");
         Engine.Run(1);
-        Assert.False(Obj("battleMenu").activeSelf);
+        Assert.False(Support.Obj("battleMenu").activeSelf);
         Assert.True(Time.time > time);
 
         Support.Type("press btnMenu");
@@ -70,7 +63,7 @@ public class PartsTests
     public void ScenePropsShowOnlyNearThePlayerAndATreeBreaksWhenDrivenInto()
     {
         Support.StartDungeon2();
-        GameObject tree = Obj("tree1");
+        GameObject tree = Support.Obj("tree1");
         Engine.Run(0.5f);
         Assert.True(tree.activeSelf);
 
@@ -101,8 +94,8 @@ public class PartsTests
         help.ShowHelp(2);
         Assert.Equal(0f, Time.timeScale);
         Assert.True(help.gameObject.activeSelf);
-        Assert.True(Obj("lessonTower").activeSelf);
-        Assert.False(Obj("lessonMove").activeSelf);
+        Assert.True(Support.Obj("lessonTower").activeSelf);
+        Assert.False(Support.Obj("lessonMove").activeSelf);
 
         Support.Type("press trainingClose");
         Assert.False(help.gameObject.activeSelf);
@@ -155,27 +148,20 @@ public class PartsTests
     {
         Support.FreshSave();
         Support.Load("selectcharacter");
-        Image share = Obj("Share").GetComponent<Image>();
+        Image share = Support.Obj("Share").GetComponent<Image>();
         Sprite normal = share.sprite;
         Engine.Run(0.6f);
-        Assert.Same(Obj("Share").GetComponent<AnimateBtn>().m_animSprite, share.sprite);
+        Assert.Same(Support.Obj("Share").GetComponent<AnimateBtn>().m_animSprite, share.sprite);
         Engine.Run(0.5f);
         Assert.Same(normal, share.sprite);
 
-        TextWriter console = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        try
+        string log = Support.Printed(() =>
         {
             Support.Type("press Social");
             foreach (string page in new[] { "FacebookPage", "VkontaktePage", "InstagramPage", "YoutubePage" })
                 Support.Type("press " + page);
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        string[] opened = log.ToString().Split('\n').Where(l => l.StartsWith("OpenURL: ")).Select(l => l.Substring(9).Trim()).ToArray();
+        });
+        string[] opened = log.Split('\n').Where(l => l.StartsWith("OpenURL: ")).Select(l => l.Substring(9).Trim()).ToArray();
         Assert.Equal(new[] { "https://www.facebook.com/examplegamepage/", "https://vk.com/examplegamepage",
             "https://www.instagram.com/examplegamepage/", "https://www.youtube.com/channel/EXAMPLE_CHANNEL_ID" }, opened);
     }

@@ -63,6 +63,29 @@ public static class Support
         return done();
     }
 
+    /// <summary>The named object, found as play's commands find it.</summary>
+    public static GameObject Obj(string name)
+    {
+        return Play.Commands.Find(name, false);
+    }
+
+    /// <summary>What the action prints to the console.</summary>
+    public static string Printed(Action action)
+    {
+        TextWriter console = Console.Out;
+        StringWriter output = new StringWriter();
+        Console.SetOut(output);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return output.ToString();
+    }
+
     /// <summary>The battle's enemies that are in play now.</summary>
     public static dorveno.enemy[] Alive()
     {
