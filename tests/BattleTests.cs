@@ -328,6 +328,8 @@ public class BattleTests
 
         Support.Type("press minimap");
         Assert.Equal(0f, Time.timeScale);
+        // The big map doubles the small one around the screen's centre, where the base stands.
+        Assert.Equal(new Vector3(640, 364, 0), marker.position);
         Support.Type("press minimap");
 
         Assert.Equal(1f, Time.timeScale);

@@ -431,7 +431,22 @@ namespace UnityEngine
     public sealed class RectTransform : Transform
     {
         public Vector2 sizeDelta = new Vector2(100, 100);
-        public Vector2 pivot = new Vector2(0.5f, 0.5f);
+        [NonSerialized] Vector2 m_pivot = new Vector2(0.5f, 0.5f);
+
+        /// <summary>A new pivot moves the rect around the pivot's place; child rects are laid out
+        /// against the rect, so they move with it.</summary>
+        public Vector2 pivot
+        {
+            get { return m_pivot; }
+            set
+            {
+                Vector3 shift = new Vector3((m_pivot.x - value.x) * sizeDelta.x, (m_pivot.y - value.y) * sizeDelta.y, 0);
+                m_pivot = value;
+                foreach (Transform child in m_children)
+                    if (child is RectTransform)
+                        child.localPosition += shift;
+            }
+        }
 
         public Vector2 anchoredPosition
         {
@@ -451,7 +466,7 @@ namespace UnityEngine
             if (r != null)
             {
                 sizeDelta = r.sizeDelta;
-                pivot = r.pivot;
+                m_pivot = r.m_pivot;
             }
         }
     }
