@@ -300,6 +300,28 @@ public class BattleTests
     }
 
     [Fact]
+    public void TheX2PickupDoublesThePlayersHits()
+    {
+        StartDungeon2();
+        Support.Type("wait 6");
+        enemy first = game.Instance.allenemys[0];
+        Support.Type("stick attack 0 1");
+        Assert.True(Support.RunUntil(() => first.RoleParams.GetVal(EParamType.HP) < 60, 10));
+        Support.Type("stick attack off");
+        int plain = 60 - first.RoleParams.GetVal(EParamType.HP);
+        Assert.Equal(20, plain);
+
+        first.RoleParams.SetVal(EParamType.HP, 60);
+        Assert.True(game.mplayer.TryPickUpWeapon(StaticData.Bonuses.BonusDb.getByWeaponName("alt_add_damage_mult").m_recordWeapon.id.Value));
+        Support.Type("press btnAltFire");
+        Engine.Run(0.5f);
+        Support.Type("stick attack 0 1");
+        Assert.True(Support.RunUntil(() => first.RoleParams.GetVal(EParamType.HP) < 60, 10));
+        Assert.Equal(60 - 2 * plain, first.RoleParams.GetVal(EParamType.HP));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void ARegrowingBonusRollsEveryType()
     {
         StartDungeon2();

@@ -13,8 +13,9 @@ namespace dorveno.Interactors
 		}
 
 		/// <summary>
-		/// Damage is the caster's DAMAGE times power over 10, at least 1; a caster without a
-		/// readable DAMAGE counts as 1. Example: 20 and 15 give 30.
+		/// Damage is the caster's DAMAGE times power over 10, times its DAMAGE_MULT per cent, at
+		/// least 1; a caster without a readable DAMAGE counts as 1, one without DAMAGE_MULT (a
+		/// tower) as 100. Example: 20, 15 and 100 give 30; 20, 10 and 200 give 40.
 		/// </summary>
 		public override void Start()
 		{
@@ -25,6 +26,9 @@ namespace dorveno.Interactors
 				if (val < 1) val = 1;
 			}
 			catch { val = 1; }
+			int mult = 100;
+			try { mult = m_bullet.ownerCaster.RoleParams.GetVal(EParamType.DAMAGE_MULT); }
+			catch { }
 
 			foreach (var so in m_arObjects)
 			{
@@ -48,7 +52,7 @@ namespace dorveno.Interactors
 					}
 					catch { }
 
-					float damage = (float)val * (float)m_bullet.Record.power.Value / 10f;
+					float damage = (float)val * (float)m_bullet.Record.power.Value / 10f * mult / 100f;
 					if (damage < 1f)
 						damage = 1f;
 

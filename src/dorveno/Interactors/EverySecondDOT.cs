@@ -27,9 +27,13 @@ namespace dorveno.Interactors
 				if (casterDamage < 1) casterDamage = 1;
 			}
 			catch { casterDamage = 1; }
+			int mult = 100;
+			try { mult = m_bullet.ownerCaster.RoleParams.GetVal(EParamType.DAMAGE_MULT); }
+			catch { }
 
-			// Example: caster damage 8, power 5 gives 4, cast to int when applied.
-			m_damage = (float)casterDamage * (float)m_bullet.Record.power.Value / 10f;
+			// Example: caster damage 8, power 5 and DAMAGE_MULT 100 (x1; a tower holds none) give
+			// 4, cast to int when applied; DAMAGE_MULT 200 gives 8.
+			m_damage = (float)casterDamage * (float)m_bullet.Record.power.Value / 10f * mult / 100f;
 			if (m_damage < 1f)
 				m_damage = 1f;
 
