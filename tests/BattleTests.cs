@@ -160,6 +160,13 @@ public class BattleTests
         Support.Type("press btnSpecFire");
         Assert.True(Support.RunUntil(() => GameObject.Find("turret(Clone)") != null, 1));
         Vector3 t = GameObject.Find("turret(Clone)").transform.position;
+        // It spins looking for a target, but not while the big map pauses the game.
+        Transform head = GameObject.Find("turretHead").transform;
+        Quaternion r = head.rotation;
+        Support.Type("press minimap");
+        Engine.Run(1);
+        Assert.True(Quaternion.Angle(r, head.rotation) < 0.1f);
+        Support.Type("press minimap");
 
         // Wave 1 drives at the base, into the turret's range. Of its last two, once the turret kills
         // one, the other stands across the turret from the wreck: the turret turns to it and kills it.

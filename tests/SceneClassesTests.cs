@@ -61,6 +61,56 @@ public class SceneClassesTests
     }
 
     [Fact]
+    public void AHeroTowersBlastTakesOneHpFromTheBossAndHitsTheEnemyListedAfterIt()
+    {
+        // Wave 1's enemies die as they come, so one object serves them all: wave 2's second light
+        // enemy is a new one, listed after the boss.
+        Support.StartDungeon2();
+        Assert.True(Support.RunUntil(() =>
+        {
+            if (game.currentWave == 1)
+                foreach (enemy e in Support.Alive())
+                    e.RoleParams.SetVal(EParamType.HP, 0);
+            return Support.Alive().Length == 3;
+        }, 40));
+        enemy boss = Support.Alive().Single(e => e.isBoss);
+        enemy last = game.Instance.allenemys.Last();
+        Assert.False(last.isBoss);
+        Support.Type("press card(Clone)");
+        Support.Type("drag tower_container(Clone) world 480 512");
+        Support.Type("press btnTowerOk");
+        int hp = boss.RoleParams.GetVal(EParamType.HP);
+        last.transform.position = boss.transform.position + new Vector3(0, 0, 2);
+
+        // The airstrike's shell (radius 6, power 8) as the cannon tower's (damage 15).
+        Fire(10, game.Instance.plTowers[0], boss);
+        Engine.Run(0.3f);
+        Assert.Equal(hp - 1, boss.RoleParams.GetVal(EParamType.HP));
+        Assert.Equal(60 - 15 * 8 / 10, last.RoleParams.GetVal(EParamType.HP));
+    }
+
+    [Fact]
+    public void ABulletWithoutAnAudioSourceBurstsOnTheGroundAndGoes()
+    {
+        Support.StartDungeon2();
+        // The cannon's shell as a prefab without its sound.
+        Engine.BuildingAssets = true;
+        Transform prefab = Object.Instantiate(LevelObjects.Factory.Instance.m_bullets[1]);
+        Engine.BuildingAssets = false;
+        Object.Destroy(prefab.GetComponent<AudioSource>());
+        Engine.Step();
+
+        // Started just above the ground, beside the player.
+        simple_bullet bullet = Object.Instantiate(prefab, game.mplayer.transform.position + new Vector3(0, 0.2f, 5), Quaternion.identity).GetComponent<simple_bullet>();
+        bullet.ownerCaster = game.mplayer;
+        bullet.dir = Vector3.back;
+        Engine.Run(0.3f);
+        Assert.Empty(Engine.Errors);
+        Assert.NotNull(GameObject.Find("bullet_1_explosion(Clone)"));
+        Assert.True(bullet == null);
+    }
+
+    [Fact]
     public void SlowAndFreezeChangeTankSpeedUntilTheyEnd()
     {
         Support.StartDungeon2();
@@ -84,6 +134,29 @@ public class SceneClassesTests
         Assert.True(e.CurrWeapon.IsInCooldown());
         Engine.Run(StaticDb.Instance.interactor[7].max_time.Value - 1.5f);
         Assert.Equal(speed, e.tankspeed);
+    }
+
+    [Fact]
+    public void ARenewedSlowEffectKeepsItsParticleAndTheNextEffectUndoesIt()
+    {
+        Support.StartDungeon2();
+        Support.Type("wait 6");
+        enemy e = game.Instance.allenemys[0];
+        float speed = e.tankspeed;
+
+        // The DOUBLESLOW an ENEMYSLOW owner's hits give, twice.
+        e.AddEffect(tankobject.Effects.DOUBLESLOW, 2f);
+        e.AddEffect(tankobject.Effects.DOUBLESLOW, 2f);
+        Engine.Step();
+        Assert.Equal(speed / 2, e.tankspeed);
+        Assert.NotNull(e.transform.Find("sloweffect(Clone)"));
+
+        e.AddEffect(tankobject.Effects.DOUBLEGUN, 1f);
+        Assert.Equal(speed, e.tankspeed);
+        Engine.Run(1.1f);
+        Assert.Equal(tankobject.Effects.NULL, e.tankeffect);
+        Assert.Equal(speed, e.tankspeed);
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]
@@ -113,7 +186,9 @@ public class SceneClassesTests
         Assert.Equal(2, barrel.hp);
         Assert.Equal(new[] { false, false, true }, barrel.m_hpFrames.Select(f => f.gameObject.activeSelf).ToArray());
 
-        // Frames 1 and 0, then the last hit puts the ruins in its place and shots pass where it stood.
+        // Frames 1 and 0 (an empty slot: no frame shows), then the last hit puts the ruins in its
+        // place and shots pass where it stood.
+        barrel.m_hpFrames[0] = null;
         for (int i = 0; i < 3; i++)
         {
             Fire(1, game.mplayer, barrel);
@@ -124,6 +199,7 @@ public class SceneClassesTests
         Fire(1, game.mplayer, barrel);
         Engine.Run(0.3f);
         Assert.Equal(-1, barrel.hp);
+        Assert.Empty(Engine.Errors);
     }
 
     // ---------------------------------------------------------------- the base

@@ -50,7 +50,10 @@ namespace dorveno
                     {
                         foreach (Transform transform in this.m_hpFrames)
                         {
-                            transform.gameObject.SetActive(false);
+                            if (transform != null)
+                            {
+                                transform.gameObject.SetActive(false);
+                            }
                         }
                         // Exactly one damage frame stays active, and a null entry leaves every
                         // frame hidden.

@@ -137,9 +137,6 @@ namespace dorveno
 
 
 
-            // Count goes up once per Awake and down only in Death, so it tracks enemies that have
-            // not yet died, not objects that exist.
-            Count++;
             eaudio = this.GetComponent<AudioSource> ();
             isBoss = false;
             m_bUI = GameObject.FindObjectOfType<BattleUi>();
@@ -208,6 +205,10 @@ namespace dorveno
 
             isdeath = false;
 
+            // Count goes up at each (re)spawn and down at each Death, so it tracks enemies that
+            // have not yet died, not objects that exist.
+            Count++;
+
             findbonus = false;
 
             this.gameObject.SetActive(true); 
@@ -218,7 +219,7 @@ namespace dorveno
             agent.stoppingDistance = viewField/1.5f;
             // Only bosses get a screen-space HP bar, and only when the battle UI provides a parent
             // and pattern.
-            if (isBoss && m_bUI.hpBarsTransform != null && m_bUI.hpBarPattern != null)
+            if (isBoss && m_bUI.hpBarsTransform != null && m_bUI.hpBarBossPattern != null)
             {
                 HPBar = Instantiate(m_bUI.hpBarBossPattern);
 
@@ -440,6 +441,7 @@ wboglobal.GData.AddEnergyCoins(reward_inenergy);
               {
                         float minb = 99999;
                         Vector3 p = Vector3.zero;
+                        bonus nearest = null;
                         for (int i = 0; i < game.Instance.currbonuses.Length; i++)
                         {
                             if (game.Instance.currbonuses[i].haveBonus && !game.Instance.currbonuses[i].notmyBonus)
@@ -449,16 +451,15 @@ wboglobal.GData.AddEnergyCoins(reward_inenergy);
                                 {
                                     minb = dist;
                                     p = game.Instance.currbonuses[i].transform.position;
-                                    // Each bonus that becomes the new nearest is marked as
-                                    // claimed, so other enemies skip it. A bonus passed over
-                                    // earlier in the loop also stays marked.
-                                    game.Instance.currbonuses[i].notmyBonus = true;
+                                    nearest = game.Instance.currbonuses[i];
                                 }
                             }
                         }
                         // A zero position means no free bonus was found.
                         if (p != Vector3.zero)
                         {
+                          // Only the nearest bonus is marked as claimed, so other enemies skip it.
+                          nearest.notmyBonus = true;
                           agent.destination = p;
                           // A near-zero stopping distance makes the tank drive right onto the
                           // bonus.

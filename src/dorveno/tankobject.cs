@@ -219,12 +219,12 @@ namespace dorveno
         }
 
         /// <summary>
-        /// Any existing effect particle is destroyed first, even when the call then does nothing.
-        /// With time of zero or less only REVIVE acts; it returns true.
+        /// The particle of an effect other than the given one is destroyed first, even when the
+        /// call then does nothing. With time of zero or less only REVIVE acts; it returns true.
         /// </summary>
         public bool AddEffect(Effects effect, float time = 0)
         {
-            if(prefEffect != null)
+            if(prefEffect != null && tankeffect != effect)
             {   //delete 
                 GameObject.Destroy(prefEffect.gameObject);
             }
@@ -237,13 +237,16 @@ namespace dorveno
                 }
                 return false;
             }
-            // Reapplying the same effect only extends its end time and returns true, so the speed
-            // factor is not applied twice.
+            // Reapplying the same effect only extends its end time and keeps its particle, and
+            // returns true, so the speed factor is not applied twice.
             effecttime = Time.time + time;
             if (tankeffect != Effects.NULL && tankeffect == effect)
                 return true;
-            // Switching straight from slow to speed multiplies the already halved speed, giving
-            // the base value, e.g. 5 halved to 2.5 then doubled to 5.
+            // A new effect first undoes the speed factor of the one it replaces.
+            if (tankeffect == Effects.DOUBLESLOW)
+                tankspeed *= 2f;
+            if (tankeffect == Effects.DOUBLESPEED)
+                tankspeed /= 2f;
             tankeffect = effect;
             if(tankeffect != Effects.NULL && effect == Effects.DOUBLESLOW)
             {

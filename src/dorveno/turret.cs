@@ -117,11 +117,11 @@ namespace dorveno
             if(target == null)
             {
                 if (gameObject.activeSelf)
-                    turretView.localRotation = Quaternion.Euler(turretView.localRotation.eulerAngles + vAngl * Time.fixedDeltaTime);
+                    turretView.localRotation = Quaternion.Euler(turretView.localRotation.eulerAngles + vAngl * Time.deltaTime);
                 return;
             }
             tmpvector = target.position - transform.position;
-            turretView.rotation = Quaternion.Lerp(turretView.rotation, Quaternion.LookRotation(tmpvector.normalized), Time.fixedDeltaTime*5f);
+            turretView.rotation = Quaternion.Lerp(turretView.rotation, Quaternion.LookRotation(tmpvector.normalized), Time.deltaTime*5f);
             attackray = new Ray(m_bulletSpawn.position, turretView.forward);
             // The ray is 1.5 times the view range so a target at the edge of range is still hit.
             Hits = Physics.RaycastAll(attackray, viewField*1.5f);

@@ -1,11 +1,12 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace dorveno.Interactors
 {
 	public class AddSpeed : Interactor
 	{
-		private Modifier m_modAddSpeed = new Modifier();
+		private Dictionary<sceneobject, Modifier> m_modsAddSpeed = new Dictionary<sceneobject, Modifier>();
 
 		public AddSpeed()
 		{
@@ -19,9 +20,6 @@ namespace dorveno.Interactors
 		/// </summary>
 		public override void Start()
 		{
-			m_modAddSpeed.ApplyType = EApplyType.ADD;
-			m_modAddSpeed.ValueType = EValueType.VALUE;
-			m_modAddSpeed.Value = m_bullet.Record.power.Value;
 			foreach (var so in m_arObjects)
 			{
 				if (!so.IsDestroyed)
@@ -41,10 +39,13 @@ namespace dorveno.Interactors
 					{
 						val = -val;
 					}
-					// The shared modifier is overwritten per target, so every target ends up
-					// holding the value computed for the last one.
-					m_modAddSpeed.Value = val;
-					so.RoleParams.AddModifier(EParamType.MOVE_SPEED, m_modAddSpeed);
+					// Each target gets its own modifier, so each holds the value computed for it.
+					Modifier mod = new Modifier();
+					mod.ApplyType = EApplyType.ADD;
+					mod.ValueType = EValueType.VALUE;
+					mod.Value = val;
+					m_modsAddSpeed[so] = mod;
+					so.RoleParams.AddModifier(EParamType.MOVE_SPEED, mod);
 				}
 			}
 			base.Start();
@@ -56,9 +57,10 @@ namespace dorveno.Interactors
 			{
 				if (so == null) continue;
 				if (so.gameObject == null) continue;
-				if (!so.IsDestroyed)
+				Modifier mod;
+				if (!so.IsDestroyed && m_modsAddSpeed.TryGetValue(so, out mod))
 				{
-					so.RoleParams.RemoveModifier(EParamType.MOVE_SPEED, m_modAddSpeed);
+					so.RoleParams.RemoveModifier(EParamType.MOVE_SPEED, mod);
 				}
 			}
 			base.End();

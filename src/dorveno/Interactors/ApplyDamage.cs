@@ -37,16 +37,15 @@ namespace dorveno.Interactors
 					try
 					{
 						var tw = m_bullet.ownerCaster as tower;
-						// A hero-owned tower hitting a boss does only 1 damage and returns, so
-						// targets after the boss in the list take no damage.
+						// A hero-owned tower hitting a boss does only 1 damage to it; the targets
+						// after the boss in the list still take their damage.
 						if (tw != null && m_bullet.ownerCaster.objTag == SO_TYPE.HERO)
 						{
 							var e = so as enemy;
 							if (e != null && e.isBoss)
 							{
 								so.RoleParams.SetVal(EParamType.HP, so.RoleParams.GetParam(EParamType.HP).m_iVal - 1);
-								base.Start();
-								return;
+								continue;
 							}
 						}
 					}

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace dorveno.Interactors
@@ -7,7 +8,7 @@ namespace dorveno.Interactors
 	/// </summary>
 	public class Slow : Interactor
 	{
-		private Modifier m_modRemoveSpeed = new Modifier();
+		private Dictionary<sceneobject, Modifier> m_modsRemoveSpeed = new Dictionary<sceneobject, Modifier>();
 
 		public Slow()
 		{
@@ -19,9 +20,6 @@ namespace dorveno.Interactors
 		/// </summary>
 		public override void Start()
 		{
-			m_modRemoveSpeed.ApplyType = EApplyType.SET;
-			m_modRemoveSpeed.ValueType = EValueType.VALUE;
-
 			foreach (var so in m_arObjects)
 			{
 				if (!so.IsDestroyed)
@@ -40,10 +38,13 @@ namespace dorveno.Interactors
 						val = 100;
 					}
 					val = param.m_iReviveValue * val / 100f;
-					// Shared modifier is overwritten per target, so all targets hold the last
-					// computed value.
-					m_modRemoveSpeed.Value = param.m_iReviveValue - val;
-					so.RoleParams.AddModifier(EParamType.MOVE_SPEED, m_modRemoveSpeed);
+					// Each target gets its own modifier, so each holds the value computed for it.
+					Modifier mod = new Modifier();
+					mod.ApplyType = EApplyType.SET;
+					mod.ValueType = EValueType.VALUE;
+					mod.Value = param.m_iReviveValue - val;
+					m_modsRemoveSpeed[so] = mod;
+					so.RoleParams.AddModifier(EParamType.MOVE_SPEED, mod);
 				}
 			}
 			base.Start();
@@ -61,7 +62,9 @@ namespace dorveno.Interactors
 					var param = so.RoleParams.GetParam(EParamType.MOVE_SPEED);
 					if (param == null)
 						continue;
-					so.RoleParams.RemoveModifier(EParamType.MOVE_SPEED, m_modRemoveSpeed);
+					Modifier mod;
+					if (m_modsRemoveSpeed.TryGetValue(so, out mod))
+						so.RoleParams.RemoveModifier(EParamType.MOVE_SPEED, mod);
 				}
 			}
 			base.End();

@@ -237,7 +237,10 @@ namespace dorveno.bullets
                             {
                                 LevelObjects.Factory.Instance.SpawnEffect(this.m_hitExplosionEffect, point + vector2, Quaternion.LookRotation(vector2), 5f);
                             }
-                            this.m_audio.Play();
+                            if (this.m_audio != null)
+                            {
+                                this.m_audio.Play();
+                            }
                         }
                         // Hitting the map does not return here. If the map is also on a
                         // sceneobject, the code below can explode a second time, which matters
@@ -317,8 +320,7 @@ namespace dorveno.bullets
             {
                 if (this.m_bExplosion)
                 {
-                    // Both branches destroy the bullet at once, so a bullet with no AudioSource is
-                    // never destroyed here.
+                    // Every branch destroys the bullet at once, with or without an AudioSource.
                     if (this.m_audio != null)
                     {
                         if (!this.m_audio.isPlaying)
@@ -329,6 +331,10 @@ namespace dorveno.bullets
                         {
                             Destroy(base.gameObject);
                         }
+                    }
+                    else
+                    {
+                        Destroy(base.gameObject);
                     }
                 }
                 else
