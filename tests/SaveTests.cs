@@ -54,6 +54,24 @@ public class SaveTests
     }
 
     [Fact]
+    public void ClearingTheDataResetsTheProgressItSaves()
+    {
+        Support.FreshSave();
+        var data = wboglobal.GData;
+        data.energycoin = 50;
+        data.expirience = 42;
+        data.increaseTankUpgrade(44);
+        data.clearData();
+
+        LoadAgain();
+        var loaded = wboglobal.GData;
+        Assert.Equal(0, loaded.energycoin);
+        Assert.Equal(0, loaded.expirience);
+        Assert.Equal(0, loaded.getTankUpgrade(44));
+        Assert.Equal(10, loaded.goldcube);
+    }
+
+    [Fact]
     public void EveryCurrencyChangeRaisesMoneyChangeEvent()
     {
         Support.FreshSave();
@@ -101,6 +119,18 @@ public class SaveTests
         data.AddTowerToPack(7);
 
         Assert.Equal(new List<int> { 1, 2, 3, 4, 5, 6 }, data.activeTowerPack);
+    }
+
+    [Fact]
+    public void LuckChecksInOneFrameAreEachAFreshChance()
+    {
+        // The drop chance of dungeon 2's light enemies, checked as enemies dying in one frame check it.
+        Support.FreshSave();
+        List<bool> draws = new List<bool>();
+        for (int i = 0; i < 20; i++)
+            draws.Add(wboglobal.GData.IsLucky(50));
+        Assert.Contains(true, draws);
+        Assert.Contains(false, draws);
     }
 
     /// <summary>A later start: PlayerPrefs read back from their file, and no GData in memory.</summary>

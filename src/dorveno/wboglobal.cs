@@ -151,7 +151,7 @@ namespace dorveno {
             /// deletes the file and all PlayerPrefs keys and then saves starter values: 10 gold
             /// cubes, 200 silver coins, tank 44, dungeon 2 and tower 1.
             /// </summary>
-            public GameData(bool bLoadDefault) {
+            public GameData(bool bLoadDefault) : this() {
                 // The path is built with a backslash, so on platforms that use '/' it names a file
                 // in the parent folder with "\save.xml" in its name. Saves themselves go to
                 // PlayerPrefs, not to a file.
@@ -216,9 +216,9 @@ namespace dorveno {
             }
 
             /// <summary>
-            /// Does the same reset as GameData(true) but on the live instance. Fields that are not
-            /// listed here, such as energy, upgrades, towers outside the pack and rewards, keep
-            /// their current values in memory and are written back by the Save call.
+            /// Does the same reset of progress as GameData(true) but on the live instance:
+            /// currencies, owned items, upgrades, dungeon progress, daily and experience rewards.
+            /// Settings, selections, the sale and starter-kit fields keep their current values.
             /// </summary>
             public bool clearData() {
                 File.Delete(Application.persistentDataPath + @"\save.xml");
@@ -244,6 +244,17 @@ namespace dorveno {
                 activeTowerPack.Add(-1);
                 wininarow = 0;
                 isshowedrate = false;
+                energycoin = 0;
+                tankUpgrades.Clear();
+                stopblinkingSeasonsDBID.Clear();
+                achievedTankDBID = -1;
+                enteredSeasonDBID = -1;
+                last_reward_geted = new DateTime();
+                rewarded_day = 0;
+                getedRewardsID.Clear();
+                rewarded_week = 1;
+                expirience = 0;
+                givedExpReward.Clear();
                 Save();
                 return true;
             }
@@ -890,11 +901,11 @@ namespace dorveno {
             /// <summary>
             /// Returns 0 to 3 stars, scaled by the share of howendToAllStars reached and capped at
             /// the full share. Any non-zero share up to a third rounds up to 1 star. Higher shares
-            /// round down, for example 5 of 9 gives 1.67, which becomes 1. howendToAllStars equal
-            /// to 0 with a positive endCounter gives NaN, which does not come out as 0.
+            /// round down, for example 5 of 9 gives 1.67, which becomes 1. A howendToAllStars of 0
+            /// or less gives 0.
             /// </summary>
             public int getStarCount(int endCounter, int howendToAllStars) {
-                if (endCounter == 0 || howendToAllStars < 0)
+                if (endCounter == 0 || howendToAllStars <= 0)
                     return 0;
                 float counter = endCounter;
                 if (counter > howendToAllStars)
@@ -906,12 +917,10 @@ namespace dorveno {
             }
 
             /// <summary>
-            /// Reseeds the global Unity RNG from Time.time, so calls within the same 0.01 s return
-            /// the same result, and later random calls elsewhere become predictable. The hit window
-            /// is percent wide inside 0 to 100, which gives roughly a percent/100 chance.
+            /// Draws from the global Unity RNG as it runs, so each call is a fresh chance. The hit
+            /// window is percent wide inside 0 to 100, which gives roughly a percent/100 chance.
             /// </summary>
             public bool IsLucky(float percent) {
-                UnityEngine.Random.InitState((int)(Time.time * 100));
                 float wanted = UnityEngine.Random.Range(percent / 2f, 100f - percent / 2f);
                 float rnd = UnityEngine.Random.Range(0f, 100f);
                 return rnd >= wanted - percent / 2f && rnd <= wanted + percent / 2f;
