@@ -359,6 +359,13 @@ public class BattleTests
         Assert.Equal(0f, Time.timeScale);
         // The big map doubles the small one around the screen's centre, where the base stands.
         Assert.Equal(new Vector3(640, 364, 0), marker.position);
+        // Nor does the cannon turn to the stick while the game is paused.
+        Transform cannon = game.mplayer.View.m_cannon;
+        Quaternion aim = cannon.rotation;
+        Support.Type("stick attack 0 1");
+        Engine.Run(0.5f);
+        Support.Type("stick attack off");
+        Assert.True(Quaternion.Angle(aim, cannon.rotation) < 0.1f);
         Support.Type("press minimap");
 
         Assert.Equal(1f, Time.timeScale);

@@ -305,11 +305,11 @@ namespace dorveno
 			// Vector3.Equals is an exact comparison, so only an exact zero vector falls through to
 			// the next branch.
 			if( !m_correctionVector.Equals( Vector3.zero ) )
-				tank.m_cannon.rotation  = Quaternion.Lerp( tank.m_cannon.rotation, Quaternion.LookRotation( m_correctionVector, Vector3.up ), Time.fixedDeltaTime * 14 );
+				tank.m_cannon.rotation  = Quaternion.Lerp( tank.m_cannon.rotation, Quaternion.LookRotation( m_correctionVector, Vector3.up ), Time.deltaTime * 14 );
 			else if( !cannonvec.Equals( Vector3.zero ) )
-				tank.m_cannon.rotation  = Quaternion.Lerp( tank.m_cannon.rotation, Quaternion.LookRotation( cannonvec, Vector3.up ), Time.fixedDeltaTime * 14 );
+				tank.m_cannon.rotation  = Quaternion.Lerp( tank.m_cannon.rotation, Quaternion.LookRotation( cannonvec, Vector3.up ), Time.deltaTime * 14 );
 			else
-				tank.m_cannon.rotation  = Quaternion.Lerp( tank.m_cannon.rotation, Quaternion.LookRotation( transform.forward, Vector3.up ), Time.fixedDeltaTime * 5 );
+				tank.m_cannon.rotation  = Quaternion.Lerp( tank.m_cannon.rotation, Quaternion.LookRotation( transform.forward, Vector3.up ), Time.deltaTime * 5 );
 
 			/// корректировка местоположения камеры
 			ppositon = transform.localPosition;
