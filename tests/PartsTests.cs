@@ -84,6 +84,38 @@ public class PartsTests
     }
 
     [Fact]
+    public void AfterALagTheRingShownOnRestoreAndTheThinnedCellsHideAsThePlayerMoves()
+    {
+        Support.StartDungeon2();
+        GameObject tree1 = Support.Obj("tree1"), tree2 = Support.Obj("tree2");
+        Engine.Run(0.5f);
+        // Frames of 0.15 s (under 10 fps) thin the cells to every second one and hide them all.
+        Engine.FrameTime = 0.15f;
+        try { Engine.Run(1.5f); } finally { Engine.FrameTime = 0.02f; }
+        Assert.False(tree1.activeSelf);
+
+        // 5 s without lag restores the ring 5 to 9 cells out: tree 1 (cell 47, 51) is 6 cells north of cell 49, 45.
+        game.mplayer.transform.position = new Vector3(490, 0, 455);
+        Engine.Run(6.5f);
+        Assert.True(tree1.activeSelf);
+
+        // 65 units on, the update job takes over and hides it (12 cells away).
+        game.mplayer.transform.position = new Vector3(490, 0, 390);
+        Engine.Run(0.5f);
+        Assert.False(tree1.activeSelf);
+
+        // At cell 49, 44 tree 2, trash and sheep are near: tree 2 and sheep show. At 49, 50 tree 1 joins
+        // them, so tree 2 is now the second one and hides.
+        game.mplayer.transform.position = new Vector3(490, 0, 445);
+        Engine.Run(0.5f);
+        Assert.True(tree2.activeSelf);
+        game.mplayer.transform.position = new Vector3(490, 0, 500);
+        Engine.Run(0.5f);
+        Assert.True(tree1.activeSelf);
+        Assert.False(tree2.activeSelf);
+    }
+
+    [Fact]
     public void InBattleHelpPausesOnItsLessonAndCloseRestoresTheTime()
     {
         Support.StartDungeon2();

@@ -39,8 +39,8 @@ namespace LevelObjects
         /// </summary>
         private List<Cell> m_arActiveCells = new List<Cell>();
         /// <summary>
-        /// Cells enabled by the last UpdateCells call, checked again on the next call to decide
-        /// which ones to hide.
+        /// Cells enabled by the last UpdateCells call or by RestoreEnviroment, checked again on the
+        /// next UpdateCells call to decide which ones to hide.
         /// </summary>
         private List<Cell> m_arCurrFrameActiveCells = new List<Cell>();
         private LagLevel m_lagLevel;
@@ -205,7 +205,8 @@ namespace LevelObjects
                     if (!m_wasLag)
                     {
                         // Stopping by name only affects coroutines started with the same name as a
-                        // string; these are started from an IEnumerator.
+                        // string: RestoreEnviroment is; UpdateCellsJob is started from an
+                        // IEnumerator and ends itself on m_wasLag.
                         StopCoroutine("RestoreEnviroment");
                         StopCoroutine("UpdateCellsJob");
                         DisableAll();
@@ -215,7 +216,7 @@ namespace LevelObjects
                 }
                 else if (m_wasLag && m_wasLagCooldown <= 0)
                 {
-                    StartCoroutine(RestoreEnviroment());
+                    StartCoroutine("RestoreEnviroment");
                     m_wasLag = false;
                 }
                 
@@ -266,7 +267,10 @@ namespace LevelObjects
                         ydiff < 2 * iCameraSize)
                     {
                         if (currentStep % step == 0)
+                        {
                             EnabledCell(it, true);
+                            m_arCurrFrameActiveCells.Add(it);
+                        }
 
                         ++currentStep;
                     }
@@ -283,14 +287,16 @@ namespace LevelObjects
                 xdiff = (xdiff > 0) ? xdiff : -xdiff;
                 ydiff = (ydiff > 0) ? ydiff : -ydiff;
 
-                // The band directly above and below the player. The strict > leaves out cells
-                // exactly 5 cells away on y.
+                // The band directly above and below the player, 5 to 9 cells away on y.
                 if (xdiff < iCameraSize
-                        && ydiff > iCameraSize
+                        && ydiff >= iCameraSize
                         && ydiff < 2 * iCameraSize)
                 {
                     if (currentStep % step == 0)
+                    {
                         EnabledCell(it, true);
+                        m_arCurrFrameActiveCells.Add(it);
+                    }
 
                     ++currentStep;
                 }
@@ -316,7 +322,10 @@ namespace LevelObjects
                         ydiff < 2 * iCameraSize)
                     {
                         if (currentStep % step == 0)
+                        {
                             EnabledCell(it, true);
+                            m_arCurrFrameActiveCells.Add(it);
+                        }
 
                         ++currentStep;
                     }
@@ -411,6 +420,8 @@ namespace LevelObjects
                         EnabledCell(it, true);
                         m_arCurrFrameActiveCells.Add(it);
                     }
+                    else
+                        EnabledCell(it, false);
                     ++iCurrStep;
                 }
             }
