@@ -55,7 +55,11 @@ public class PartsTests
         Assert.Single(game.Instance.allenemys);
         Assert.True(Support.RunUntil(() => !boom.Used, 5));
 
+        // Taken again 2 s later, it is held for its own 3 s: the first take's release at 7 s went with that take.
+        Engine.Run(2);
         first.RoleParams.SetVal(EParamType.HP, 0);
+        Assert.True(boom.Used);
+        Engine.Run(2.5f);
         Assert.True(boom.Used);
     }
 

@@ -94,8 +94,8 @@ namespace Utils
 
         /// <summary>
         /// Delays of 0.01 s or less count as immediate. The delayed path calls Invoke by method
-        /// name, so renaming SetNotUseDelayImpl silently stops delayed release. onAwake(false)
-        /// fires after the object is already inactive.
+        /// name, so renaming SetNotUseDelayImpl silently stops delayed release. An immediate release
+        /// cancels a pending delayed one. onAwake(false) fires after the object is already inactive.
         /// </summary>
         public void SetNoUse(float fTimeDelay = 0.0f)
         {
@@ -105,6 +105,7 @@ namespace Utils
             }
             else
             {
+                CancelInvoke("SetNotUseDelayImpl");
                 Used = false;
                 m_transformParent = null;
                 if (onAwake != null)
