@@ -4,11 +4,13 @@ using LevelObjects;
 using UI;
 using UI.Battle;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.Purchasing;
 using UnityEngine.Purchasing.Security;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Utils;
+using Utils.Joystick;
 using Xunit;
 
 /// <summary>
@@ -219,6 +221,34 @@ public class PartsTests
         Assert.Equal(0, clicks);
         Support.Type("tap thimble");
         Assert.Equal(1, clicks);
+    }
+
+    [Fact]
+    public void TapControlReadsTheFingerThatPressedAndAnyMouseButtonReadsTheMouse()
+    {
+        Support.StartDungeon2();
+        JoystickPanel panel = Support.Obj("movePanel").GetComponent<JoystickPanel>();
+        panel.m_bTapControll = true;
+        panel.m_strName = "tap";
+
+        // Finger 0 has lifted; finger 1, the one on the panel, is the only touch left.
+        Engine.SetTouches(new Touch { fingerId = 1, position = new Vector2(100, 200) });
+        panel.OnPointerDown(new PointerEventData(EventSystem.current) { pointerId = 1 });
+        Engine.Step();
+        Engine.SetTouches();
+        Assert.Equal(new Vector4(100, 200, 1, -1), Joystick.GetValue("tap"));
+
+        // The right button is pointer -2: the panel and the stick follow the mouse (here above the stick).
+        Joystick stick = Support.Obj("attackStick").GetComponent<Joystick>();
+        Engine.MouseMove(stick.transform.position + new Vector3(0, 60, 0));
+        PointerEventData right = new PointerEventData(EventSystem.current) { pointerId = -2, position = Input.mousePosition };
+        panel.OnPointerDown(right);
+        stick.OnPointerDown(right);
+        Engine.Step();
+        stick.OnPointerUp(right);
+        Assert.Equal(new Vector4(Input.mousePosition.x, Input.mousePosition.y, 1, -1), Joystick.GetValue("tap"));
+        Assert.True(Joystick.GetValue("attack").y > 0.5f);
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]

@@ -116,7 +116,7 @@ namespace Utils.Joystick
             if (m_bDown)
             {
                 Vector3 curPos = Vector3.zero;
-                if (m_iPointerId == -1)
+                if (m_iPointerId < 0)
                     curPos = Input.mousePosition;
                 else
                 {

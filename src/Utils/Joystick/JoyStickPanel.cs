@@ -71,10 +71,12 @@ namespace Utils.Joystick
             Vector4 vals = Joystick.GetValue(m_strName);
             if (m_bDown)
             {
-                if (m_iPointerId == -1)
+                if (m_iPointerId < 0)
                     vals = Input.mousePosition;
-                else if (Input.touchCount > m_iPointerId)
-                    vals = Input.touches[m_iPointerId].position;
+                else
+                    foreach (Touch info in Input.touches)
+                        if (info.fingerId == m_iPointerId)
+                            vals = info.position;
                 vals.z = 1;
             }
             else
