@@ -15,8 +15,7 @@ namespace UI.MiniMap
         public int m_iCellSize  = 10;
         public RectTransform[] m_layers;
         /// <summary>
-        /// Entries are never removed. After OnDestroyTile the stored element compares equal to
-        /// null, so a later OnEnableTile neither recreates nor reactivates it.
+        /// OnDestroyTile removes the entry with its element.
         /// </summary>
         private Dictionary<SimpleElement, TileInfo> m_arTiles = new Dictionary<SimpleElement, TileInfo>();
         public CanvasScaler m_scaler;
@@ -87,6 +86,7 @@ namespace UI.MiniMap
             {
                 Destroy(tileinfo.m_element.gameObject);
             }
+            m_arTiles.Remove(tile);
         }
 
         public void SetTeam(int iTeam)
