@@ -11,10 +11,9 @@ namespace LevelObjects
         {
             if (col.gameObject.tag == "Player")
             {
-                // Looks on the collider first, then its parent. The parent lookup throws if the
-                // collider has no parent.
+                // Looks on the collider first, then its parent, if it has one.
                 var script = col.GetComponent<ItemView>() ??
-                    col.transform.parent.GetComponent<ItemView>();
+                    (col.transform.parent != null ? col.transform.parent.GetComponent<ItemView>() : null);
 
                 if (script == null)
                     return;

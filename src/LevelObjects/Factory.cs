@@ -75,9 +75,11 @@ namespace LevelObjects
             if (m_towers == null) {
 				m_towers = new List<TowerItem> ();
 			}
+            if (m_arObjects == null) {
+				m_arObjects = new ObjectInfo[0];
+			}
 
-            // The first entry with a given name wins; later duplicates are only logged. If no
-            // asset was found, m_arObjects is null here and the foreach throws.
+            // The first entry with a given name wins; later duplicates are only logged.
             foreach (var it in m_arObjects)
             {
                 if (m_arName2Obj.ContainsKey(it.m_strName))

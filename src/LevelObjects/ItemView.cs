@@ -28,6 +28,11 @@ namespace LevelObjects
             OnUpdate();
         }
 
+        void LateUpdate()
+        {
+            OnLateUpdate();
+        }
+
         void OnDestroy()
         {
             OnEnd();

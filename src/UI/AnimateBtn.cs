@@ -8,6 +8,13 @@ namespace UI
     public class AnimateBtn : MonoBehaviour
     {
         public Sprite m_animSprite = null;
+        private Sprite m_default = null;
+
+        void Awake()
+        {
+            // Read once: a button hidden mid-blink comes back showing m_animSprite, not its own.
+            m_default = GetComponent<Image>().sprite;
+        }
 
         /// <summary>
         /// Swaps the sprite every 0.5 s for as long as the button stays enabled. WaitForSeconds
@@ -16,13 +23,12 @@ namespace UI
         IEnumerator StartAnimateBtn()
         {
             Image img = GetComponent<Image>();
-            Sprite _default = img.sprite;
             while (true)
             {
                 yield return new WaitForSeconds(0.5f);
                 img.sprite = m_animSprite;
                 yield return new WaitForSeconds(0.5f);
-                img.sprite = _default;
+                img.sprite = m_default;
             }
         }
         void OnEnable()

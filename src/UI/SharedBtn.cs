@@ -46,6 +46,7 @@ namespace UI
             Texture2D tex = new Texture2D(width, height, TextureFormat.RGB24, false);
             tex.ReadPixels(new Rect(0, 0, width, height), 0, 0);
             tex.Apply(); 
+            Destroy(tex);
         }
     }
 }
