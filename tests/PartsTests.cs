@@ -4,11 +4,13 @@ using LevelObjects;
 using UI;
 using UI.Battle;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.Purchasing;
 using UnityEngine.Purchasing.Security;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Utils;
+using Utils.Joystick;
 using Xunit;
 
 /// <summary>
@@ -55,7 +57,11 @@ public class PartsTests
         Assert.Single(game.Instance.allenemys);
         Assert.True(Support.RunUntil(() => !boom.Used, 5));
 
+        // Taken again 2 s later, it is held for its own 3 s: the first take's release at 7 s went with that take.
+        Engine.Run(2);
         first.RoleParams.SetVal(EParamType.HP, 0);
+        Assert.True(boom.Used);
+        Engine.Run(2.5f);
         Assert.True(boom.Used);
     }
 
@@ -81,6 +87,38 @@ public class PartsTests
         Support.Type("stick move 0 1");
         Assert.True(Support.RunUntil(() => tree == null, 3));
         Support.Type("stick move off");
+    }
+
+    [Fact]
+    public void AfterALagTheRingShownOnRestoreAndTheThinnedCellsHideAsThePlayerMoves()
+    {
+        Support.StartDungeon2();
+        GameObject tree1 = Support.Obj("tree1"), tree2 = Support.Obj("tree2");
+        Engine.Run(0.5f);
+        // Frames of 0.15 s (under 10 fps) thin the cells to every second one and hide them all.
+        Engine.FrameTime = 0.15f;
+        try { Engine.Run(1.5f); } finally { Engine.FrameTime = 0.02f; }
+        Assert.False(tree1.activeSelf);
+
+        // 5 s without lag restores the ring 5 to 9 cells out: tree 1 (cell 47, 51) is 6 cells north of cell 49, 45.
+        game.mplayer.transform.position = new Vector3(490, 0, 455);
+        Engine.Run(6.5f);
+        Assert.True(tree1.activeSelf);
+
+        // 65 units on, the update job takes over and hides it (12 cells away).
+        game.mplayer.transform.position = new Vector3(490, 0, 390);
+        Engine.Run(0.5f);
+        Assert.False(tree1.activeSelf);
+
+        // At cell 49, 44 tree 2, trash and sheep are near: tree 2 and sheep show. At 49, 50 tree 1 joins
+        // them, so tree 2 is now the second one and hides.
+        game.mplayer.transform.position = new Vector3(490, 0, 445);
+        Engine.Run(0.5f);
+        Assert.True(tree2.activeSelf);
+        game.mplayer.transform.position = new Vector3(490, 0, 500);
+        Engine.Run(0.5f);
+        Assert.True(tree1.activeSelf);
+        Assert.False(tree2.activeSelf);
     }
 
     [Fact]
@@ -183,6 +221,34 @@ public class PartsTests
         Assert.Equal(0, clicks);
         Support.Type("tap thimble");
         Assert.Equal(1, clicks);
+    }
+
+    [Fact]
+    public void TapControlReadsTheFingerThatPressedAndAnyMouseButtonReadsTheMouse()
+    {
+        Support.StartDungeon2();
+        JoystickPanel panel = Support.Obj("movePanel").GetComponent<JoystickPanel>();
+        panel.m_bTapControll = true;
+        panel.m_strName = "tap";
+
+        // Finger 0 has lifted; finger 1, the one on the panel, is the only touch left.
+        Engine.SetTouches(new Touch { fingerId = 1, position = new Vector2(100, 200) });
+        panel.OnPointerDown(new PointerEventData(EventSystem.current) { pointerId = 1 });
+        Engine.Step();
+        Engine.SetTouches();
+        Assert.Equal(new Vector4(100, 200, 1, -1), Joystick.GetValue("tap"));
+
+        // The right button is pointer -2: the panel and the stick follow the mouse (here above the stick).
+        Joystick stick = Support.Obj("attackStick").GetComponent<Joystick>();
+        Engine.MouseMove(stick.transform.position + new Vector3(0, 60, 0));
+        PointerEventData right = new PointerEventData(EventSystem.current) { pointerId = -2, position = Input.mousePosition };
+        panel.OnPointerDown(right);
+        stick.OnPointerDown(right);
+        Engine.Step();
+        stick.OnPointerUp(right);
+        Assert.Equal(new Vector4(Input.mousePosition.x, Input.mousePosition.y, 1, -1), Joystick.GetValue("tap"));
+        Assert.True(Joystick.GetValue("attack").y > 0.5f);
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]
