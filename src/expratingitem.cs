@@ -130,6 +130,10 @@ public class expratingitem : MonoBehaviour {
                 {
                     btnRewarRating.interactable = false;
                 }
+                else
+                {
+                    btnRewarRating.interactable = true;
+                }
                 
             }
         }

@@ -31,6 +31,7 @@ public class towersetupupgrade : MonoBehaviour {
         // Looks up the record for the next level, so upgradeLevel 0 shows the bonuses of level 1.
         var pair = StaticDb.Instance.tower_upgrades.FirstOrDefault(t => t.Value.tower_id.Value.Equals(m_dbtowerData.id.Value) && t.Value.upgrade_level.Value == upgradeLevel + 1);
 
+        repairPrice.text= m_dbtowerData.revive_price.Value.ToString();
         if (pair.Value != null)
         {
             int price = pair.Value.price.Value;
@@ -53,7 +54,6 @@ public class towersetupupgrade : MonoBehaviour {
             upgradeBonusSecond.text ="+" + (newDamage - curDamage).ToString();
 
             upgradePrice.text = price.ToString();
-            repairPrice.text= m_dbtowerData.revive_price.Value.ToString();
             pnlUpgradePrice.SetActive(true);
             m_upgradeBtn.interactable = true;
         }

@@ -37,8 +37,8 @@ public class training : MonoBehaviour {
         Debug.Log("Enable training!");
         isActive = true;
 
-        // The show/hide listener is added only on the first enable, but OnDisable removes it, so
-        // after the first close the event can no longer reopen this panel.
+        // The show/hide listener is added on the first enable and kept while hidden, so the event
+        // can reopen this panel; OnDestroy removes it.
         if (m_firstRun)
         {
             m_firstRun = false;
@@ -118,11 +118,18 @@ public class training : MonoBehaviour {
     void OnDisable()
     {
         Debug.Log("Disable training!");
-        Singleton<EventManager>.Instance.RemoveListener<E_HideShowDlg_Training>(ShowOrHideMe);
 
         Time.timeScale = lastTimeScale;
 
         Singleton<EventManager>.Instance.TriggerEvent(new E_TrainingClose());
+    }
+
+    void OnDestroy()
+    {
+        if (Singleton<EventManager>.Instance != null)
+        {
+            Singleton<EventManager>.Instance.RemoveListener<E_HideShowDlg_Training>(ShowOrHideMe);
+        }
     }
 
 

@@ -47,25 +47,28 @@ public class training_ingame : MonoBehaviour {
     }
 
     /// <summary>
-    /// Pauses even when no lesson matches the id; the panel then stays hidden and nothing restores
-    /// the time scale.
+    /// Shows the lesson of that id and pauses; an id that matches no lesson leaves the time scale
+    /// as it is.
     /// </summary>
     public void ShowHelp(int id)
     {
         goodRun = true;
-        // A second call while already paused stores 0, so closing afterwards leaves the game
-        // paused.
-        m_lastTimeScale = Time.timeScale;
-        Time.timeScale = 0;
 
         Lesson lesson = lessons.Where(l => l.id == id).FirstOrDefault();
         Transform tr = lesson != null ? lesson.data : null;
 
         if (tr != null)
         {
+            // A second call while a lesson is shown keeps the scale stored by the first one.
+            if (gameObject.activeSelf == false || m_lastactive == null)
+                m_lastTimeScale = Time.timeScale;
+            Time.timeScale = 0;
+
             if (gameObject.activeSelf == false)
                 gameObject.SetActive(true);
 
+            if (m_lastactive != null)
+                m_lastactive.gameObject.SetActive(false);
             tr.gameObject.SetActive(true);
 
             m_lastactive = tr;

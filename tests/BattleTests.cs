@@ -252,7 +252,12 @@ public class BattleTests
     [Fact]
     public void TowersGoOnlyWhereNothingStandsAndATappedTowerUpgrades()
     {
-        StartDungeon2();
+        Support.FreshSave();
+        wboglobal.GData.avaliableTowersDBID.Add(2);
+        wboglobal.GData.AddTowerToPack(2);
+        Support.Type("choose tank 44");
+        Support.Type("choose dungeon 2");
+        Support.Load("dungeon02");
         Support.Type("press card(Clone)");
         Assert.Equal(game.GameMode.Normal, game.Instance.gameMode);
 
@@ -275,6 +280,17 @@ public class BattleTests
         Assert.Equal(1, game.Instance.plTowers[0].upgradeLevel);
         Assert.Equal(200 - 50, wboglobal.GData.silvercoin);
         Assert.Equal(game.GameMode.Normal, game.Instance.gameMode);
+
+        // At its top level tower 1 shows its own repair price, not that of tower 2 shown before.
+        Support.Type("tap tower_1(Clone)");
+        Support.Type("press btnTowerUpgrade");
+        Support.Type("press card(Clone)#2");
+        Support.Type("drag tower_container(Clone) world 480 488");
+        Support.Type("press btnTowerOk");
+        Support.Type("tap tower_2(Clone)");
+        Support.Type("press towerCancelBg");
+        Support.Type("tap tower_1(Clone)");
+        Assert.Equal("20", GameObject.Find("repairPrice").GetComponent<Text>().text);
         Assert.Empty(Engine.Errors);
     }
 

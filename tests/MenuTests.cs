@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Linq;
 using dorveno;
 using UnityEngine;
+using UnityEngine.Advertisements;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -28,6 +29,7 @@ public class MenuTests
         Support.Type("wait 0.1");
         Assert.Equal(2, wboglobal.GData.selectedTowerDBID);
         Assert.True(Shown("Buy"));
+        Assert.False(Shown("Start"));
         Assert.Equal("150", Support.Obj("Buy").transform.FindChild("Text").GetComponent<Text>().text);
 
         Support.Type("press Buy");
@@ -36,6 +38,29 @@ public class MenuTests
         Assert.Equal(50, wboglobal.GData.silvercoin);
         Assert.False(Shown("Buy"));
         Assert.True(Shown("Start"));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TheTowerCarouselKeepsTheLastRightSpacerAndUnturnedTowerViews()
+    {
+        Support.FreshSave();
+        // Tower 6 hidden: five towers shown, one fewer than the vehicles.
+        StaticDb.Instance.tower[6].show_in_game.Value = 0;
+        try
+        {
+            Support.Load("selecttowerset");
+        }
+        finally
+        {
+            StaticDb.Instance.tower[6].show_in_game.Value = 1;
+        }
+
+        towerlist_item[] items = Support.Obj("TowerCarousel").GetComponentsInChildren<towerlist_item>();
+        Assert.Equal(5, items.Length);
+        Assert.True(items[4].transform.FindChild("rightspacer").gameObject.activeSelf);
+        // The tower views stand unturned, not on an all-zero (invalid) quaternion.
+        Assert.Equal(Quaternion.identity, items[4].towerpref.transform.rotation);
         Assert.Empty(Engine.Errors);
     }
 
@@ -138,6 +163,11 @@ public class MenuTests
         Assert.Equal(new List<int> { 1 }, wboglobal.GData.givedExpReward);
         Assert.False(Shown("ClaimReward1"));
         Assert.Equal("50", Support.Obj("ExpReward1").GetComponent<expratingitem>().silverReward.text);
+        // Once the experience reaches it, the row is claimable when the dialog opens again.
+        Support.Type("press CloseRating");
+        wboglobal.GData.expirience = 30;
+        Support.Type("press ExpRating");
+        Assert.True(Support.Obj("ClaimReward3").GetComponent<Button>().interactable);
         Assert.Empty(Engine.Errors);
     }
 
@@ -148,6 +178,13 @@ public class MenuTests
         Support.Load("selecttowerset");
         Support.Type("press FreeMoney");
         Assert.False(Support.Obj("WatchVideo2").GetComponent<Button>().interactable);
+
+        // A skipped video pays nothing and leaves the step watchable.
+        Advertisement.ResultForTest = ShowResult.Skipped;
+        Support.Type("press WatchVideo1");
+        Advertisement.ResultForTest = ShowResult.Finished;
+        Assert.Equal(10, wboglobal.GData.goldcube);
+        Assert.True(Support.Obj("WatchVideo1").GetComponent<Button>().interactable);
 
         Support.Type("press WatchVideo1");
         Support.Type("wait 0.1");
@@ -200,6 +237,9 @@ public class MenuTests
 
         Assert.False(Shown("TrainingDlg"));
         Assert.Equal(1f, Time.timeScale);
+        // The show event still reopens it after that close.
+        Singleton<EventManager>.Instance.TriggerEvent(new E_HideShowDlg_Training(true));
+        Assert.True(Shown("Lesson1"));
         Assert.Empty(Engine.Errors);
     }
 

@@ -90,12 +90,18 @@ public class PartsTests
         Engine.Run(0.5f);
         training_ingame help = Engine.FindAll<BattleUi>().Single().ingameTraining;
         Assert.False(help.gameObject.activeSelf);
+        // No lesson has id 9: no pause.
+        help.ShowHelp(9);
+        Assert.Equal(1f, Time.timeScale);
 
         help.ShowHelp(2);
         Assert.Equal(0f, Time.timeScale);
         Assert.True(help.gameObject.activeSelf);
         Assert.True(Support.Obj("lessonTower").activeSelf);
         Assert.False(Support.Obj("lessonMove").activeSelf);
+        // A second lesson takes the first one's place; the close still restores the time.
+        help.ShowHelp(1);
+        Assert.False(Support.Obj("lessonTower").activeSelf);
 
         Support.Type("press trainingClose");
         Assert.False(help.gameObject.activeSelf);

@@ -109,6 +109,7 @@ namespace gartavio
 				}
 				else
 				{
+					btnStart.gameObject.SetActive(false);
 					btnBuy.gameObject.SetActive(true);
 					m_addremoveButton.interactable = false;
 					btnAddText.gameObject.SetActive(true);

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Analytics;
@@ -26,9 +27,8 @@ namespace gartavio
 		{
 			m_change = GetComponent<AudioSource>();
 
-			// All four components are zero here; this value is reused as the rotation for every
-			// item and tower view.
-			Quaternion item_rot = new Quaternion( 0, 0, 0, 0);
+			// No rotation; this value is reused as the rotation for every item and tower view.
+			Quaternion item_rot = Quaternion.identity;
 
 			lastXpos = 0;
 			lastselID = 0;
@@ -54,9 +54,8 @@ namespace gartavio
 				{
 					tmp.FindChild("leftspacer").gameObject.SetActive(false);
 				}
-				// This bound is taken from the vehicle table, not the tower table, so which item
-				// keeps its right spacer depends on that count.
-				if(nCounter < StaticDb.Instance.vehicle.Count - 1)
+				// Only the last shown tower keeps its right spacer.
+				if(nCounter < StaticDb.Instance.tower.Count(t => t.Value.show_in_game.Value > 0) - 1)
 				{
 					tmp.FindChild("rightspacer").gameObject.SetActive(false);
 				}

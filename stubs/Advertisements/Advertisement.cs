@@ -1,5 +1,6 @@
 // Stand-in for Unity Ads (UnityEngine.Advertisements). Not Unity's code: a plain stand-in written from the
-// scripts' calls. An ad is always ready; showing one only logs it and reports it finished at once.
+// scripts' calls. An ad is always ready; showing one only logs it and reports it finished at once, or
+// reports what a test set in ResultForTest.
 using System;
 
 namespace UnityEngine.Advertisements
@@ -18,6 +19,9 @@ namespace UnityEngine.Advertisements
 
     public static class Advertisement
     {
+        /// <summary>Tests only: what a shown ad reports (a skipped or failed ad).</summary>
+        public static ShowResult ResultForTest = ShowResult.Finished;
+
         public static bool IsReady()
         {
             return true;
@@ -42,7 +46,7 @@ namespace UnityEngine.Advertisements
         {
             Debug.Log("Advertisement: Show " + (placementId ?? "default"));
             if (options != null && options.resultCallback != null)
-                options.resultCallback(ShowResult.Finished);
+                options.resultCallback(ResultForTest);
         }
     }
 }

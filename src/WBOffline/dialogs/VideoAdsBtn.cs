@@ -69,9 +69,12 @@ namespace WBOffline.dialogs
                 {
                     resultCallback = delegate (ShowResult res)
                     {
-                        global::dorveno.wboglobal.GData.AddGoldCubes(this.m_addCubeForWatch);
-                        global::dorveno.wboglobal.GData.AddSilverCoins(this.m_addSilverForWatch);
-                        this.TrySetState(EState.TIME_LOCK);
+                        if (res == ShowResult.Finished)
+                        {
+                            global::dorveno.wboglobal.GData.AddGoldCubes(this.m_addCubeForWatch);
+                            global::dorveno.wboglobal.GData.AddSilverCoins(this.m_addSilverForWatch);
+                            this.TrySetState(EState.TIME_LOCK);
+                        }
                     }
                 };
                 Advertisement.Show("rewardedVideo", options);
