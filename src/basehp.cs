@@ -3,11 +3,16 @@ using UnityEngine.UI;
 
 public class basehp : MonoBehaviour {
     public Image baseHPBar;
+    playerbase pbase;
     // Use this for initialization
     void OnEnable () {
         baseHPBar.fillAmount = 1f;
-        playerbase pbase = FindObjectOfType<playerbase>();
+        pbase = FindObjectOfType<playerbase>();
         pbase.onChangeHP += updateBaseHP;
+    }
+
+    void OnDisable () {
+        pbase.onChangeHP -= updateBaseHP;
     }
 
     void updateBaseHP(float currHPprogress)

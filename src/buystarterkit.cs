@@ -25,7 +25,7 @@ public class buystarterkit : MonoBehaviour
         tmptankview.transform.SetParent(tankview.transform);
         tmptankview.transform.localPosition = Vector3.zero;
         tmptankview.transform.localScale = Vector3.one;
-        tmptankview.transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);
+        tmptankview.transform.localRotation = Quaternion.identity;
         tmptankview.EnableParticles(false);
 
         goldcubes.text = goldcubecount.ToString();

@@ -33,7 +33,7 @@ public class tankkit : MonoBehaviour
 		tmptankview.transform.SetParent(tankview.transform);
 		tmptankview.transform.localPosition = Vector3.zero;
 		tmptankview.transform.localScale = Vector3.one;
-		tmptankview.transform.localRotation = new Quaternion (0,0,0,0);
+		tmptankview.transform.localRotation = Quaternion.identity;
 
 		tmptankview.EnableParticles(false);
 
@@ -55,10 +55,12 @@ public class tankkit : MonoBehaviour
 			if (Utils.IAP.Instance.IsInitialized())
 			{
 				Debug.Log("Sale pack ID:" + salePack);
-				price.text = Utils.IAP.Instance.GetPrice(salePack);
-				if(string.IsNullOrEmpty(price.text))
-				{
-					price.text = "1.99$";
+				if (price) {
+					price.text = Utils.IAP.Instance.GetPrice(salePack);
+					if(string.IsNullOrEmpty(price.text))
+					{
+						price.text = "1.99$";
+					}
 				}
 
 				break;

@@ -117,7 +117,7 @@ public class tower : dorveno.tankobject
 	/// </summary>
 	public bool IsUpgradable()
 	{
-		if (m_upgradeLevel < StaticDb.Instance.tower_upgrades.Where(t => t.Value.tower_id.Value.Equals(m_dbtowerData.id.Value)).Max(tt => tt.Value.upgrade_level.Value))
+		if (m_upgradeLevel < StaticDb.Instance.tower_upgrades.Where(t => t.Value.tower_id.Value.Equals(m_dbtowerData.id.Value)).Max(tt => (int?)tt.Value.upgrade_level.Value))
 			return true;
 		return false;
 	}
@@ -295,7 +295,7 @@ public class tower : dorveno.tankobject
 			if (gameObject.activeSelf)
 			{
 				// Idle turrets spin at 120 degrees per second around Y.
-				turretView.localRotation = Quaternion.Euler(turretView.localRotation.eulerAngles + (m_vAngl * Time.fixedDeltaTime));
+				turretView.localRotation = Quaternion.Euler(turretView.localRotation.eulerAngles + (m_vAngl * Time.deltaTime));
 			}
 			return;
 		}
