@@ -306,7 +306,7 @@ public class tower : dorveno.tankobject
 		if (m_isPVO == true)
 		{
 			m_tmpvector = tgPos - turretView.position;
-			turretView.rotation = Quaternion.Lerp(turretView.rotation, Quaternion.LookRotation(m_tmpvector.normalized), Time.fixedDeltaTime * 5);
+			turretView.rotation = Quaternion.Lerp(turretView.rotation, Quaternion.LookRotation(m_tmpvector.normalized), Time.deltaTime * 5);
 			tpos = m_bulletSpawn.position;
 		}
 		else
@@ -315,7 +315,7 @@ public class tower : dorveno.tankobject
 			emyPos.y = 0.4f;
 			tgPos.y = 0.4f;
 			m_tmpvector = tgPos - emyPos;
-			turretView.rotation = Quaternion.Lerp(turretView.rotation, Quaternion.LookRotation(m_tmpvector.normalized), Time.fixedDeltaTime * 5);
+			turretView.rotation = Quaternion.Lerp(turretView.rotation, Quaternion.LookRotation(m_tmpvector.normalized), Time.deltaTime * 5);
 			tpos = transform.position;
 			tpos.y = 0.4f;
 		}
