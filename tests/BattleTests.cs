@@ -11,7 +11,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The battle (issues 4 and 7): dorveno.game with the scripts it joins, in play's "dungeon02" scene,
+/// The battle: dorveno.game with the scripts it joins, in play's "dungeon02" scene,
 /// played through typed commands. Dungeon 2: wave 1 is three light enemies (60 hp, spawnlimit 2),
 /// wave 2 two light ones and a boss; the start energy is 100 and the cannon tower costs 30.
 /// </summary>

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The menu jobs (issue 6), driven through play's scenes the way a player types them.
+/// The menu jobs, driven through play's scenes the way a player types them.
 /// </summary>
 public class MenuTests
 {

@@ -14,7 +14,7 @@ using Utils.Joystick;
 using Xunit;
 
 /// <summary>
-/// The parts that had no test (issue 12): the battle menu, the pools, the scenery's cell pool, the
+/// The smaller parts: the battle menu, the pools, the scenery's cell pool, the
 /// daily reward cell, the in-battle help, the small UI parts and the purchase of a cube pack.
 /// </summary>
 public class PartsTests

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The save job (issue 2): wboglobal.GData as the game reads and writes it through PlayerPrefs.
+/// The save job: wboglobal.GData as the game reads and writes it through PlayerPrefs.
 /// </summary>
 public class SaveTests
 {

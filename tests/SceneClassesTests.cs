@@ -10,7 +10,7 @@ using WBOffline.dialogs;
 using Xunit;
 
 /// <summary>
-/// The project's own classes (issue 3) at work in play's scenes: role params and the property
+/// The project's own classes at work in play's scenes: role params and the property
 /// store of sceneobject behind damage and slows, EventManager, the base, the experience drop, the
 /// dialogs, the minimap marker and the rewarded-video chain.
 /// </summary>

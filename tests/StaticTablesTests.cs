@@ -4,7 +4,7 @@ using StaticData.Bonuses;
 using Xunit;
 
 /// <summary>
-/// The save rules that rest on the static tables (issue 5): prices, buying, unlocking by wins, and
+/// The save rules that rest on the static tables: prices, buying, unlocking by wins, and
 /// BonusDb's list.
 /// </summary>
 public class StaticTablesTests
