@@ -80,12 +80,12 @@ namespace LevelObjects
 			}
 
             // The first entry with a given name wins; later duplicates are only logged.
-            foreach (var it in m_arObjects)
+            foreach (var info in m_arObjects)
             {
-                if (m_arName2Obj.ContainsKey(it.m_strName))
-                    Debug.LogError("Dublicate object name! - " + it.m_strName);
+                if (m_arName2Obj.ContainsKey(info.m_strName))
+                    Debug.LogError("Dublicate object name! - " + info.m_strName);
                 else
-                    m_arName2Obj.Add(it.m_strName, it);
+                    m_arName2Obj.Add(info.m_strName, info);
             }
         }
 
@@ -125,15 +125,15 @@ namespace LevelObjects
         public void DumpPoolInfo()
         {
             Debug.Log("Count:" + m_bulletsPool.ObjectsUsed);
-            foreach (var it in m_bulletsPool.Pool.Keys)
-                foreach (var it1 in m_bulletsPool.Pool[it])
+            foreach (var prefabName in m_bulletsPool.Pool.Keys)
+                foreach (var pooled in m_bulletsPool.Pool[prefabName])
                 {
-                    if (it1 == null)
+                    if (pooled == null)
                         Debug.Log("NULLABLE OBJECT FOUND!");
                     else
                     {
-                        var test = it1.GetComponent<LevelObjects.ItemView>();
-                        if (test == null)
+                        var itemView = pooled.GetComponent<LevelObjects.ItemView>();
+                        if (itemView == null)
                             Debug.Log("LevelObjects.ItemView = null OBJECT FOUND!");
                     }
                 }
@@ -155,11 +155,11 @@ namespace LevelObjects
 				return null;
 			}
 
-            InteractorView ivPrefab = Instantiate(m_interactors[iInteratorId], parent.position, parent.rotation) as InteractorView;
-            ivPrefab.transform.parent = parent;
-            ivPrefab.InstanceId = iInstanceId;
-            ivPrefab.InteractorId = iInteratorId;
-            return ivPrefab;
+            InteractorView ivNew = Instantiate(m_interactors[iInteratorId], parent.position, parent.rotation) as InteractorView;
+            ivNew.transform.parent = parent;
+            ivNew.InstanceId = iInstanceId;
+            ivNew.InteractorId = iInteratorId;
+            return ivNew;
         }
 
         public Transform InstanceBullet(int iBulletId, Vector3 vPos)
@@ -273,21 +273,21 @@ namespace LevelObjects
 
         public tower InstanceTowerView(int iId, Transform parent)
         {
-            tower t = null;
+            tower prefab = null;
 
 			// Looks up by the id field, not by list index. The first match wins, and null is
 			// returned if there is none.
 			TowerItem found = m_towers.FirstOrDefault (item => item.id.Equals(iId));
 
 			if (found != null) {
-				t = found.prefab;
+				prefab = found.prefab;
 				
-				tower tp = Instantiate (t, parent.position, parent.rotation) as tower;
-				tp.transform.parent = parent;
-				tp.transform.localPosition = Vector3.zero;
-				tp.transform.localRotation = Quaternion.identity;
+				tower instance = Instantiate (prefab, parent.position, parent.rotation) as tower;
+				instance.transform.parent = parent;
+				instance.transform.localPosition = Vector3.zero;
+				instance.transform.localRotation = Quaternion.identity;
 
-				return tp;
+				return instance;
 			} else {
 				return null;
 			}
