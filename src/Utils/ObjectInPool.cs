@@ -77,9 +77,9 @@ namespace Utils
         /// LateUpdate copies the target's position each frame, and also its rotation unless
         /// bPosOnly is set.
         /// </summary>
-        public void SetTransformParent(Transform obj, bool bPosOnly = false)
+        public void SetTransformParent(Transform target, bool bPosOnly = false)
         {
-            m_transformParent = obj;
+            m_transformParent = target;
             m_bParentPosOnly = bPosOnly;
         }
 
@@ -357,15 +357,15 @@ namespace Utils
             if (m_arPrefabs.ContainsKey(strPrefabName))
                 return m_arPrefabs[strPrefabName];
 
-            ObjectInPool obj = Resources.Load<ObjectInPool>(strPrefabName);
-            if (obj == null)
+            ObjectInPool prefab = Resources.Load<ObjectInPool>(strPrefabName);
+            if (prefab == null)
             {
                 Debug.Log("Cant find prefab '" + strPrefabName + "'");
                 return null;
             }
 
-            m_arPrefabs.Add(strPrefabName, obj);
-            return obj;
+            m_arPrefabs.Add(strPrefabName, prefab);
+            return prefab;
         }
         //--------------------------------------------------------------------------------
     }
