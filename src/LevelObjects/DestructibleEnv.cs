@@ -112,7 +112,7 @@ namespace LevelObjects
             Vector3 vStartPos = transform.position;
             // Holds the start up-vector, not Euler angles, so the tilt can be measured with
             // Vector3.Angle.
-            Vector3 vStartAngles = transform.up;
+            Vector3 vStartUp = transform.up;
             GetComponent<Rigidbody>().Sleep();
 
             // A random check interval per tree keeps many trees from all running their check in
@@ -123,7 +123,7 @@ namespace LevelObjects
             while(true)
             {
                 yield return new WaitForSeconds(fTimeDelay);
-                float fAnglDif = Vector3.Angle(vStartAngles, transform.up);
+                float fAnglDif = Vector3.Angle(vStartUp, transform.up);
                 if (Mathf.Abs(vStartPos.x - transform.position.x) > 4 ||
                     Mathf.Abs(vStartPos.z - transform.position.z) > 4
                         ||

@@ -59,8 +59,8 @@ namespace LevelObjects
             // place for the rest of the session.
             set
             {
-                byte low = (byte)value;
-                if (low > (byte)m_lagLevel) m_lagLevel = value;
+                byte newLevel = (byte)value;
+                if (newLevel > (byte)m_lagLevel) m_lagLevel = value;
             }
         }
 
@@ -248,11 +248,11 @@ namespace LevelObjects
             int xCell = (int)vLpPos.x / iCellSize;
             int yCell = (int)vLpPos.z / iCellSize;
 
-            foreach (Cell it in m_arActiveCells)
+            foreach (Cell cell in m_arActiveCells)
             {
                 // Check that cell visible in player screen
-                int xdiff = it.x - xCell;
-                int ydiff = it.y - yCell;
+                int xdiff = cell.x - xCell;
+                int ydiff = cell.y - yCell;
 
                 // Skips cells on the positive-x side; the third pass covers those.
                 if (xdiff > 0)
@@ -268,8 +268,8 @@ namespace LevelObjects
                     {
                         if (currentStep % step == 0)
                         {
-                            EnabledCell(it, true);
-                            m_arCurrFrameActiveCells.Add(it);
+                            EnabledCell(cell, true);
+                            m_arCurrFrameActiveCells.Add(cell);
                         }
 
                         ++currentStep;
@@ -279,11 +279,11 @@ namespace LevelObjects
             yield return null;
 
             currentStep = 0;
-            foreach (Cell it in m_arActiveCells)
+            foreach (Cell cell in m_arActiveCells)
             {
                 // Check that cell visible in player screen
-                int xdiff = it.x - xCell;
-                int ydiff = it.y - yCell;
+                int xdiff = cell.x - xCell;
+                int ydiff = cell.y - yCell;
                 xdiff = (xdiff > 0) ? xdiff : -xdiff;
                 ydiff = (ydiff > 0) ? ydiff : -ydiff;
 
@@ -294,8 +294,8 @@ namespace LevelObjects
                 {
                     if (currentStep % step == 0)
                     {
-                        EnabledCell(it, true);
-                        m_arCurrFrameActiveCells.Add(it);
+                        EnabledCell(cell, true);
+                        m_arCurrFrameActiveCells.Add(cell);
                     }
 
                     ++currentStep;
@@ -304,11 +304,11 @@ namespace LevelObjects
             yield return null;
 
             currentStep = 0;
-            foreach (Cell it in m_arActiveCells)
+            foreach (Cell cell in m_arActiveCells)
             {
                 // Check that cell visible in player screen
-                int xdiff = it.x - xCell;
-                int ydiff = it.y - yCell;
+                int xdiff = cell.x - xCell;
+                int ydiff = cell.y - yCell;
 
                 if (xdiff < 0)
                     continue;
@@ -323,8 +323,8 @@ namespace LevelObjects
                     {
                         if (currentStep % step == 0)
                         {
-                            EnabledCell(it, true);
-                            m_arCurrFrameActiveCells.Add(it);
+                            EnabledCell(cell, true);
+                            m_arCurrFrameActiveCells.Add(cell);
                         }
 
                         ++currentStep;
@@ -333,11 +333,11 @@ namespace LevelObjects
             }
             yield return null;
             Vector3 startPosition = new Vector3(vLpPos.x, vLpPos.y, vLpPos.z);
-            float destination = iCameraSize * iCellSize;
+            float distance = iCameraSize * iCellSize;
             while (true)
             {
                 Vector3 currentPosition = dorveno.player.ppositon;
-                if (Vector3.Distance(startPosition, currentPosition) > destination)
+                if (Vector3.Distance(startPosition, currentPosition) > distance)
                 {
                     // Starts UpdateCellsJob again, which m_wasLag no longer blocks.
                     OnAdditionalEnviromentChanged(OptionsDlg.AdditionalEnviromentIsOn);
@@ -392,23 +392,23 @@ namespace LevelObjects
             int yCell = (int)vLpPos.z / iCellSize;
 
             // Hides cells enabled last time that are now 5 or more cells away on either axis.
-            foreach (Cell it in m_arCurrFrameActiveCells)
+            foreach (Cell cell in m_arCurrFrameActiveCells)
             {
-                int xdiff = it.x - xCell;
-                int ydiff = it.y - yCell;
+                int xdiff = cell.x - xCell;
+                int ydiff = cell.y - yCell;
                 xdiff = (xdiff > 0) ? xdiff : -xdiff;
                 ydiff = (ydiff > 0) ? ydiff : -ydiff;
 
                 if (xdiff >= iCameraSize || ydiff >= iCameraSize)
-                    EnabledCell(it, false);
+                    EnabledCell(cell, false);
             }
             m_arCurrFrameActiveCells.Clear();
 
-            foreach (Cell it in m_arActiveCells)
+            foreach (Cell cell in m_arActiveCells)
             {
                 // Check that cell visible in player screen
-                int xdiff = it.x - xCell;
-                int ydiff = it.y - yCell;
+                int xdiff = cell.x - xCell;
+                int ydiff = cell.y - yCell;
                 xdiff = (xdiff > 0) ? xdiff : -xdiff;
                 ydiff = (ydiff > 0) ? ydiff : -ydiff;
 
@@ -417,11 +417,11 @@ namespace LevelObjects
                 {
                     if (iCurrStep % EnableStep == 0)
                     {
-                        EnabledCell(it, true);
-                        m_arCurrFrameActiveCells.Add(it);
+                        EnabledCell(cell, true);
+                        m_arCurrFrameActiveCells.Add(cell);
                     }
                     else
-                        EnabledCell(it, false);
+                        EnabledCell(cell, false);
                     ++iCurrStep;
                 }
             }
@@ -429,9 +429,9 @@ namespace LevelObjects
 
         void EnabledCell(Cell cell, bool bEnable)
         {
-            foreach (DestructibleEnv it1 in cell.m_arObjects)
+            foreach (DestructibleEnv env in cell.m_arObjects)
             {
-                it1.gameObject.SetActive(bEnable);
+                env.gameObject.SetActive(bEnable);
             }
         }
 
@@ -442,8 +442,8 @@ namespace LevelObjects
         void DisableAll()
         {
             m_arCurrFrameActiveCells.Clear();
-            foreach (Cell it in m_arActiveCells)
-                EnabledCell(it, false);
+            foreach (Cell cell in m_arActiveCells)
+                EnabledCell(cell, false);
         }
     }
 }
