@@ -97,9 +97,9 @@ namespace UI.MiniMap
 
         public void RebuildMap()
         {
-            foreach (var a in m_arTiles)
+            foreach (var entry in m_arTiles)
             {
-                SetPos(a.Key, a.Value);
+                SetPos(entry.Key, entry.Value);
             }
         }
 

@@ -98,8 +98,8 @@ namespace Utils.Joystick
             base.Start();
 
             var rt = transform as RectTransform;
-            var rt2 = m_stick.transform as RectTransform;
-            m_fSize = rt.sizeDelta.magnitude * 0.5f - rt2.sizeDelta.magnitude * 0.25f;
+            var stickRt = m_stick.transform as RectTransform;
+            m_fSize = rt.sizeDelta.magnitude * 0.5f - stickRt.sizeDelta.magnitude * 0.25f;
             if (!s_Values.ContainsKey(m_name))
                 s_Values.Add(m_name, Value);
         }
