@@ -169,8 +169,7 @@ namespace LevelObjects
 
         public dropexp InstanceDrop(int iDropId, Vector3 vPos)
         {
-            var drop = Instantiate(m_drops[iDropId], vPos, Quaternion.identity) as dropexp;
-            return drop;
+            return Instantiate(m_drops[iDropId], vPos, Quaternion.identity) as dropexp;
         }
 
         public Transform InstanceBullet(int iBulletId, Vector3 vPos, Quaternion qRol)
@@ -189,9 +188,7 @@ namespace LevelObjects
         public Transform InstanceObject(string strName, Vector3 vPos, Quaternion qRol)
         {
             ObjectInfo oi = m_arName2Obj[strName];
-            Transform instance = Instantiate(oi.m_prefab, vPos, qRol) as Transform;
-
-            return instance;
+            return Instantiate(oi.m_prefab, vPos, qRol) as Transform;
         }
 
         
