@@ -155,7 +155,7 @@ namespace LevelObjects
 				return null;
 			}
 
-            InteractorView ivNew = Instantiate(m_interactors[iInteratorId], parent.position, parent.rotation) as InteractorView;
+            InteractorView ivNew = Instantiate(m_interactors[iInteratorId], parent.position, parent.rotation);
             ivNew.transform.parent = parent;
             ivNew.InstanceId = iInstanceId;
             ivNew.InteractorId = iInteratorId;
@@ -169,7 +169,7 @@ namespace LevelObjects
 
         public dropexp InstanceDrop(int iDropId, Vector3 vPos)
         {
-            return Instantiate(m_drops[iDropId], vPos, Quaternion.identity) as dropexp;
+            return Instantiate(m_drops[iDropId], vPos, Quaternion.identity);
         }
 
         public Transform InstanceBullet(int iBulletId, Vector3 vPos, Quaternion qRol)
@@ -188,7 +188,7 @@ namespace LevelObjects
         public Transform InstanceObject(string strName, Vector3 vPos, Quaternion qRol)
         {
             ObjectInfo oi = m_arName2Obj[strName];
-            return Instantiate(oi.m_prefab, vPos, qRol) as Transform;
+            return Instantiate(oi.m_prefab, vPos, qRol);
         }
 
         
@@ -261,7 +261,7 @@ namespace LevelObjects
                 prefab = m_tanks[iId];
             
 
-            TankView tv = Instantiate(prefab, parent.position, parent.rotation) as TankView;
+            TankView tv = Instantiate(prefab, parent.position, parent.rotation);
             tv.transform.parent = parent;
             tv.transform.localPosition = Vector3.zero;
             tv.transform.localRotation = Quaternion.identity;
@@ -279,7 +279,7 @@ namespace LevelObjects
 			if (found != null) {
 				prefab = found.prefab;
 				
-				tower instance = Instantiate (prefab, parent.position, parent.rotation) as tower;
+				tower instance = Instantiate (prefab, parent.position, parent.rotation);
 				instance.transform.parent = parent;
 				instance.transform.localPosition = Vector3.zero;
 				instance.transform.localRotation = Quaternion.identity;

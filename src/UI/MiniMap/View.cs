@@ -49,7 +49,7 @@ namespace UI.MiniMap
 
                 // The element type cast to int indexes m_arPrefabs, so the prefab array order must
                 // follow that enum. m_iLayerId must be a valid index into m_layers.
-                tileinfo.m_element = (RectTransform)Instantiate(m_arPrefabs[(int)tile.m_eType]);
+                tileinfo.m_element = Instantiate(m_arPrefabs[(int)tile.m_eType]);
                 // Passing false keeps the prefab's local values instead of its world position.
                 tileinfo.m_element.SetParent(m_layers[tile.m_iLayerId], false);
 
