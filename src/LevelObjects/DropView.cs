@@ -12,10 +12,10 @@ namespace LevelObjects
             if (col.gameObject.tag == "Player")
             {
                 // Looks on the collider first, then its parent, if it has one.
-                var script = col.GetComponent<ItemView>() ??
+                var itemView = col.GetComponent<ItemView>() ??
                     (col.transform.parent != null ? col.transform.parent.GetComponent<ItemView>() : null);
 
-                if (script == null)
+                if (itemView == null)
                     return;
             }
         }
