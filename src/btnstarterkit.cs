@@ -51,7 +51,7 @@ public class btnstarterkit : MonoBehaviour
         while (true)
         {
             DateTime nowDT = System.DateTime.Now;
-            TimeSpan mytimer = GData.saleEndDT.Subtract(nowDT);
+            TimeSpan timeLeft = GData.saleEndDT.Subtract(nowDT);
 
             if (GData.saleEndDT <= nowDT)
             {
@@ -59,7 +59,7 @@ public class btnstarterkit : MonoBehaviour
                 yield break;
             }
 
-            timer.text = GData.Time2Str((int)mytimer.TotalSeconds);
+            timer.text = GData.Time2Str((int)timeLeft.TotalSeconds);
             yield return new WaitForSeconds(1.0f);
         }
     }

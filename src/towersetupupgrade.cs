@@ -29,16 +29,16 @@ public class towersetupupgrade : MonoBehaviour {
             m_upgradeBtn = upgradeBonusFirst.transform.parent.GetComponent<ButtonContentAnimator>();
 
         // Looks up the record for the next level, so upgradeLevel 0 shows the bonuses of level 1.
-        var pair = StaticDb.Instance.tower_upgrades.FirstOrDefault(t => t.Value.tower_id.Value.Equals(m_dbtowerData.id.Value) && t.Value.upgrade_level.Value == upgradeLevel + 1);
+        var nextUpgrade = StaticDb.Instance.tower_upgrades.FirstOrDefault(t => t.Value.tower_id.Value.Equals(m_dbtowerData.id.Value) && t.Value.upgrade_level.Value == upgradeLevel + 1);
 
         repairPrice.text= m_dbtowerData.revive_price.Value.ToString();
-        if (pair.Value != null)
+        if (nextUpgrade.Value != null)
         {
-            int price = pair.Value.price.Value;
+            int price = nextUpgrade.Value.price.Value;
             // Upgrade records hold totals added to the base tower, not increments over the
             // previous level.
-            int newHP = m_dbtowerData.hardness.Value+ pair.Value.hardness.Value;
-            int newDamage = m_dbtowerData.damage.Value + pair.Value.damage.Value;
+            int newHP = m_dbtowerData.hardness.Value+ nextUpgrade.Value.hardness.Value;
+            int newDamage = m_dbtowerData.damage.Value + nextUpgrade.Value.damage.Value;
             int curHp = m_dbtowerData.hardness.Value;
             int curDamage = m_dbtowerData.damage.Value;
             // At level 0 the current stats are the base stats; above it the current level's record
@@ -46,9 +46,9 @@ public class towersetupupgrade : MonoBehaviour {
             // +50 shows "+30".
             if (upgradeLevel > 0)
             {
-                var pair2 = StaticDb.Instance.tower_upgrades.FirstOrDefault(t => t.Value.tower_id.Value.Equals(m_dbtowerData.id.Value) && t.Value.upgrade_level.Value == upgradeLevel);
-                curHp = m_dbtowerData.hardness.Value  + pair2.Value.hardness.Value;
-                curDamage = m_dbtowerData.damage.Value + pair2.Value.damage.Value;
+                var currentUpgrade = StaticDb.Instance.tower_upgrades.FirstOrDefault(t => t.Value.tower_id.Value.Equals(m_dbtowerData.id.Value) && t.Value.upgrade_level.Value == upgradeLevel);
+                curHp = m_dbtowerData.hardness.Value  + currentUpgrade.Value.hardness.Value;
+                curDamage = m_dbtowerData.damage.Value + currentUpgrade.Value.damage.Value;
             }
             upgradeBonusFirst.text = "+" + (newHP - curHp).ToString();
             upgradeBonusSecond.text ="+" + (newDamage - curDamage).ToString();

@@ -116,8 +116,8 @@ namespace gartavio
 					btnRemoveText.gameObject.SetActive(false);
 
 					// The icon and amount shown on Buy follow the price currency: cubes or coins.
-					wboglobal.Price pp = wboglobal.GData.GetTowerPrice();
-					if (pp.type == wboglobal.ptype.GOLDCUBE)
+					wboglobal.Price price = wboglobal.GData.GetTowerPrice();
+					if (price.type == wboglobal.ptype.GOLDCUBE)
 					{
 						iconCoin.gameObject.SetActive(false);
 						iconCube.gameObject.SetActive(true);
@@ -128,7 +128,7 @@ namespace gartavio
 						iconCube.gameObject.SetActive(false);
 					}
 
-					btnBuy.FindChild("Text").GetComponent<Text>().text = pp.count.ToString();
+					btnBuy.FindChild("Text").GetComponent<Text>().text = price.count.ToString();
 				}
 			}
 

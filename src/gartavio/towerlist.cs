@@ -38,42 +38,42 @@ namespace gartavio
 			{
 				if ( e.Value.show_in_game.Value <= 0)
 					continue;
-				Transform tmp = Instantiate(pb_toweritem, Vector3.zero, item_rot) as Transform;
-				tmp.SetParent(go_content);
-				tmp.position = new Vector3(pb_toweritem.position.x, pb_toweritem.position.y, 0);
-				tmp.GetComponent<RectTransform>().localPosition = new Vector3(0f, 0f, 0f);
-				tmp.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
-				tmp.transform.localRotation = item_rot;
+				Transform item = Instantiate(pb_toweritem, Vector3.zero, item_rot) as Transform;
+				item.SetParent(go_content);
+				item.position = new Vector3(pb_toweritem.position.x, pb_toweritem.position.y, 0);
+				item.GetComponent<RectTransform>().localPosition = new Vector3(0f, 0f, 0f);
+				item.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
+				item.transform.localRotation = item_rot;
 				// elementID is the item's position among shown towers, not its database id; the
 				// selection index in Update is compared against it.
-				tmp.GetComponent<towerlist_item>().elementID = nCounter;
-				tmp.GetComponent<towerlist_item>().elementDBID = e.Value.id.Value;
-				tmp.GetComponent<towerlist_item>().go_towerpodium = go_towerpodium;
+				item.GetComponent<towerlist_item>().elementID = nCounter;
+				item.GetComponent<towerlist_item>().elementDBID = e.Value.id.Value;
+				item.GetComponent<towerlist_item>().go_towerpodium = go_towerpodium;
 
 				if(nCounter != 0)
 				{
-					tmp.FindChild("leftspacer").gameObject.SetActive(false);
+					item.FindChild("leftspacer").gameObject.SetActive(false);
 				}
 				// Only the last shown tower keeps its right spacer.
 				if(nCounter < StaticDb.Instance.tower.Count(t => t.Value.show_in_game.Value > 0) - 1)
 				{
-					tmp.FindChild("rightspacer").gameObject.SetActive(false);
+					item.FindChild("rightspacer").gameObject.SetActive(false);
 				}
 
 
 				nCounter++;
 
-				tmp.transform.localScale = Vector3.one;
+				item.transform.localScale = Vector3.one;
 
 				int towerID = e.Value.id.Value;
 
-				tower _tower = LevelObjects.Factory.Instance.InstanceTowerView(towerID, tmp.FindChild("towerview").transform);
+				tower _tower = LevelObjects.Factory.Instance.InstanceTowerView(towerID, item.FindChild("towerview").transform);
 
 				_tower.transform.localPosition = Vector3.zero;
 				_tower.transform.localRotation = item_rot;
                 _tower.enabled = false;
 
-				tmp.GetComponent<towerlist_item>().towerpref = _tower;
+				item.GetComponent<towerlist_item>().towerpref = _tower;
 
 			}
 

@@ -62,12 +62,12 @@ namespace wbodungeonlist
 
             // Finds the season whose prev_id is the current season. FirstOrDefault returns a
             // default pair with a null Value when no season matches.
-            var temp            = StaticDb.Instance.seasons.FirstOrDefault( 
+            var nextSeason            = StaticDb.Instance.seasons.FirstOrDefault( 
                 s => s.Value.prev_id.Value == wboglobal.GData.selectedSeasonDBID );
 
             /// Был ли следующий сезон уже в списке? 1
-            if( temp.Value != null )
-                m_blinking      = wboglobal.GData.avaliableSeasonsDBID.Contains( temp.Value.id.Value );
+            if( nextSeason.Value != null )
+                m_blinking      = wboglobal.GData.avaliableSeasonsDBID.Contains( nextSeason.Value.id.Value );
             else
                 m_blinking      = false;
 

@@ -29,11 +29,11 @@ namespace StaticData.Bonuses
             m_bonuses.Add(getByWeaponName("speed_gun"));
             m_bonuses.Add(getByWeaponName("alt_add_damage_mult"));
 
-            Bonus accelerationBonus = getByWeaponName("alt_revive_objects");
+            Bonus reviveBonus = getByWeaponName("alt_revive_objects");
             // Throws if no record is named alt_revive_objects, failing the static constructor and
             // every later use of BonusDb.
-            accelerationBonus.m_bAutoUse = true;
-            m_fixedBonuses.Add(accelerationBonus);
+            reviveBonus.m_bAutoUse = true;
+            m_fixedBonuses.Add(reviveBonus);
         }
 
         /// <summary>
