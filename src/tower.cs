@@ -37,7 +37,7 @@ public class tower : dorveno.tankobject
 
 	UI.Battle.BattleUi m_bUI;
 
-	Vector3 m_tmpvector = Vector3.zero;
+	Vector3 m_toTarget = Vector3.zero;
 
 	public Action<float> onChangeHP;
 
@@ -63,13 +63,13 @@ public class tower : dorveno.tankobject
 		m_dbtowerData = StaticDb.Instance.tower.Where(t => t.Value.id.Value.Equals(towerID)).First().Value;
 		// hardness is treated as 0-100: hardness 50 gives Lerp(25,200,0.5)=112.5, times 1.5 = 168
 		// HP.
-		float val = m_dbtowerData.hardness.Value/(float)(100);
+		float hardnessShare = m_dbtowerData.hardness.Value/(float)(100);
 		int hp = 0;
-		hp = (int)(game.Lerp (25, 200, val) * 1.5f);
+		hp = (int)(game.Lerp (25, 200, hardnessShare) * 1.5f);
 		int damage = m_dbtowerData.damage.Value;
 		// Higher attack speed gives a shorter cooldown: speed 100 gives 500, speed 0 gives 1500.
-		float val1 = 1f - (m_dbtowerData.attackspeed.Value/(float)(100));
-		int attack_cd = (int)game.Lerp(500, 1500, val1);
+		float cooldownShare = 1f - (m_dbtowerData.attackspeed.Value/(float)(100));
+		int attack_cd = (int)game.Lerp(500, 1500, cooldownShare);
 
         RoleParams.AddRoleParam(EParamType.HP, "hp", hp, hp, hp);
         RoleParams.AddRoleParam(EParamType.DAMAGE, "damage", damage, damage, damage);
@@ -145,9 +145,9 @@ public class tower : dorveno.tankobject
 			// Init; current values are kept and only max and revive values change.
 			int hardness = m_dbtowerData.hardness.Value+upg.Value.hardness.Value;
 			int damage   = m_dbtowerData.damage.Value+upg.Value.damage.Value;
-			float val = hardness / (float)(100);
+			float hardnessShare = hardness / (float)(100);
 			int hp = 0;
-			hp = (int)(game.Lerp (25, 200, val) * 1.5f);
+			hp = (int)(game.Lerp (25, 200, hardnessShare) * 1.5f);
 			int dam = damage;
 			Param p = new Param();
 			p.m_iVal = RoleParams.GetVal(EParamType.HP);
@@ -248,8 +248,8 @@ public class tower : dorveno.tankobject
 		{
 			if (m_target != null)
 			{
-				m_tmpvector = m_target.position - transform.position;
-				if (m_tmpvector.magnitude > viewField)
+				m_toTarget = m_target.position - transform.position;
+				if (m_toTarget.magnitude > viewField)
 				{
 				    m_target = null;
 				}
@@ -278,8 +278,8 @@ public class tower : dorveno.tankobject
 								continue;
 						}
 
-					    m_tmpvector = emy.transform.position - transform.position;
-					    if (m_tmpvector.magnitude <= viewField)
+					    m_toTarget = emy.transform.position - transform.position;
+					    if (m_toTarget.magnitude <= viewField)
 					    {
 							m_target = emy.transform;
 							break;
@@ -301,21 +301,21 @@ public class tower : dorveno.tankobject
 		}
 
 		Vector3 tpos;
-		Vector3 emyPos = transform.position;
+		Vector3 ownPos = transform.position;
 		Vector3 tgPos = m_target.position;
 		if (m_isPVO == true)
 		{
-			m_tmpvector = tgPos - turretView.position;
-			turretView.rotation = Quaternion.Lerp(turretView.rotation, Quaternion.LookRotation(m_tmpvector.normalized), Time.deltaTime * 5);
+			m_toTarget = tgPos - turretView.position;
+			turretView.rotation = Quaternion.Lerp(turretView.rotation, Quaternion.LookRotation(m_toTarget.normalized), Time.deltaTime * 5);
 			tpos = m_bulletSpawn.position;
 		}
 		else
 		{
 			// Ground towers aim on a flat plane at height 0.4 so the turret does not tilt.
-			emyPos.y = 0.4f;
+			ownPos.y = 0.4f;
 			tgPos.y = 0.4f;
-			m_tmpvector = tgPos - emyPos;
-			turretView.rotation = Quaternion.Lerp(turretView.rotation, Quaternion.LookRotation(m_tmpvector.normalized), Time.deltaTime * 5);
+			m_toTarget = tgPos - ownPos;
+			turretView.rotation = Quaternion.Lerp(turretView.rotation, Quaternion.LookRotation(m_toTarget.normalized), Time.deltaTime * 5);
 			tpos = transform.position;
 			tpos.y = 0.4f;
 		}
@@ -330,10 +330,10 @@ public class tower : dorveno.tankobject
 			bool go_toattack = false;
 			foreach (RaycastHit rh in m_Hits)
 			{
-				tankobject to = rh.transform.GetComponent<tankobject>();
-				if (to != null)
+				tankobject hitObject = rh.transform.GetComponent<tankobject>();
+				if (hitObject != null)
 				{
-					if (to.objTag != objTag)
+					if (hitObject.objTag != objTag)
 					{
 						go_toattack = true;
 						break;
