@@ -36,7 +36,7 @@ public class towerpack_ingame : MonoBehaviour
 	private RectTransform m_towersetupRect;
 	private Renderer[] m_towerRenderers;
 	private BoxCollider m_collider;
-	private Vector3 m_tmpVector;
+	private Vector3 m_panelPos;
 	private bool JoyStick1_BeginState;
 	private bool JoyStick2_BeginState;
 	private int lastTowerID = -1;
@@ -104,7 +104,7 @@ public class towerpack_ingame : MonoBehaviour
 
         // Only the first filled card keeps its help finger; the rest and every empty card lose
         // theirs, which is why code below reaches the finger through cards[0].
-        bool first = false;
+        bool firstKept = false;
         foreach (btntower btn in cards)
         {
             if (btn.towerID < 0)
@@ -114,14 +114,14 @@ public class towerpack_ingame : MonoBehaviour
             }
             else
             {
-                if (first)
+                if (firstKept)
                 {
                     Destroy(btn.help_finger.gameObject);
                     btn.help_finger = null;
                 }
                 else
                 {
-                    first = true;
+                    firstKept = true;
                 }
             }
         }
@@ -313,19 +313,19 @@ public class towerpack_ingame : MonoBehaviour
 					towersetup_panel.position = p;
 
 					// страховка от выхода активного РТС-блока за пределы экрана.
-					m_tmpVector = towersetup_panel.position;
-					m_tmpVector.z = 0;
-					if (m_tmpVector.x < 0)
-						m_tmpVector.x = 0;
+					m_panelPos = towersetup_panel.position;
+					m_panelPos.z = 0;
+					if (m_panelPos.x < 0)
+						m_panelPos.x = 0;
 					// The clamp keeps the panel's width and height, scaled by the canvas scale
 					// factor, on screen, assuming its pivot is at the lower left.
-					if (m_tmpVector.x > Screen.width - m_towersetupRect.rect.width*m_canvas.scaleFactor)
-						m_tmpVector.x = Screen.width - m_towersetupRect.rect.width*m_canvas.scaleFactor;
-					if (m_tmpVector.y < 0)
-						m_tmpVector.y = 0;
-					if (m_tmpVector.y > Screen.height - m_towersetupRect.rect.height*m_canvas.scaleFactor)
-						m_tmpVector.y = Screen.height - m_towersetupRect.rect.height*m_canvas.scaleFactor;
-					towersetup_panel.position = m_tmpVector;
+					if (m_panelPos.x > Screen.width - m_towersetupRect.rect.width*m_canvas.scaleFactor)
+						m_panelPos.x = Screen.width - m_towersetupRect.rect.width*m_canvas.scaleFactor;
+					if (m_panelPos.y < 0)
+						m_panelPos.y = 0;
+					if (m_panelPos.y > Screen.height - m_towersetupRect.rect.height*m_canvas.scaleFactor)
+						m_panelPos.y = Screen.height - m_towersetupRect.rect.height*m_canvas.scaleFactor;
+					towersetup_panel.position = m_panelPos;
 					UpdateTowerState ();
 				}
 			}
@@ -466,17 +466,17 @@ public class towerpack_ingame : MonoBehaviour
 			towersetup_panel.position = p;
 
 			// страховка от выхода активного РТС-блока за пределы экрана.
-			m_tmpVector = towersetup_panel.position;
-			m_tmpVector.z = 0;
-			if (m_tmpVector.x < 0)
-				m_tmpVector.x = 0;
-			if (m_tmpVector.x > Screen.width - m_towersetupRect.rect.width*m_canvas.scaleFactor)
-				m_tmpVector.x = Screen.width - m_towersetupRect.rect.width*m_canvas.scaleFactor;
-			if (m_tmpVector.y < 0)
-				m_tmpVector.y = 0;
-			if (m_tmpVector.y > Screen.height - m_towersetupRect.rect.height*m_canvas.scaleFactor)
-				m_tmpVector.y = Screen.height - m_towersetupRect.rect.height*m_canvas.scaleFactor;
-			towersetup_panel.position = m_tmpVector;
+			m_panelPos = towersetup_panel.position;
+			m_panelPos.z = 0;
+			if (m_panelPos.x < 0)
+				m_panelPos.x = 0;
+			if (m_panelPos.x > Screen.width - m_towersetupRect.rect.width*m_canvas.scaleFactor)
+				m_panelPos.x = Screen.width - m_towersetupRect.rect.width*m_canvas.scaleFactor;
+			if (m_panelPos.y < 0)
+				m_panelPos.y = 0;
+			if (m_panelPos.y > Screen.height - m_towersetupRect.rect.height*m_canvas.scaleFactor)
+				m_panelPos.y = Screen.height - m_towersetupRect.rect.height*m_canvas.scaleFactor;
+			towersetup_panel.position = m_panelPos;
 			UpdateTowerState ();
 		}
 
