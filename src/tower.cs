@@ -148,7 +148,6 @@ public class tower : dorveno.tankobject
 			float hardnessShare = hardness / (float)(100);
 			int hp = 0;
 			hp = (int)(game.Lerp (25, 200, hardnessShare) * 1.5f);
-			int dam = damage;
 			Param p = new Param();
 			p.m_iVal = RoleParams.GetVal(EParamType.HP);
 			p.m_iMaxVal = hp;
@@ -156,8 +155,8 @@ public class tower : dorveno.tankobject
 			RoleParams.SetParam(EParamType.HP, p);
 			p = new Param();
 			p.m_iVal = RoleParams.GetVal(EParamType.DAMAGE);
-			p.m_iMaxVal = dam;
-			p.m_iReviveValue = dam;
+			p.m_iMaxVal = damage;
+			p.m_iReviveValue = damage;
 			RoleParams.SetParam(EParamType.DAMAGE, p);
 
 			if (m_myconteiner != null)

@@ -19,7 +19,7 @@ public class towerpack : MonoBehaviour
 		
         for (int i = 0; i < GData.activeTowerPack.Count; i++)
 		{
-			cards [i] = Instantiate (cardTemplate, transform, false) as towercard;
+			cards [i] = Instantiate (cardTemplate, transform, false);
 		}
 
 		// The template is hidden after cloning so the clones keep their own active state and the

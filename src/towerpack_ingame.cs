@@ -61,7 +61,7 @@ public class towerpack_ingame : MonoBehaviour
             Debug.Log(i + " ::: " + GData.activeTowerPack[i]);
             if (GData.activeTowerPack[i] >= 0)
             {
-                cards[index] = Instantiate(cardTemplate, towercards_content, false) as btntower;
+                cards[index] = Instantiate(cardTemplate, towercards_content, false);
 
                 LevelObjects.TowerItem ti = LevelObjects.Factory.Instance.m_towers.First(t => t.id.Equals(GData.activeTowerPack[i]));
                 if (ti != null)
@@ -83,7 +83,7 @@ public class towerpack_ingame : MonoBehaviour
             Debug.Log(i + ": " + GData.activeTowerPack[i]);
             if (GData.activeTowerPack[i] < 0)
             {
-                cards[index] = Instantiate(cardTemplate, towercards_content, false) as btntower;
+                cards[index] = Instantiate(cardTemplate, towercards_content, false);
                 SpriteState ss = cards[index].button.spriteState;
                 ss.pressedSprite = null;
                 ss.disabledSprite = null;
@@ -189,7 +189,7 @@ public class towerpack_ingame : MonoBehaviour
 
 		// создадим платформу под башню на виртуальной сцене
 		Transform container = LevelObjects.Factory.Instance.InstanceObject("tower_container", GetWorldPointFromScreen( m_screenCenter));
-		m_tower = Instantiate( LevelObjects.Factory.Instance.m_towers.First(t => t.id.Equals (towerID)).prefab, Vector3.zero, Quaternion.identity, container)  as tower;
+		m_tower = Instantiate( LevelObjects.Factory.Instance.m_towers.First(t => t.id.Equals (towerID)).prefab, Vector3.zero, Quaternion.identity, container);
 		// The tower sits at the container's origin, so moving the parent container moves the tower
 		// during drag.
 		container.parent = m_shadow_container;

@@ -38,7 +38,7 @@ namespace gartavio
 			{
 				if ( e.Value.show_in_game.Value <= 0)
 					continue;
-				Transform item = Instantiate(pb_toweritem, Vector3.zero, item_rot) as Transform;
+				Transform item = Instantiate(pb_toweritem, Vector3.zero, item_rot);
 				item.SetParent(go_content);
 				item.position = new Vector3(pb_toweritem.position.x, pb_toweritem.position.y, 0);
 				item.GetComponent<RectTransform>().localPosition = new Vector3(0f, 0f, 0f);
