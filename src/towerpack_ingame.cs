@@ -36,7 +36,7 @@ public class towerpack_ingame : MonoBehaviour
 	private RectTransform m_towersetupRect;
 	private Renderer[] m_towerRenderers;
 	private BoxCollider m_collider;
-	private Vector3 m_tmpVector;
+	private Vector3 m_panelPos;
 	private bool JoyStick1_BeginState;
 	private bool JoyStick2_BeginState;
 	private int lastTowerID = -1;
@@ -61,7 +61,7 @@ public class towerpack_ingame : MonoBehaviour
             Debug.Log(i + " ::: " + GData.activeTowerPack[i]);
             if (GData.activeTowerPack[i] >= 0)
             {
-                cards[index] = Instantiate(cardTemplate, towercards_content, false) as btntower;
+                cards[index] = Instantiate(cardTemplate, towercards_content, false);
 
                 LevelObjects.TowerItem ti = LevelObjects.Factory.Instance.m_towers.First(t => t.id.Equals(GData.activeTowerPack[i]));
                 if (ti != null)
@@ -83,7 +83,7 @@ public class towerpack_ingame : MonoBehaviour
             Debug.Log(i + ": " + GData.activeTowerPack[i]);
             if (GData.activeTowerPack[i] < 0)
             {
-                cards[index] = Instantiate(cardTemplate, towercards_content, false) as btntower;
+                cards[index] = Instantiate(cardTemplate, towercards_content, false);
                 SpriteState ss = cards[index].button.spriteState;
                 ss.pressedSprite = null;
                 ss.disabledSprite = null;
@@ -104,7 +104,7 @@ public class towerpack_ingame : MonoBehaviour
 
         // Only the first filled card keeps its help finger; the rest and every empty card lose
         // theirs, which is why code below reaches the finger through cards[0].
-        bool first = false;
+        bool firstKept = false;
         foreach (btntower btn in cards)
         {
             if (btn.towerID < 0)
@@ -114,14 +114,14 @@ public class towerpack_ingame : MonoBehaviour
             }
             else
             {
-                if (first)
+                if (firstKept)
                 {
                     Destroy(btn.help_finger.gameObject);
                     btn.help_finger = null;
                 }
                 else
                 {
-                    first = true;
+                    firstKept = true;
                 }
             }
         }
@@ -189,7 +189,7 @@ public class towerpack_ingame : MonoBehaviour
 
 		// создадим платформу под башню на виртуальной сцене
 		Transform container = LevelObjects.Factory.Instance.InstanceObject("tower_container", GetWorldPointFromScreen( m_screenCenter));
-		m_tower = Instantiate( LevelObjects.Factory.Instance.m_towers.First(t => t.id.Equals (towerID)).prefab, Vector3.zero, Quaternion.identity, container)  as tower;
+		m_tower = Instantiate( LevelObjects.Factory.Instance.m_towers.First(t => t.id.Equals (towerID)).prefab, Vector3.zero, Quaternion.identity, container);
 		// The tower sits at the container's origin, so moving the parent container moves the tower
 		// during drag.
 		container.parent = m_shadow_container;
@@ -313,19 +313,19 @@ public class towerpack_ingame : MonoBehaviour
 					towersetup_panel.position = p;
 
 					// страховка от выхода активного РТС-блока за пределы экрана.
-					m_tmpVector = towersetup_panel.position;
-					m_tmpVector.z = 0;
-					if (m_tmpVector.x < 0)
-						m_tmpVector.x = 0;
+					m_panelPos = towersetup_panel.position;
+					m_panelPos.z = 0;
+					if (m_panelPos.x < 0)
+						m_panelPos.x = 0;
 					// The clamp keeps the panel's width and height, scaled by the canvas scale
 					// factor, on screen, assuming its pivot is at the lower left.
-					if (m_tmpVector.x > Screen.width - m_towersetupRect.rect.width*m_canvas.scaleFactor)
-						m_tmpVector.x = Screen.width - m_towersetupRect.rect.width*m_canvas.scaleFactor;
-					if (m_tmpVector.y < 0)
-						m_tmpVector.y = 0;
-					if (m_tmpVector.y > Screen.height - m_towersetupRect.rect.height*m_canvas.scaleFactor)
-						m_tmpVector.y = Screen.height - m_towersetupRect.rect.height*m_canvas.scaleFactor;
-					towersetup_panel.position = m_tmpVector;
+					if (m_panelPos.x > Screen.width - m_towersetupRect.rect.width*m_canvas.scaleFactor)
+						m_panelPos.x = Screen.width - m_towersetupRect.rect.width*m_canvas.scaleFactor;
+					if (m_panelPos.y < 0)
+						m_panelPos.y = 0;
+					if (m_panelPos.y > Screen.height - m_towersetupRect.rect.height*m_canvas.scaleFactor)
+						m_panelPos.y = Screen.height - m_towersetupRect.rect.height*m_canvas.scaleFactor;
+					towersetup_panel.position = m_panelPos;
 					UpdateTowerState ();
 				}
 			}
@@ -466,17 +466,17 @@ public class towerpack_ingame : MonoBehaviour
 			towersetup_panel.position = p;
 
 			// страховка от выхода активного РТС-блока за пределы экрана.
-			m_tmpVector = towersetup_panel.position;
-			m_tmpVector.z = 0;
-			if (m_tmpVector.x < 0)
-				m_tmpVector.x = 0;
-			if (m_tmpVector.x > Screen.width - m_towersetupRect.rect.width*m_canvas.scaleFactor)
-				m_tmpVector.x = Screen.width - m_towersetupRect.rect.width*m_canvas.scaleFactor;
-			if (m_tmpVector.y < 0)
-				m_tmpVector.y = 0;
-			if (m_tmpVector.y > Screen.height - m_towersetupRect.rect.height*m_canvas.scaleFactor)
-				m_tmpVector.y = Screen.height - m_towersetupRect.rect.height*m_canvas.scaleFactor;
-			towersetup_panel.position = m_tmpVector;
+			m_panelPos = towersetup_panel.position;
+			m_panelPos.z = 0;
+			if (m_panelPos.x < 0)
+				m_panelPos.x = 0;
+			if (m_panelPos.x > Screen.width - m_towersetupRect.rect.width*m_canvas.scaleFactor)
+				m_panelPos.x = Screen.width - m_towersetupRect.rect.width*m_canvas.scaleFactor;
+			if (m_panelPos.y < 0)
+				m_panelPos.y = 0;
+			if (m_panelPos.y > Screen.height - m_towersetupRect.rect.height*m_canvas.scaleFactor)
+				m_panelPos.y = Screen.height - m_towersetupRect.rect.height*m_canvas.scaleFactor;
+			towersetup_panel.position = m_panelPos;
 			UpdateTowerState ();
 		}
 
