@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Table = System.Collections.Generic;
 using System.Xml.Serialization;
 using Utils;
 

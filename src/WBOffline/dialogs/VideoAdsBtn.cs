@@ -35,7 +35,7 @@ namespace WBOffline.dialogs
                 m_state = value;
                 // Each assignment saves straight away and cascades down the chain.
                 Debug.Log("Save " + m_stepId.ToString() + "  State: " + m_state.ToString());
-                PlayerPrefs.SetInt($"adsbtnstate"+this.m_stepId.ToString(), (int) this.m_state);
+                PlayerPrefs.SetInt("adsbtnstate"+this.m_stepId.ToString(), (int) this.m_state);
                 PlayerPrefs.Save();
                 if (this.m_nextStep != null)
                 {
