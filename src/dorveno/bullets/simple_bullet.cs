@@ -77,7 +77,7 @@ namespace dorveno.bullets
                 {
                     this.m_bExplosion = true;
                 }
-                List<sceneobject> sender = new List<sceneobject>();
+                List<sceneobject> targets = new List<sceneobject>();
                 // A positive radius hits every sceneobject in range except bonuses and the owner's
                 // team. Zero hits only the object struck. A negative radius targets the caster
                 // itself.
@@ -87,10 +87,10 @@ namespace dorveno.bullets
                     for (int i = 0; i < colliderArray.Length; i++)
                     {
                         Collider collider = colliderArray[i];
-                        sceneobject item = collider.GetComponent<sceneobject>();
-                        if (((item != null) && (item.objTag != this.ownerCaster.objTag)) && (item.objTag != SO_TYPE.BONUS))
+                        sceneobject target = collider.GetComponent<sceneobject>();
+                        if (((target != null) && (target.objTag != this.ownerCaster.objTag)) && (target.objTag != SO_TYPE.BONUS))
                         {
-                            sender.Add(item);
+                            targets.Add(target);
                         }
                     }
                 }
@@ -98,67 +98,67 @@ namespace dorveno.bullets
                 {
                     if (hitObj != null)
                     {
-                        sender.Add(hitObj);
+                        targets.Add(hitObj);
                     }
                 }
                 else
                 {
-                    sender.Add(this.ownerCaster);
+                    targets.Add(this.ownerCaster);
                 }
-                dorveno.Interactors.Interactor sender2 = null;
-                // Unknown interactor ids leave sender2 null, so no interactor is created, but the
+                dorveno.Interactors.Interactor interactor = null;
+                // Unknown interactor ids leave interactor null, so no interactor is created, but the
                 // explosion effect still spawns.
                 switch (((int) this.m_bulletRecord.interactor_id.Value))
                 {
                     case 1:
-                        sender2 = new dorveno.Interactors.ApplyDamage();
+                        interactor = new dorveno.Interactors.ApplyDamage();
                         break;
 
                     case 2:
-                        sender2 = new dorveno.Interactors.Interactor();
+                        interactor = new dorveno.Interactors.Interactor();
                         break;
 
                     case 3:
-                        sender2 = new dorveno.Interactors.AddSpeed();
+                        interactor = new dorveno.Interactors.AddSpeed();
                         break;
 
                     case 4:
-                        sender2 = new dorveno.Interactors.AddHp();
+                        interactor = new dorveno.Interactors.AddHp();
                         break;
 
                     case 5:
-                        sender2 = new dorveno.Interactors.ReviveObjects();
+                        interactor = new dorveno.Interactors.ReviveObjects();
                         break;
 
                     case 6:
-                        sender2 = new dorveno.Interactors.AddDamageMult();
+                        interactor = new dorveno.Interactors.AddDamageMult();
                         break;
 
                     case 7:
-                        sender2 = new dorveno.Interactors.Freeze();
+                        interactor = new dorveno.Interactors.Freeze();
                         break;
 
                     case 8:
-                        sender2 = new dorveno.Interactors.Invisible();
+                        interactor = new dorveno.Interactors.Invisible();
                         break;
 
                     case 9:
-                        sender2 = new dorveno.Interactors.Slow();
+                        interactor = new dorveno.Interactors.Slow();
                         break;
 
                     case 10:
-                        sender2 = new dorveno.Interactors.EverySecondDOT();
+                        interactor = new dorveno.Interactors.EverySecondDOT();
                         break;
                 }
-                if (sender2 != null)
+                if (interactor != null)
                 {
-                    sender2.Init(this.m_bulletRecord.interactor_id.Value, sender, this);
-                    game.Instance.AddInteractor(sender2);
-                    foreach (sceneobject obj3 in sender)
+                    interactor.Init(this.m_bulletRecord.interactor_id.Value, targets, this);
+                    game.Instance.AddInteractor(interactor);
+                    foreach (sceneobject target in targets)
                     {
-                        if ((obj3.objTag == SO_TYPE.AI) || (obj3.objTag == SO_TYPE.PLAYER))
+                        if ((target.objTag == SO_TYPE.AI) || (target.objTag == SO_TYPE.PLAYER))
                         {
-                            LevelObjects.Factory.Instance.InstanceInteractor(this.m_bulletRecord.interactor_id.Value, sender2.InstanceId, obj3.transform);
+                            LevelObjects.Factory.Instance.InstanceInteractor(this.m_bulletRecord.interactor_id.Value, interactor.InstanceId, target.transform);
                         }
                     }
                     // An owner with ENEMYSLOW adds a 2 second DOUBLESLOW to enemy tanks it hits.
@@ -166,16 +166,16 @@ namespace dorveno.bullets
                     // current effect.
                     if ((this.ownerCaster.tankeffect == tankobject.Effects.ENEMYSLOW) && (this.m_bulletRecord.interactor_id.Value != 7))
                     {
-                        foreach (sceneobject obj4 in sender)
+                        foreach (sceneobject target in targets)
                         {
-                            if ((obj4.objTag != this.ownerCaster.objTag) && ((obj4.objTag == SO_TYPE.AI) || (obj4.objTag == SO_TYPE.PLAYER)))
+                            if ((target.objTag != this.ownerCaster.objTag) && ((target.objTag == SO_TYPE.AI) || (target.objTag == SO_TYPE.PLAYER)))
                             {
                                 // This assumes every AI or PLAYER sceneobject is a tankobject. If
-                                // one is not, obj5 is null and the next line throws.
-                                tankobject obj5 = obj4 as tankobject;
-                                if (obj5.tankeffect != tankobject.Effects.DOUBLESLOW)
+                                // one is not, tank is null and the next line throws.
+                                tankobject tank = target as tankobject;
+                                if (tank.tankeffect != tankobject.Effects.DOUBLESLOW)
                                 {
-                                    obj5.AddEffect(tankobject.Effects.DOUBLESLOW, 2f);
+                                    tank.AddEffect(tankobject.Effects.DOUBLESLOW, 2f);
                                 }
                             }
                         }
@@ -218,24 +218,24 @@ namespace dorveno.bullets
                 // only to enemy units, not to bonuses or scenery.
                 if (((this.m_bulletRecord.bullet_type_id.Value == 1) || (this.m_bulletRecord.bullet_type_id.Value == 5)) || (this.m_bulletRecord.bullet_type_id.Value == 4))
                 {
-                    Vector3 vector2;
+                    Vector3 backward;
                     if (col.gameObject.name.Equals("Map"))
                     {
                         // The hit effect faces back along the flight path, flattened onto the
                         // ground plane. When flight is straight down the vector becomes zero, so
                         // identity rotation is used instead.
-                        vector2 = -base.transform.forward;
-                        vector2.y = 0f;
-                        vector2.Normalize();
+                        backward = -base.transform.forward;
+                        backward.y = 0f;
+                        backward.Normalize();
                         if (this.m_hitExplosionEffect != null)
                         {
-                            if (vector2.Equals(Vector3.zero))
+                            if (backward.Equals(Vector3.zero))
                             {
-                                LevelObjects.Factory.Instance.SpawnEffect(this.m_hitExplosionEffect, point + vector2, Quaternion.Euler(Vector3.zero), 5f);
+                                LevelObjects.Factory.Instance.SpawnEffect(this.m_hitExplosionEffect, point + backward, Quaternion.Euler(Vector3.zero), 5f);
                             }
                             else
                             {
-                                LevelObjects.Factory.Instance.SpawnEffect(this.m_hitExplosionEffect, point + vector2, Quaternion.LookRotation(vector2), 5f);
+                                LevelObjects.Factory.Instance.SpawnEffect(this.m_hitExplosionEffect, point + backward, Quaternion.LookRotation(backward), 5f);
                             }
                             if (this.m_audio != null)
                             {
@@ -251,43 +251,43 @@ namespace dorveno.bullets
                     {
                         return;
                     }
-                    sceneobject component = col.GetComponent<sceneobject>();
+                    sceneobject hitObj = col.GetComponent<sceneobject>();
                     // Colliders on child objects resolve to the sceneobject on their parent.
-                    if ((component == null) && (col.gameObject.transform.parent != null))
+                    if ((hitObj == null) && (col.gameObject.transform.parent != null))
                     {
-                        component = col.gameObject.transform.parent.GetComponent<sceneobject>();
+                        hitObj = col.gameObject.transform.parent.GetComponent<sceneobject>();
                     }
-                    if (component == null)
+                    if (hitObj == null)
                     {
                         return;
                     }
-                    if (component != null)
+                    if (hitObj != null)
                     {
                         // Friendly fire is ignored, and so is the owner's own collider.
-                        if (component.objTag == this.ownerCaster.objTag)
+                        if (hitObj.objTag == this.ownerCaster.objTag)
                         {
                             return;
                         }
-                        vector2 = -base.transform.forward;
-                        vector2.y = 0f;
-                        vector2.Normalize();
+                        backward = -base.transform.forward;
+                        backward.y = 0f;
+                        backward.Normalize();
                         if (this.m_hitExplosionEffect != null)
                         {
-                            LevelObjects.Factory.Instance.SpawnEffect(this.m_hitExplosionEffect, point + vector2, Quaternion.LookRotation(vector2), 5f);
+                            LevelObjects.Factory.Instance.SpawnEffect(this.m_hitExplosionEffect, point + backward, Quaternion.LookRotation(backward), 5f);
                         }
                     }
-                    this.Explosion(point, component);
+                    this.Explosion(point, hitObj);
                 }
                 else if (this.m_bulletRecord.bullet_type_id.Value == 2)
                 {
-                    sceneobject obj3 = col.GetComponent<sceneobject>();
-                    if ((obj3 == null) && (col.transform.parent != null))
+                    sceneobject hitObj = col.GetComponent<sceneobject>();
+                    if ((hitObj == null) && (col.transform.parent != null))
                     {
-                        obj3 = col.transform.parent.GetComponent<sceneobject>();
+                        hitObj = col.transform.parent.GetComponent<sceneobject>();
                     }
-                    if (((obj3 != null) && (obj3.objTag != this.ownerCaster.objTag)) && ((obj3.objTag != SO_TYPE.BONUS) && (obj3.objTag != SO_TYPE.ENV)))
+                    if (((hitObj != null) && (hitObj.objTag != this.ownerCaster.objTag)) && ((hitObj.objTag != SO_TYPE.BONUS) && (hitObj.objTag != SO_TYPE.ENV)))
                     {
-                        this.Explosion(base.transform.position, obj3);
+                        this.Explosion(base.transform.position, hitObj);
                     }
                 }
             }
@@ -366,12 +366,12 @@ namespace dorveno.bullets
                             this.m_nullY_Start.y = 0f;
                             this.m_nullY_Target = this.supposedTarget;
                             this.m_nullY_Target.y = 0f;
-                            float num = Vector3.Distance(this.m_nullY_Start, this.m_nullY_Target);
-                            float num2 = Vector3.Distance(this.m_correctionVector, this.m_nullY_Start);
-                            float num3 = 0.06f;
-                            float num4 = ((-1f * num3) * (num2 * num2)) + ((num3 * num) * num2);
+                            float targetDistance = Vector3.Distance(this.m_nullY_Start, this.m_nullY_Target);
+                            float travelled = Vector3.Distance(this.m_correctionVector, this.m_nullY_Start);
+                            float arcFactor = 0.06f;
+                            float height = ((-1f * arcFactor) * (travelled * travelled)) + ((arcFactor * targetDistance) * travelled);
                             this.m_correctionVector = base.transform.position;
-                            this.m_correctionVector.y = num4 + this.m_vStartPos.y;
+                            this.m_correctionVector.y = height + this.m_vStartPos.y;
                             base.transform.position = this.m_correctionVector;
                             if (this.m_correctionVector.y <= 0f)
                             {
