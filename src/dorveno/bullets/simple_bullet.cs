@@ -108,7 +108,7 @@ namespace dorveno.bullets
                 dorveno.Interactors.Interactor interactor = null;
                 // Unknown interactor ids leave interactor null, so no interactor is created, but the
                 // explosion effect still spawns.
-                switch (((int) this.m_bulletRecord.interactor_id.Value))
+                switch ((this.m_bulletRecord.interactor_id.Value))
                 {
                     case 1:
                         interactor = new dorveno.Interactors.ApplyDamage();
@@ -299,7 +299,7 @@ namespace dorveno.bullets
             // both measure from it.
             this.m_vStartPos = base.transform.position;
             base.transform.rotation = Quaternion.LookRotation(this.dir);
-            this.m_bulletRecord = StaticDb.Instance.bullet[(long) this.bulletID];
+            this.m_bulletRecord = StaticDb.Instance.bullet[this.bulletID];
             this.m_audio = base.GetComponent<AudioSource>();
             // Bullets fired straight down, such as dropped mines, start without the launch sound.
             if ((this.dir != Vector3.down) && (this.m_audio != null))
