@@ -114,12 +114,12 @@ namespace dorveno {
             /// A reload of the same scene drops the old start time first, because Dictionary.Add
             /// throws on a duplicate key. Scenes whose names start with "dungeon" are never timed.
             /// </summary>
-            private void SceneManagerOnSceneLoaded(Scene arg0, LoadSceneMode loadSceneMode) {
-                if (sceneTimes.ContainsKey(arg0.name))
-                    sceneTimes.Remove(arg0.name);
-                if (arg0.name.StartsWith("dungeon"))
+            private void SceneManagerOnSceneLoaded(Scene scene, LoadSceneMode loadSceneMode) {
+                if (sceneTimes.ContainsKey(scene.name))
+                    sceneTimes.Remove(scene.name);
+                if (scene.name.StartsWith("dungeon"))
                     return;
-                sceneTimes.Add(arg0.name, Time.time);
+                sceneTimes.Add(scene.name, Time.time);
             }
 
             /// <summary>
@@ -127,20 +127,20 @@ namespace dorveno {
             /// loaded before this instance subscribed, the time sent is Time.time, which is seconds
             /// since app start rather than time spent in the scene.
             /// </summary>
-            private void SceneManagerOnSceneUnloaded(Scene arg0) {
-                if (arg0.name.StartsWith("dungeon"))
+            private void SceneManagerOnSceneUnloaded(Scene scene) {
+                if (scene.name.StartsWith("dungeon"))
                     return;
-                if (sceneTimes.ContainsKey(arg0.name)) {
-                    Debug.Log("LeaveScene analytics event! (" + arg0.name + " : " + Math.Round(Time.time - sceneTimes[arg0.name], 1) + " )");
+                if (sceneTimes.ContainsKey(scene.name)) {
+                    Debug.Log("LeaveScene analytics event! (" + scene.name + " : " + Math.Round(Time.time - sceneTimes[scene.name], 1) + " )");
                     Analytics.CustomEvent("LeaveScene", new Dictionary<string, object> {
-                        {"name", arg0.name},
-                        {"time", Math.Round(Time.time - sceneTimes[arg0.name], 1)}
+                        {"name", scene.name},
+                        {"time", Math.Round(Time.time - sceneTimes[scene.name], 1)}
                     });
                 }
                 else {
-                    Debug.Log("LeaveScene analytics event! (" + arg0.name + " : " + Math.Round(Time.time, 1) + " )");
+                    Debug.Log("LeaveScene analytics event! (" + scene.name + " : " + Math.Round(Time.time, 1) + " )");
                     Analytics.CustomEvent("LeaveScene", new Dictionary<string, object> {
-                        {"name", arg0.name},
+                        {"name", scene.name},
                         {"time", Math.Round(Time.time, 1)}
                     });
                 }
@@ -874,28 +874,28 @@ namespace dorveno {
 
                 iSec = currentTime;
 
-                string sSeconds = string.Empty;
+                string sTime = string.Empty;
                 if (iHours > 0) {
-                    sSeconds = iHours.ToString() + ":";
+                    sTime = iHours.ToString() + ":";
                 }
                 if (iMinutes < 10 && iHours > 0) {
-                    sSeconds += "0" + iMinutes.ToString() + ":";
+                    sTime += "0" + iMinutes.ToString() + ":";
                 } else {
-                    sSeconds += iMinutes.ToString() + ":";
+                    sTime += iMinutes.ToString() + ":";
                 }
                 if (iSec < 10) {
                     if (iMinutes > 0 || iHours > 0) {
-                        sSeconds += "0" + iSec.ToString();
-                        return sSeconds;
+                        sTime += "0" + iSec.ToString();
+                        return sTime;
                     }
                 }
                 if (iSec < 10) {
-                    sSeconds += "0" + iSec.ToString();
+                    sTime += "0" + iSec.ToString();
                 } else {
-                    sSeconds += iSec.ToString();
+                    sTime += iSec.ToString();
                 }
 
-                return sSeconds;
+                return sTime;
             }
 
             /// <summary>
@@ -988,10 +988,10 @@ namespace dorveno {
             if (PlayerPrefs.HasKey("push.start")) {
                 SA.Common.Pattern.Singleton<UM_NotificationController>.Instance.CancelLocalNotification(PlayerPrefs.GetInt("push.start", 0));
             }
-            int dbid = SA.Common.Pattern.Singleton<UM_NotificationController>.Instance.ScheduleLocalNotification(caption, message, seconds);
-            PlayerPrefs.SetInt("push.start", dbid);
+            int notificationId = SA.Common.Pattern.Singleton<UM_NotificationController>.Instance.ScheduleLocalNotification(caption, message, seconds);
+            PlayerPrefs.SetInt("push.start", notificationId);
             PlayerPrefs.Save();
-            return dbid;
+            return notificationId;
         }
     }
 }
