@@ -929,14 +929,12 @@ namespace dorveno {
 
         public class GameDataLoader {
             public static GameData LoadInstance() {
-                GameData instance = null;
                 try {
                     string sData = PlayerPrefs.GetString("save", string.Empty);
                     if (sData.Length > 0) {
                         XmlSerializer serializer = new XmlSerializer(typeof(GameData));
                         using (StringReader reader = new StringReader(sData)) {
-                            instance = (GameData)serializer.Deserialize(reader);
-                            return instance;
+                            return (GameData)serializer.Deserialize(reader);
                         }
                     }
                 }

@@ -16,8 +16,7 @@ namespace dorveno.Interactors
 			{
 				if (!so.IsDestroyed)
 				{
-					var p = so.RoleParams;
-					p.Revive();
+					so.RoleParams.Revive();
 				}
 			}
 			base.Start();

@@ -499,8 +499,7 @@ namespace dorveno.ui {
                 Time.timeScale = 1;
             }
 
-            int index = SceneManager.GetActiveScene().buildIndex;
-            SceneManager.UnloadScene(index);
+            SceneManager.UnloadScene(SceneManager.GetActiveScene().buildIndex);
             SceneManager.LoadScene("selectcharacter");
         }
     }
