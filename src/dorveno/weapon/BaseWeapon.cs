@@ -118,7 +118,7 @@ namespace dorveno.weapon
                     if (MaxBulletsCount > 0 && m_record.bullets_per_attack.Value > m_iCurrBulletsCount) return false;
 
                     Factory.Instance.SpawnEffect(Factory.Instance.firedownexplosion, new Vector3(vFrom.x, 0.1f, vFrom.z), Quaternion.Euler(90, 0, 0), 7f);
-                    for (int bulid = 0; bulid < m_record.bullets_per_attack.Value; bulid++)
+                    for (int bulletIndex = 0; bulletIndex < m_record.bullets_per_attack.Value; bulletIndex++)
                     {
                   
                         tmpv2 = UnityEngine.Random.insideUnitCircle * 10;
@@ -135,8 +135,8 @@ namespace dorveno.weapon
                             bullet.dir = Vector3.down;
                             // Delays are spread over 6 seconds: e.g. 3 bullets start at 0, 2 and 4
                             // seconds, each plus up to 0.5 random.
-                            float rrr = 0 + ((60.0f / 10) / m_record.bullets_per_attack.Value) * bulid;
-                            bullet.delay = UnityEngine.Random.Range(rrr, rrr + 0.5f);
+                            float minDelay = 0 + ((60.0f / 10) / m_record.bullets_per_attack.Value) * bulletIndex;
+                            bullet.delay = UnityEngine.Random.Range(minDelay, minDelay + 0.5f);
                         }
                     }
                 }
@@ -149,7 +149,7 @@ namespace dorveno.weapon
                     if (MaxBulletsCount > 0 && m_record.bullets_per_attack.Value > m_iCurrBulletsCount) return false;
 
 
-                    for (int bullid = 0; bullid < m_record.bullets_per_attack.Value; bullid++)
+                    for (int bulletIndex = 0; bulletIndex < m_record.bullets_per_attack.Value; bulletIndex++)
                     {
                         Vector3 vDist = vTo;
                         if (m_record.scatter.Value > 0)
@@ -237,7 +237,7 @@ namespace dorveno.weapon
 
 
                     Factory.Instance.SpawnEffect(Factory.Instance.firedownexplosion, new Vector3(vFrom.x, 0.1f, vFrom.z), Quaternion.Euler(90, 0, 0), 7f);
-                    for (int bulid = 0; bulid < m_record.bullets_per_attack.Value; bulid++)
+                    for (int bulletIndex = 0; bulletIndex < m_record.bullets_per_attack.Value; bulletIndex++)
                     {
                         tmpv2 = UnityEngine.Random.insideUnitCircle * 10;
                         tmpv3.Set(tmpv2.x + vFrom.x, 10, tmpv2.y + vFrom.z);
@@ -252,8 +252,8 @@ namespace dorveno.weapon
                             bullet.ownerCaster = Owner;
                             bullet.dir = Vector3.down;
                             bullet.supposedTarget = vTarget;
-                            float rrr = 0 + ((60.0f / 10) / m_record.bullets_per_attack.Value) * bulid;
-                            bullet.delay = UnityEngine.Random.Range(rrr, rrr + 0.5f);
+                            float minDelay = 0 + ((60.0f / 10) / m_record.bullets_per_attack.Value) * bulletIndex;
+                            bullet.delay = UnityEngine.Random.Range(minDelay, minDelay + 0.5f);
                         }
                     }
                 }
@@ -266,7 +266,7 @@ namespace dorveno.weapon
                     if (MaxBulletsCount > 0 && m_record.bullets_per_attack.Value > m_iCurrBulletsCount) return false;
 
 
-                    for (int bullid = 0; bullid < m_record.bullets_per_attack.Value; bullid++)
+                    for (int bulletIndex = 0; bulletIndex < m_record.bullets_per_attack.Value; bulletIndex++)
                     {
                         Vector3 vDist = vTo;
                         if (m_record.scatter.Value > 0)
