@@ -21,7 +21,7 @@ namespace dorveno.ui
         public GameObject body;
         bool runanim;
         private Image bg;
-        private StaticData.prices m_tmpprice;
+        private StaticData.prices m_continuePrice;
 
         private bool m_firstRun = true;
 
@@ -69,15 +69,15 @@ namespace dorveno.ui
             body.SetActive(false);
             runanim = true;
 
-            m_tmpprice = game.getPriceByName("continuewave");
+            m_continuePrice = game.getPriceByName("continuewave");
 
             // Both currency costs have to be covered. A price of zero in either currency is
             // expected to pass its own check.
-            if (!GData.isEnoughGoldCubes(m_tmpprice.price_ingoldcube.Value) ||
-                !GData.isEnoughSilverCoins(m_tmpprice.price_insilvercoin.Value))
+            if (!GData.isEnoughGoldCubes(m_continuePrice.price_ingoldcube.Value) ||
+                !GData.isEnoughSilverCoins(m_continuePrice.price_insilvercoin.Value))
                 buttonConinue.GetComponent<UI.ButtonContentAnimator>().interactable = false;
             else buttonConinue.GetComponent<UI.ButtonContentAnimator>().interactable = true;
-            if (m_tmpprice.price_ingoldcube.Value <= 0)
+            if (m_continuePrice.price_ingoldcube.Value <= 0)
             {
                 GC_continue_price.SetActive(false);
             }
@@ -85,10 +85,10 @@ namespace dorveno.ui
             {
                 GC_continue_price.SetActive(true);
                 GC_continue_price.transform.FindChild("Text").GetComponent<Text>().text =
-                    m_tmpprice.price_ingoldcube.Value.ToString();
+                    m_continuePrice.price_ingoldcube.Value.ToString();
             }
 
-            if (m_tmpprice.price_insilvercoin.Value <= 0)
+            if (m_continuePrice.price_insilvercoin.Value <= 0)
             {
                 SC_continue_price.SetActive(false);
             }
@@ -96,7 +96,7 @@ namespace dorveno.ui
             {
                 SC_continue_price.SetActive(true);
                 SC_continue_price.transform.FindChild("Text").GetComponent<Text>().text =
-                    m_tmpprice.price_insilvercoin.Value.ToString();
+                    m_continuePrice.price_insilvercoin.Value.ToString();
             }
         }
 
@@ -135,11 +135,11 @@ namespace dorveno.ui
         public void btnContinueClick()
         {
             // The funds check is repeated here because balances can change after OnEnable.
-            if (GData.isEnoughGoldCubes(m_tmpprice.price_ingoldcube.Value) &&
-                GData.isEnoughSilverCoins(m_tmpprice.price_insilvercoin.Value))
+            if (GData.isEnoughGoldCubes(m_continuePrice.price_ingoldcube.Value) &&
+                GData.isEnoughSilverCoins(m_continuePrice.price_insilvercoin.Value))
             {
-                GData.RemoveGoldCubes(m_tmpprice.price_ingoldcube.Value);
-                GData.RemoveSilverCoins(m_tmpprice.price_insilvercoin.Value);
+                GData.RemoveGoldCubes(m_continuePrice.price_ingoldcube.Value);
+                GData.RemoveSilverCoins(m_continuePrice.price_insilvercoin.Value);
                 GData.Save();
                 // The player is revived and moved back to the spawn point before the dialog hides.
                 // Hiding the dialog then triggers OnDisable, which resets timeScale.
