@@ -11,7 +11,7 @@ namespace dorveno.Interactors
 	/// </summary>
 	public class Interactor
 	{
-		private static int s_oldInstanceId = 0;
+		private static int s_nextInstanceId = 0;
 
 		protected string m_casterId;
 		protected StaticData.interactor m_record;
@@ -32,7 +32,7 @@ namespace dorveno.Interactors
 		public virtual void Init(int iRecordId, List<sceneobject> arObjects, simple_bullet bullet)
 		{
 			// Ids increase across all interactors, starting at 0.
-			InstanceId = s_oldInstanceId++;
+			InstanceId = s_nextInstanceId++;
 			m_record = StaticDb.Instance.interactor[iRecordId];
 			m_bullet = bullet;
 			m_arObjects = arObjects;
