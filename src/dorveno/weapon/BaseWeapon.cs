@@ -182,8 +182,6 @@ namespace dorveno.weapon
                             if (!IsAlt && !isSpecial)
                             {
                                 Vector3 vPosOftank = new Vector3(Owner.transform.position.x, vFrom.y, Owner.transform.position.z);
-                                // This bullet is used without the null check applied to the first
-                                // GetComponent.
                                 bullet = Factory.Instance.InstanceBullet(m_record.bullet_id.Value, vPosOftank).GetComponent<dorveno.bullets.simple_bullet>();
 
                                 if (bullet != null)
