@@ -48,11 +48,11 @@ namespace dorveno
                 {
                     if ((this.m_hpFrames.Length > this.hp) && (this.hp >= 0))
                     {
-                        foreach (Transform transform in this.m_hpFrames)
+                        foreach (Transform frame in this.m_hpFrames)
                         {
-                            if (transform != null)
+                            if (frame != null)
                             {
-                                transform.gameObject.SetActive(false);
+                                frame.gameObject.SetActive(false);
                             }
                         }
                         // Exactly one damage frame stays active, and a null entry leaves every
