@@ -46,9 +46,9 @@ namespace dorveno
             m_arModParams.Clear();
         }
 
-        public virtual void Init(sceneobject item)
+        public virtual void Init(sceneobject owner)
         {
-            Owner = item;
+            Owner = owner;
         }
 
         /// <summary>
@@ -139,14 +139,14 @@ namespace dorveno
         /// Copies only the current, max and revive values. The name and modifier lists of the
         /// stored Param stay as they were.
         /// </summary>
-        public void SetParam(EParamType eType, Param iVal)
+        public void SetParam(EParamType eType, Param param)
         {
             lock (m_arParams)
             {
                 Param p = m_arParams[eType];
-                p.m_iVal = iVal.m_iVal;
-                p.m_iReviveValue = iVal.m_iReviveValue;
-                p.m_iMaxVal = iVal.m_iMaxVal;
+                p.m_iVal = param.m_iVal;
+                p.m_iReviveValue = param.m_iReviveValue;
+                p.m_iMaxVal = param.m_iMaxVal;
             }
             UpdateModParams();
         }
