@@ -22,7 +22,7 @@ namespace dorveno
         public int attackspeed = 50;
         private float starttime;
 
-        private Vector3 tmpvector = Vector3.zero;
+        private Vector3 toTarget = Vector3.zero;
 
         private Vector3 vAngl = new Vector3();
 
@@ -40,10 +40,10 @@ namespace dorveno
             float fdmg = (float)damage / 100f;
             int iDMG = (int)game.Lerp(0, 2000, fdmg);
             float attspd = 1f - ((float)attackspeed / 100f);
-            int iATTSPD = (int)game.Lerp(500, 1500, attspd);
+            int iCooldown = (int)game.Lerp(500, 1500, attspd);
             RoleParams.AddRoleParam(EParamType.HP, "hp", iHP, iHP, iHP);
             RoleParams.AddRoleParam(EParamType.DAMAGE, "damage", iDMG, 4000, iDMG);
-            RoleParams.AddRoleParam(EParamType.ATTACK_COOLDOWN, "attack_cd", iATTSPD, 10000, iATTSPD);
+            RoleParams.AddRoleParam(EParamType.ATTACK_COOLDOWN, "attack_cd", iCooldown, 10000, iCooldown);
         }
 
         protected override void Start()
@@ -91,8 +91,8 @@ namespace dorveno
             {
                 if (target != null)
                 {
-                    tmpvector = target.position - transform.position;
-                    if (tmpvector.magnitude > viewField || !target.gameObject.activeSelf)
+                    toTarget = target.position - transform.position;
+                    if (toTarget.magnitude > viewField || !target.gameObject.activeSelf)
                         target = null;
                 }
                 // Searching is throttled to every 0.5 s and takes the first active enemy in range,
@@ -104,8 +104,8 @@ namespace dorveno
                     {
                         if(e == null || !e.gameObject.activeSelf)
                             continue;
-                        tmpvector = e.transform.position - transform.position;
-                        if (tmpvector.magnitude <= viewField)
+                        toTarget = e.transform.position - transform.position;
+                        if (toTarget.magnitude <= viewField)
                         {
                             target = e.transform;
                             break;
@@ -120,8 +120,8 @@ namespace dorveno
                     turretView.localRotation = Quaternion.Euler(turretView.localRotation.eulerAngles + vAngl * Time.deltaTime);
                 return;
             }
-            tmpvector = target.position - transform.position;
-            turretView.rotation = Quaternion.Lerp(turretView.rotation, Quaternion.LookRotation(tmpvector.normalized), Time.deltaTime*5f);
+            toTarget = target.position - transform.position;
+            turretView.rotation = Quaternion.Lerp(turretView.rotation, Quaternion.LookRotation(toTarget.normalized), Time.deltaTime*5f);
             attackray = new Ray(m_bulletSpawn.position, turretView.forward);
             // The ray is 1.5 times the view range so a target at the edge of range is still hit.
             Hits = Physics.RaycastAll(attackray, viewField*1.5f);
@@ -130,10 +130,10 @@ namespace dorveno
                 bool bHaveEnemy = false;
                 foreach (RaycastHit h in Hits)
                 {
-                    tankobject o = h.transform.GetComponent<tankobject>();
-                    if (o != null)
+                    tankobject hitTank = h.transform.GetComponent<tankobject>();
+                    if (hitTank != null)
                     {
-                        if (o.objTag != objTag)
+                        if (hitTank.objTag != objTag)
                         {
                             //not my army
                             bHaveEnemy = true;
