@@ -82,10 +82,8 @@ namespace dorveno
             if (tank == null) return false;
 
 
-            StaticData.Bonuses.Bonus bonusApply=null;
-            bonusApply = applyBonus;
             // A refused pickup leaves the bonus in place for another tank.
-            if(!tank.TryPickUpWeapon(bonusApply.m_recordWeapon.id.Value))
+            if(!tank.TryPickUpWeapon(applyBonus.m_recordWeapon.id.Value))
                 return false;
 
             m_view.gameObject.SetActive(false);

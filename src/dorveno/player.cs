@@ -80,8 +80,7 @@ namespace dorveno
 			var param = RoleParams.GetParam( EParamType.HP );
 			// HP fill in the 0..1 range: current HP divided by the revive value. Example: 30 of
 			// 120 gives 0.25. A revive value of zero gives infinity or NaN.
-			var perc = (param.m_iVal * 100f) / param.m_iReviveValue / 100f;
-			return perc;
+			return (param.m_iVal * 100f) / param.m_iReviveValue / 100f;
 		}
 
 		/// <summary>

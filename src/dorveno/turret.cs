@@ -37,9 +37,9 @@ namespace dorveno
             float fhp = hp/ 100f;
             int iHP = 0;
             iHP = (int)(game.Lerp(25, 200, fhp) * 1.5f);
-            float fdmg = (float)damage / 100f;
+            float fdmg = damage / 100f;
             int iDMG = (int)game.Lerp(0, 2000, fdmg);
-            float attspd = 1f - ((float)attackspeed / 100f);
+            float attspd = 1f - (attackspeed / 100f);
             int iCooldown = (int)game.Lerp(500, 1500, attspd);
             RoleParams.AddRoleParam(EParamType.HP, "hp", iHP, iHP, iHP);
             RoleParams.AddRoleParam(EParamType.DAMAGE, "damage", iDMG, 4000, iDMG);
