@@ -99,7 +99,7 @@ namespace dorveno
         Vector3 basePosition;
         Transform m_destTarget;
         bool m_isflying;
-        bool m_playerhit;
+        bool m_hasTarget;
         public int[,] playerFind;
 
         public void FirstInit(int vehID, LevelObjects.TankView model)
@@ -260,12 +260,12 @@ namespace dorveno
                 Param param = RoleParams.GetParam(EParamType.HP);
                 // Gives the HP fraction 0..1 for the slider; for example 30 of 120 revive HP gives
                 // 30*100/120/100 = 0.25.
-                float per = (float)param.m_iVal * 100 / param.m_iReviveValue/100;
+                float hpFraction = (float)param.m_iVal * 100 / param.m_iReviveValue/100;
                 // Clamps overkill damage so the slider never goes negative.
-                per = per <= 0 ? 0 : per;
+                hpFraction = hpFraction <= 0 ? 0 : hpFraction;
                 if (m_HPBarSlider != null)
                 {
-                    m_HPBarSlider.value = per;
+                    m_HPBarSlider.value = hpFraction;
                 }
 
 
@@ -439,28 +439,28 @@ wboglobal.GData.AddEnergyCoins(reward_inenergy);
                   {
                       if (game.Instance.currbonuses != null)
               {
-                        float minb = 99999;
-                        Vector3 p = Vector3.zero;
+                        float minDist = 99999;
+                        Vector3 nearestPos = Vector3.zero;
                         bonus nearest = null;
                         for (int i = 0; i < game.Instance.currbonuses.Length; i++)
                         {
                             if (game.Instance.currbonuses[i].haveBonus && !game.Instance.currbonuses[i].notmyBonus)
                             {
                                 var dist = (game.Instance.currbonuses[i].transform.position - this.transform.position).magnitude;
-                                if (dist < minb)
+                                if (dist < minDist)
                                 {
-                                    minb = dist;
-                                    p = game.Instance.currbonuses[i].transform.position;
+                                    minDist = dist;
+                                    nearestPos = game.Instance.currbonuses[i].transform.position;
                                     nearest = game.Instance.currbonuses[i];
                                 }
                             }
                         }
                         // A zero position means no free bonus was found.
-                        if (p != Vector3.zero)
+                        if (nearestPos != Vector3.zero)
                         {
                           // Only the nearest bonus is marked as claimed, so other enemies skip it.
                           nearest.notmyBonus = true;
-                          agent.destination = p;
+                          agent.destination = nearestPos;
                           // A near-zero stopping distance makes the tank drive right onto the
                           // bonus.
                           agent.stoppingDistance = 0.1f;
@@ -506,37 +506,37 @@ wboglobal.GData.AddEnergyCoins(reward_inenergy);
             // in use between scans.
             if ((Time.time > rayCheckTime + 0.5f))
             {
-                m_playerhit = false;
+                m_hasTarget = false;
                 rayCheckTime = Time.time;
                 Collider[] cols = Physics.OverlapSphere(transform.position, viewField);
-                tower tower_ = null;
-                player plplayer_ = null;
-                playerbase pbase_ = null;
+                tower seenTower = null;
+                player seenPlayer = null;
+                playerbase seenBase = null;
                 // The target is cleared each scan, so a target that left the radius is dropped.
                 m_attackTarget = null;
                 foreach (Collider c in cols)
                 {
                     // For each kind, the first collider in the overlap results wins, not the
                     // nearest one.
-                    if (tower_ == null)
+                    if (seenTower == null)
                     {
-                        tower_ = c.GetComponent<tower>();
+                        seenTower = c.GetComponent<tower>();
                     }
-                    if (plplayer_ == null)
+                    if (seenPlayer == null)
                     {
-                        plplayer_ = c.GetComponent<player>();
+                        seenPlayer = c.GetComponent<player>();
                     }
-                    if (pbase_ == null)
+                    if (seenBase == null)
                     {
-                        pbase_ = c.GetComponent<playerbase>();
+                        seenBase = c.GetComponent<playerbase>();
                     }
                 }
                 if (behaviorType == 0)
                 {
-                    if (pbase_ != null)
+                    if (seenBase != null)
                     {
-                        m_attackTarget = pbase_.transform;
-                        m_playerhit = true;
+                        m_attackTarget = seenBase.transform;
+                        m_hasTarget = true;
                     }
                 }
                 else if (behaviorType == 1)
@@ -544,73 +544,73 @@ wboglobal.GData.AddEnergyCoins(reward_inenergy);
                     // Behaviour 1 prefers a tower, then the player, then the base. Behaviour 2
                     // prefers the player, then the base. Behaviour 3 prefers the player, then a
                     // tower, then the base. Behaviour 0 attacks only the base.
-                    if (tower_ == null)
+                    if (seenTower == null)
                     {
-                        if (plplayer_ == null)
+                        if (seenPlayer == null)
                         {
-                            if (pbase_ != null)
+                            if (seenBase != null)
                             {
-                                m_attackTarget = pbase_.transform;
-                                m_playerhit = true;
+                                m_attackTarget = seenBase.transform;
+                                m_hasTarget = true;
                             }
                         }
                         else
                         {
-                            m_attackTarget = plplayer_.transform;
-                            m_playerhit = true;
+                            m_attackTarget = seenPlayer.transform;
+                            m_hasTarget = true;
                         }
                     }
                     else
                     {
-                        m_attackTarget = tower_.transform;
-                        m_playerhit = true;
+                        m_attackTarget = seenTower.transform;
+                        m_hasTarget = true;
                     }
                 }
                 else if (behaviorType == 2)
                 {
-                    if (plplayer_ == null)
+                    if (seenPlayer == null)
                     {
-                        if (pbase_ != null)
+                        if (seenBase != null)
                         {
-                            m_attackTarget = pbase_.transform;
-                            m_playerhit = true;
+                            m_attackTarget = seenBase.transform;
+                            m_hasTarget = true;
                         }
                     }
                     else
                     {
-                        m_attackTarget = plplayer_.transform;
-                        m_playerhit = true;
+                        m_attackTarget = seenPlayer.transform;
+                        m_hasTarget = true;
                     }
                 }
                 else if (behaviorType == 3)
                 {
-                    if (plplayer_ == null)
+                    if (seenPlayer == null)
                     {
-                        if (tower_ != null)
+                        if (seenTower != null)
                         {
-                            m_attackTarget = tower_.transform;
-                            m_playerhit = true;
+                            m_attackTarget = seenTower.transform;
+                            m_hasTarget = true;
                         }
-                        else if (pbase_ != null)
+                        else if (seenBase != null)
                         {
-                            m_attackTarget = pbase_.transform;
-                            m_playerhit = true;
+                            m_attackTarget = seenBase.transform;
+                            m_hasTarget = true;
                         }
                     }
                     else
                     {
-                        m_attackTarget = plplayer_.transform;
-                        m_playerhit = true;
+                        m_attackTarget = seenPlayer.transform;
+                        m_hasTarget = true;
                     }
                 }
             }
 
             if (m_attackTarget != null)
             {
-                tmpvector = m_attackTarget.position - this.transform.position;
-                if (m_playerhit)
+                m_toTarget = m_attackTarget.position - this.transform.position;
+                if (m_hasTarget)
                 {
-                    tank.m_cannon.rotation = Quaternion.Lerp(tank.m_cannon.rotation, Quaternion.LookRotation(tmpvector.normalized), Time.deltaTime * rotationAmount);
+                    tank.m_cannon.rotation = Quaternion.Lerp(tank.m_cannon.rotation, Quaternion.LookRotation(m_toTarget.normalized), Time.deltaTime * rotationAmount);
                 }
                 else
                 {
@@ -623,7 +623,7 @@ wboglobal.GData.AddEnergyCoins(reward_inenergy);
                 tank.m_cannon.rotation = Quaternion.Lerp(tank.m_cannon.rotation, Quaternion.LookRotation(tank.m_body.forward.normalized), Time.deltaTime * 5f);
             }
 
-            if (m_playerhit)
+            if (m_hasTarget)
             {
                 // Recoil is applied only when TryAttack reports a shot fired, pushing the cannon
                 // 0.5 units backward.
@@ -641,7 +641,7 @@ wboglobal.GData.AddEnergyCoins(reward_inenergy);
                 tank.m_cannon.localPosition = Vector3.Lerp(tank.m_cannon.localPosition, cannon_pos, Time.deltaTime * 6f);
             }
         }
-      Vector3 tmpvector = Vector3.zero;
+      Vector3 m_toTarget = Vector3.zero;
       float setPathTimer;
       Transform m_attackTarget;
       BoxCollider m_bc;
