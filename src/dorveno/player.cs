@@ -272,10 +272,10 @@ namespace dorveno
 			if( cannonvec.sqrMagnitude > 0.1f )
 				cannonvec.Normalize();
 
-			float fmp = Joystick.GetValue( "attack" ).z;
+			float fireStrength = Joystick.GetValue( "attack" ).z;
 			// The z value read above is overwritten at once, so the fire strength is the stick
 			// length after normalization.
-			fmp = cannonvec.magnitude;
+			fireStrength = cannonvec.magnitude;
 
 			/// это стык для ПК
 			if( cannonF < 0 )
@@ -292,9 +292,9 @@ namespace dorveno
 
 				if( virtualPlane.Raycast( ray, out hitLength ) )
 				{            
-					var hitPoint = ray.GetPoint( hitLength ) - tank.m_cannon.position;
-					hitPoint.y   = 0;
-					cannonvec    = hitPoint.normalized;
+					var aimDelta = ray.GetPoint( hitLength ) - tank.m_cannon.position;
+					aimDelta.y   = 0;
+					cannonvec    = aimDelta.normalized;
 				}
 			}
 
@@ -350,7 +350,7 @@ namespace dorveno
 				}
 			}
 			/// новый стик
-			if( cannonF >= 0 && fmp >= 0.7f )
+			if( cannonF >= 0 && fireStrength >= 0.7f )
 				fire_cond = true;
 
 			if( fire_cond )
@@ -375,8 +375,8 @@ namespace dorveno
 		{
 			/// вычисление скорости
 
-			var _tempmove       = movevec * tankspeed * Time.fixedDeltaTime;
-			var _newpos         = transform.position + _tempmove;
+			var _stepmove       = movevec * tankspeed * Time.fixedDeltaTime;
+			var _newpos         = transform.position + _stepmove;
 			// The position is clamped to y=0, so the tank always stays on the ground plane.
 			_newpos.y           = 0;
 			// The tank turns 20% toward the move direction each physics step. A zero movevec gives
@@ -390,15 +390,15 @@ namespace dorveno
 
 			m_iPhysFrameId++;
 
-			var _tempspeed      = prb.position;
+			var _rbcurrpos      = prb.position;
 			// The counters are always unequal after the increment, so the speed is refreshed every
 			// physics step.
-			var _tempsub        = _tempspeed - m_vStartFrameRbPos;
+			var _rbdelta        = _rbcurrpos - m_vStartFrameRbPos;
 			/// сравнение кадров
 			if( m_iPhysFrameId != m_iCurrPhysFrameId )
 			{
-				m_vStartFrameRbPos  = _tempspeed;
-				m_vSpeed            = _tempsub * 1.0f / Time.fixedDeltaTime;
+				m_vStartFrameRbPos  = _rbcurrpos;
+				m_vSpeed            = _rbdelta * 1.0f / Time.fixedDeltaTime;
 				m_iCurrPhysFrameId  = m_iPhysFrameId;
 			}
 
@@ -411,20 +411,20 @@ namespace dorveno
 				Material[] mats = tank.m_bodyRenderer.materials;
 				for( int i = 0; i < mats.Length; ++i )
 				{
-					Vector2 temp = mats[i].GetTextureOffset( "_MainTex" );
+					Vector2 texOffset = mats[i].GetTextureOffset( "_MainTex" );
 
 					// Track texture scrolls forward or backward depending on whether the velocity
 					// points along the hull forward.
 					if( Vector3.Dot( m_vSpeed.normalized, tank.transform.forward ) > 0f )
 					{
-						temp.y += speedMagnitude * Time.fixedDeltaTime;
+						texOffset.y += speedMagnitude * Time.fixedDeltaTime;
 					}
 					else
 					{
-						temp.y -= speedMagnitude * Time.fixedDeltaTime;
+						texOffset.y -= speedMagnitude * Time.fixedDeltaTime;
 					}
 
-					mats[i].SetTextureOffset( "_MainTex", temp );
+					mats[i].SetTextureOffset( "_MainTex", texOffset );
 				}
 			}
 
@@ -505,8 +505,8 @@ namespace dorveno
 				return Vector3.zero;
 			}
 
-			Vector2 dir1        = new Vector2();
-			Vector2 dir2        = new Vector2();
+			Vector2 toTarget    = new Vector2();
+			Vector2 aimDir      = new Vector2();
 
 			Vector3 boxcastPos  = new Vector3();
 
@@ -534,28 +534,28 @@ namespace dorveno
 				return Vector3.zero;
 			}
 
-			dir1.Set( transform.position.x, transform.position.z );
+			toTarget.Set( transform.position.x, transform.position.z );
 
 			float minangle      = float.MaxValue;
 			Transform target    = null;
-			float tempangle     = 0;
+			float angleDiff     = 0;
 
-			dir2.Set( origVector.x, origVector.z );
+			aimDir.Set( origVector.x, origVector.z );
 
 			/// находим ближайшего к центру вектора цель
-			foreach( var tempTransform in targets )
+			foreach( var candidate in targets )
 			{
-				dir1.Set( tempTransform.position.x - transform.position.x, tempTransform.position.z - transform.position.z );
+				toTarget.Set( candidate.position.x - transform.position.x, candidate.position.z - transform.position.z );
 
 				// Vector2.Angle is already 0..180, so the Abs below has no effect. The target
 				// nearest the aim direction wins, not the nearest by distance.
-				tempangle   = Vector2.Angle( dir2, dir1 );
-				tempangle   = Mathf.Abs( tempangle );
+				angleDiff   = Vector2.Angle( aimDir, toTarget );
+				angleDiff   = Mathf.Abs( angleDiff );
 
-				if( tempangle < minangle )
+				if( angleDiff < minangle )
 				{
-					minangle    = tempangle;
-					target      = tempTransform;
+					minangle    = angleDiff;
+					target      = candidate;
 				}
 			}
 
