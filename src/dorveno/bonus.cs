@@ -129,8 +129,8 @@ namespace dorveno
             else
              bonusId = UnityEngine.Random.Range(0, m_types.Length);
             // Every type entry must be non-null, or hiding them throws.
-            foreach (var pr in m_types)
-                pr.gameObject.SetActive(false);
+            foreach (var typeView in m_types)
+                typeView.gameObject.SetActive(false);
 
             m_types[bonusId].gameObject.SetActive(true);
 

@@ -30,7 +30,7 @@ namespace dorveno
             DOUBLESLOW = 7
         }
 
-        private Transform prefEffect;
+        private Transform effectParticle;
         protected TankView tank = null;
         /// <summary>
         /// Time.time at which the active effect ends; Update clears the effect once this is passed.
@@ -113,12 +113,12 @@ namespace dorveno
                     // refresh tankspeed
                     tankspeed = RoleParams.GetVal(EParamType.MOVE_SPEED);
                     // delete particle effect
-                    GameObject.Destroy(prefEffect.gameObject);
+                    GameObject.Destroy(effectParticle.gameObject);
                 }
                 if (tankeffect == Effects.DOUBLESPEED)
                 {
                     tankspeed = RoleParams.GetVal(EParamType.MOVE_SPEED);
-                    GameObject.Destroy(prefEffect.gameObject);
+                    GameObject.Destroy(effectParticle.gameObject);
                 }
                 tankeffect = Effects.NULL;
             }
@@ -224,9 +224,9 @@ namespace dorveno
         /// </summary>
         public bool AddEffect(Effects effect, float time = 0)
         {
-            if(prefEffect != null && tankeffect != effect)
+            if(effectParticle != null && tankeffect != effect)
             {   //delete 
-                GameObject.Destroy(prefEffect.gameObject);
+                GameObject.Destroy(effectParticle.gameObject);
             }
             if (time <= 0)
             {
@@ -251,18 +251,18 @@ namespace dorveno
             if(tankeffect != Effects.NULL && effect == Effects.DOUBLESLOW)
             {
                 tankspeed /= 2f;
-                prefEffect = Factory.Instance.InstanceObject("sloweffect", transform.position, Quaternion.Euler(Vector3.zero));
-                prefEffect.SetParent(transform);
-                prefEffect.localPosition = Vector3.zero;
-                prefEffect.localRotation = Quaternion.Euler(Vector3.zero);
+                effectParticle = Factory.Instance.InstanceObject("sloweffect", transform.position, Quaternion.Euler(Vector3.zero));
+                effectParticle.SetParent(transform);
+                effectParticle.localPosition = Vector3.zero;
+                effectParticle.localRotation = Quaternion.Euler(Vector3.zero);
             }
             if (tankeffect != Effects.NULL && effect == Effects.DOUBLESPEED)
             {
                 tankspeed *= 2f;
-                prefEffect = Factory.Instance.InstanceObject("fasteffect", transform.position, Quaternion.Euler(Vector3.zero));
-                prefEffect.SetParent(transform);
-                prefEffect.localPosition = Vector3.zero;
-                prefEffect.localRotation = Quaternion.Euler(Vector3.zero);
+                effectParticle = Factory.Instance.InstanceObject("fasteffect", transform.position, Quaternion.Euler(Vector3.zero));
+                effectParticle.SetParent(transform);
+                effectParticle.localPosition = Vector3.zero;
+                effectParticle.localRotation = Quaternion.Euler(Vector3.zero);
             }
             // Returns false whenever a new effect starts.
             return false;
