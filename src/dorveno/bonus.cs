@@ -82,10 +82,8 @@ namespace dorveno
             if (tank == null) return false;
 
 
-            StaticData.Bonuses.Bonus bonusApply=null;
-            bonusApply = applyBonus;
             // A refused pickup leaves the bonus in place for another tank.
-            if(!tank.TryPickUpWeapon(bonusApply.m_recordWeapon.id.Value))
+            if(!tank.TryPickUpWeapon(applyBonus.m_recordWeapon.id.Value))
                 return false;
 
             m_view.gameObject.SetActive(false);
@@ -131,8 +129,8 @@ namespace dorveno
             else
              bonusId = UnityEngine.Random.Range(0, m_types.Length);
             // Every type entry must be non-null, or hiding them throws.
-            foreach (var pr in m_types)
-                pr.gameObject.SetActive(false);
+            foreach (var typeView in m_types)
+                typeView.gameObject.SetActive(false);
 
             m_types[bonusId].gameObject.SetActive(true);
 
