@@ -595,7 +595,7 @@ namespace dorveno
 		/// <summary>
 		/// Генерация события альтернативного огня с характеристиками игрока
 		/// </summary>
-		new public void TryAltAttack()
+		public void TryAltAttack()
 		{
 			TryAltAttack(
 				tank.m_bulletSpawn.position,
@@ -604,7 +604,7 @@ namespace dorveno
 		/// <summary>
 		/// Генерация события специального огня с характеристиками игрока
 		/// </summary>
-		new public void TrySpecAttack()
+		public void TrySpecAttack()
 		{
 			TrySpecAttack( transform.position, tank.m_cannon.forward );
 		}
