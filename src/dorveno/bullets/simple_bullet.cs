@@ -108,7 +108,7 @@ namespace dorveno.bullets
                 dorveno.Interactors.Interactor interactor = null;
                 // Unknown interactor ids leave interactor null, so no interactor is created, but the
                 // explosion effect still spawns.
-                switch ((this.m_bulletRecord.interactor_id.Value))
+                switch (this.m_bulletRecord.interactor_id.Value)
                 {
                     case 1:
                         interactor = new dorveno.Interactors.ApplyDamage();
